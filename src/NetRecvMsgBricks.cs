@@ -1,6 +1,5 @@
 using LitJson;
 using UnityEngine;
-using Wow.Net;
 
 /// <summary>
 /// Forwards brick game traffic as raw text to Bricks.GameControl on Root; does nothing if the scene
