@@ -493,6 +493,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl {
 					ShowPlayerBuidACard(actionBean, player);
 				}, () => {
 					//不想造该卡了
+					PutBackSearchingCards(player, true);
 					SendMsg(JsonMapper.ToJson(new AlvaraBaseMessageBean() { code = 301, body = JsonMapper.ToJson(new Gizmos_PlayerActionBean() { playerId = NetManager.Instance().userData.userid, playerSeat = meSeat, actionType = 8 }) }));
 					ChangeEnableActionNum(player, 8);
 				});
@@ -732,7 +733,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl {
 		return card;
 	}
 
-	GameObject CreateABall(int ball, bool clickAble) {
+	GameObject CreateABall(int ball, bool clickAble = false) {
 		GameObject card = GameObject.Instantiate(Prefab_Ball);
 		Gizmos_BallControl control = card.GetComponent<Gizmos_BallControl>();
 		control.ball = ball;

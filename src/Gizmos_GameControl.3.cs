@@ -249,6 +249,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
                                             ShowPlayerBuidACard(actionBean, playerBean);
                                         }, () =>
                                         {
+                                            PutBackSearchingCards(playerBean, true);
                                             SendMsg(JsonMapper.ToJson(new AlvaraBaseMessageBean
                                             {
                                                 code = 301,
@@ -710,9 +711,8 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             Gizmos_CardBean cardBean = cardBeans[i];
             if(cardBean == null)
             {
-                // A null entry ends the whole rebuild, so any slots after it are left empty, not
-                // just the null one.
-                return;
+                // A null entry is an empty slot; the slots after it are still rebuilt.
+                continue;
             }
             switch (cardFrom)
             {

@@ -440,7 +440,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl {
         };
     }
 
-    private void ChangeEnableActionNum(Gizmos_PlayerBean playerBean, int actionType, Gizmos_CardBean theCard) {
+    private void ChangeEnableActionNum(Gizmos_PlayerBean playerBean, int actionType, Gizmos_CardBean theCard = null) {
         switch (actionType) {
             case 1:
                 // A counter already at zero means local state has drifted from the server; online

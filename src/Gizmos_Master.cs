@@ -54,6 +54,8 @@ public class Gizmos_Master : AlvaraBaseMaster
     /// </summary>
     private int nowSearchCardFrom = 0;
 
+    private float lastRandomBallTime;
+
     public Gizmos_Master():base(){
         cards1_show = new List<Gizmos_CardBean> { null, null, null, null};
         cards2_show = new List<Gizmos_CardBean> { null, null, null};
@@ -164,7 +166,7 @@ public class Gizmos_Master : AlvaraBaseMaster
     {
         Gizmos_PlayerActionBean playerAction = null;
 
-        if (cardFrom == 1 && playerBean.enableFreeBuildCard1Num > 0)
+        if (cardFrom == 5 && playerBean.enableFreeBuildCard1Num > 0)
         {
             playerAction = Gizmos_AI.ComputePlayerSearchFreeBuildCard1(playerBean, this);
             if (playerAction != null)
@@ -341,6 +343,8 @@ public class Gizmos_Master : AlvaraBaseMaster
                 else
                     return -1;
             });
+            for (int index = 0; index < orderedPlayerBeans.Count; index++)
+                orderedPlayerBeans[index].sortnum = index;
         }
 
         Gizmos_GameOverBean newGameOverBean = new Gizmos_GameOverBean()
@@ -1210,6 +1214,9 @@ public class Gizmos_Master : AlvaraBaseMaster
         boxBalls.RemoveAt(index);
         playerBean.AddBall(theBall);
 
+        // The client takes the draws by index in the order they were made, so none is sent before an earlier one.
+        waitDuration = System.Math.Max(waitDuration, lastRandomBallTime - Time.time + 0.05f);
+        lastRandomBallTime = Time.time + waitDuration;
         Delay(waitDuration, () =>
         {
             Gizmos_PlayerActionBean gizmosPlayerActionBean = new Gizmos_PlayerActionBean

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The host's part of loading a game scene, as Unity's player and the hall scene (not in the first commit) would do it:
@@ -78,17 +79,47 @@ public static class SceneLoader
         if (reset != null)
             reset.Invoke(null, reset.GetParameters().Length == 0 ? null : new object[] { ToGameMode(mode) });
 
+        // The scene's lists, sized from the code: Gizmos_Datas has skill types 0-27, and four colours of balls go back.
+        if (type == GameType.Gizmos)
+        {
+            EngineHost.ArrayLengths["Gizmos_GameControl.cardSkillSprites"] = 28;
+            EngineHost.ArrayLengths["Gizmos_GameControl.pullStoneFlag"] = 4;
+        }
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");
         Component component = root.AddComponent(control);
         FieldInfo runMode = control.GetField("mode");
         if (runMode != null && runMode.FieldType == typeof(RunMode))
             runMode.SetValue(component, ToRunMode(mode));
+        WireButtons(component);
         EngineHost.Frame();
         // A spectator entering the room asks for the game as it stands.
         if (mode == "watch")
             NetManager.Instance().WatchGame();
         return root;
+    }
+
+    /// <summary>
+    /// The scene's buttons call the control's Btn_X_Click methods: the field Btn_X (or btn_X) holds the button.
+    /// </summary>
+    static void WireButtons(Component control)
+    {
+        foreach (MethodInfo click in control.GetType().GetMethods())
+        {
+            if (!click.Name.StartsWith("Btn_") || !click.Name.EndsWith("_Click") || click.GetParameters().Length != 0)
+                continue;
+            string name = click.Name.Substring(0, click.Name.Length - "_Click".Length);
+            FieldInfo field = control.GetType().GetFields().FirstOrDefault(f => string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase));
+            object holder = field?.GetValue(control);
+            Button button = (holder as GameObject)?.GetComponent<Button>() ?? (holder as Component)?.GetComponent<Button>();
+            button?.onClick.AddListener(() => click.Invoke(control, null));
+        }
+        if (control is Gizmos_GameControl gizmos)
+            for (int i = 0; i < 4; i++)
+            {
+                int ball = i + 1;
+                gizmos.pullStoneFlag[i].GetComponent<Button>().onClick.AddListener(() => gizmos.Btn_PullBall_Click(ball));
+            }
     }
 
     public static RunMode ToRunMode(string mode)
