@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Base of the Alvara game controls. The host sets mode right after AddComponent; Start then seats
 /// the players and, in single player, starts a local master whose messages come back through the
-/// queue. Code 100 goes to RecoverGame, every other message to ActAMessage. SendMsg hands the
+/// queue. Code 100 goes to RecoverGame on a cleared table, every other message to ActAMessage. SendMsg hands the
 /// player's messages to the room, or to the local master.
 /// </summary>
 public abstract class AlvaraBaseGameControl : AlvaraGameControl
@@ -109,7 +109,11 @@ public abstract class AlvaraBaseGameControl : AlvaraGameControl
         base.ReceiveAMessage(message);
         AlvaraBaseMessageBean messageBean = JsonMapper.ToObject<AlvaraBaseMessageBean>(message);
         if (messageBean.code == 100)
+        {
+            // The recovered game is laid on a cleared table.
+            ResetTheGame();
             RecoverGame(message);
+        }
         else
             ActAMessage(message);
     }

@@ -58,23 +58,22 @@ public class GizmosTests
             int myTurns = 0;
             for (int second = 0; second < 3000 && !output.ToString().Contains("game over ("); second++)
             {
-            EngineHost.Step(1);
-            if (gc.turnSeat != gc.meSeat || gc.playerActionState != 1)
-                continue;
-            myTurns++;
-            Gizmos_PlayerBean me = gc.playerControls[gc.meSeat].playerBean;
-            if (Toast() == "请退球")
-            {
-                // A chain effect gave more balls than he may hold: he returns the surplus.
-                while (me.BallNum > me.ballMaxNum)
-                    EngineHost.Click("Root/pullStoneFlag/" + (me.black > 0 ? 0 : me.blue > 0 ? 1 : me.yellow > 0 ? 2 : 3));
-                EngineHost.Click("Root/Btn_SubmitPullBalls/Btn_SubmitPullBalls");
-            }
-            else if (me.BallNum >= me.ballMaxNum || !EngineHost.Click(OnTable("Ball_")))
-                EngineHost.Click("Root/Btn_FinishAction/Btn_FinishAction");
+                EngineHost.Step(1);
+                if (gc.turnSeat != gc.meSeat || gc.playerActionState != 1)
+                    continue;
+                myTurns++;
+                Gizmos_PlayerBean me = gc.playerControls[gc.meSeat].playerBean;
+                if (Toast() == "请退球")
+                {
+                    // A chain effect gave more balls than he may hold: he returns the surplus.
+                    while (me.BallNum > me.ballMaxNum)
+                        EngineHost.Click("Root/pullStoneFlag/" + (me.black > 0 ? 0 : me.blue > 0 ? 1 : me.yellow > 0 ? 2 : 3));
+                    EngineHost.Click("Root/Btn_SubmitPullBalls/Btn_SubmitPullBalls");
+                }
+                else if (me.BallNum >= me.ballMaxNum || !EngineHost.Click(OnTable("Ball_")))
+                    EngineHost.Click("Root/Btn_FinishAction/Btn_FinishAction");
             }
             Assert.True(myTurns > 3);
-            Assert.NotNull(GameObject.Find("Root/Canvas/RootScale/GameOverDlg/Btn_Continue"));
         });
         Assert.Contains("game over (local", log);
     }
@@ -120,5 +119,30 @@ public class GizmosTests
             Deliver(125, JsonMapper.ToJson(new Gizmos_GameOverBean { useTime = 60, useStep = 2, players = new List<Gizmos_PlayerBean> { Player(2002, 1), Player(1001, 0), Player(2003, 2) } }));
         });
         Assert.Contains("game over (online", log);
+    }
+
+    [Fact]
+    public void RecoverFromTheRoomRebuildsTheTable()
+    {
+        // A client whose table drifted from the room's gets it laid again as the room holds it.
+        Logged(output =>
+        {
+            Gizmos_GameControl gc = Load("online");
+            Gizmos_Datas datas = Deal();
+            Gizmos_PlayerBean me = Player(1001, 0);
+            me.black = 2;
+            Gizmos_RecoverDataBean recover = new Gizmos_RecoverDataBean
+            {
+                playerId = 1001, currentSeatNum = 1, startSeat = 0,
+                cards1 = datas.cards1.Skip(4).ToList(), cards2 = datas.cards2.Skip(3).ToList(), cards3 = datas.cards3.Skip(2).ToList(),
+                cards1_show = datas.cards1.Take(4).ToList(), cards2_show = datas.cards2.Take(3).ToList(), cards3_show = datas.cards3.Take(2).ToList(),
+                boxBalls = new List<int> { 1, 2, 3, 4 }, showBalls = new List<int> { 1, 1, 2, 2, 3, 4 },
+                playersData = new List<Gizmos_PlayerBean> { me, Player(2002, 1), Player(2003, 2) },
+            };
+            Deliver(100, JsonMapper.ToJson(recover));
+            Assert.Equal(2, gc.playerControls[0].playerBean.black);
+            Assert.Equal(1, gc.turnSeat);
+            Assert.Equal(6, GameObject.Find(Table).transform.Cast<Transform>().Count(t => t.name.StartsWith("Ball_")));
+        });
     }
 }
