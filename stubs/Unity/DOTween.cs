@@ -116,8 +116,9 @@ namespace DG.Tweening
         // Called by the engine host once per frame.
         internal static void Tick(float dt)
         {
+            // As DOTween's safe mode does, an exception in a callback is logged and the other tweens go on.
             foreach (var t in active.ToList())
-                if (!t.killed) t.Goto(t.elapsed + dt);
+                if (!t.killed) UnityEngine.Engine.Guard(() => t.Goto(t.elapsed + dt));
         }
     }
 
