@@ -100,6 +100,12 @@ public class NetManager
                 case GameType.Bricks:
                     netRecvMsg = new NetRecvMsgBricks();
                     break;
+                case GameType.Avalon:
+                    netRecvMsg = new NetRecvMsgAvalon();
+                    break;
+                case GameType.MillionsOfDollars:
+                    netRecvMsg = new NetRecvMsgMillionsOfDollars();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;

@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Wow.Net;
 
 /// <summary>
 /// Routes hidden-role game messages one at a time: each handler must end by calling
@@ -46,7 +45,7 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
 
     public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
     {
-        if (AvalonVoiceCtrl == null)
+        if (avalonVoiceCtrl == null)
         {
             AvalonVoiceCtrl = GameObject.Find("Canvas/GameRoot").GetComponent<Avalon_GVoiceControl>();
         }
@@ -75,7 +74,7 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
 
     public override void RecvMessageInGame(string message, MessageBaseBean msg)
     {
-        if (AvalonVoiceCtrl == null)
+        if (avalonVoiceCtrl == null)
         {
             AvalonVoiceCtrl = GameObject.Find("Canvas/GameRoot").GetComponent<Avalon_GVoiceControl>();
         }
@@ -203,6 +202,7 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
 
     private void FLUSH_PLAYER(MessageBaseBean msg)
     {
+        MessageEndCallback();
     }
 
     /// <summary>
@@ -643,10 +643,8 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
 
     private void GAMEINFO(MessageBaseBean msg)
     {
-        // Redraws from the snapshot with no prompt; START already ends the message, so this second
-        // call starts one more queued message early.
+        // Redraws from the snapshot with no prompt; START ends the message.
         START(msg, false);
-        MessageEndCallback();
     }
 
     private void GETGAMEINFO(MessageBaseBean msg)

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using xlxmpp;
 using LitJson;
 using DG.Tweening;
 using MillionsOfDollars;
@@ -55,7 +54,7 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
     /// </summary>
     public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
     {
-        if (MODVoiceCtrl == null)
+        if (modVoiceCtrl == null)
         {
             MODVoiceCtrl = GameObject.Find("Canvas/GameRoot").GetComponent<MillionsOfDollars.MillionsOfDollars_GVoiceControl>();
         }
@@ -94,7 +93,7 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
     /// </summary>
     public override void RecvMessageInGame(string message, MessageBaseBean msg)
     {
-        if (MODVoiceCtrl == null)
+        if (modVoiceCtrl == null)
         {
             MODVoiceCtrl = GameObject.Find("Canvas/GameRoot").GetComponent<MillionsOfDollars.MillionsOfDollars_GVoiceControl>();
         }
@@ -207,8 +206,7 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
             case 1722:
                 ROB_RECV(msg);
                 break;
-            // 125 is game over. GAME_OVER never calls MessageEndCallback, so once it runs, every
-            // later message stays queued.
+            // 125 is game over.
             case 125:
                 GAME_OVER(msg);
                 break;
@@ -742,6 +740,7 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
         bool isOnlineMode = MillionsOfDollars_Data.Instance().runMode == RunMode.Online;
         int gameround = MillionsOfDollars_Data.Instance().gameRound;
         CommonFunc.ShowGameOverDlg("Canvas/GameRoot", isOnlineMode, gameround, list);
+        MessageEndCallback();
     }
 
     private void GAMEMSG(MessageBaseBean msg)
