@@ -49,6 +49,38 @@ public class NetSendMsgArt : NetSendMsgGame { public NetSendMsgArt() : base(99) 
 public class NetSendMsgCitadels : NetSendMsgGame { public NetSendMsgCitadels() : base(320) { } }
 public class NetSendMsgAvalon : NetSendMsgGame { public NetSendMsgAvalon() : base(99) { } }
 public class NetSendMsgLoveLetter : NetSendMsgGame { public NetSendMsgLoveLetter() : base(99) { } }
-public class NetSendMsgUno : NetSendMsgGame { public NetSendMsgUno() : base(99) { } }
+/// <summary>
+/// Uno's requests go under the codes of the server's replies that Uno_GameController receives (the server's own
+/// numbers are not in the code); the body is a JSON object with the user id, as in NetManager.RequestLeaveRoom.
+/// </summary>
+public class NetSendMsgUno : NetSendMsgGame
+{
+    public NetSendMsgUno() : base(99) { }
+
+    public void Send_ReqCast(int cardID)
+    {
+        JsonData jsdBody = new JsonData();
+        jsdBody["userid"] = NetManager.Instance().userData.userid;
+        jsdBody["cardID"] = cardID;
+        SendBody(Uno_GameController.CODE_CAST, jsdBody);
+    }
+
+    public void Send_ReqChooseColor(int color, int cardID)
+    {
+        JsonData jsdBody = new JsonData();
+        jsdBody["userid"] = NetManager.Instance().userData.userid;
+        jsdBody["color"] = color;
+        jsdBody["cardID"] = cardID;
+        SendBody(Uno_GameController.CODE_CHOOSE_COLOR, jsdBody);
+    }
+
+    void SendBody(int code, JsonData jsdBody)
+    {
+        JsonData jsdData = new JsonData();
+        jsdData["code"] = code;
+        jsdData["body"] = JsonMapper.ToJson(jsdBody);
+        NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(jsdData));
+    }
+}
 public class NetSendMsgMillionsOfDollars : NetSendMsgGame { public NetSendMsgMillionsOfDollars() : base(99) { } }
 public class NetSendMsgSpiceRoad : NetSendMsgGame { public NetSendMsgSpiceRoad() : base(320) { } }

@@ -22,6 +22,7 @@ public class Uno_CardsBtmController : MonoBehaviour {
         if (count == 1)
         {
             transform.GetChild(0).localPosition = Vector3.zero;
+            transform.GetChild(0).GetComponent<Uno_CardInHand>().SetOriginPos(Vector3.zero);
         }
         else if (count > 1)
         {

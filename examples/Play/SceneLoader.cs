@@ -91,6 +91,14 @@ public static class SceneLoader
             EngineHost.ArrayLengths["Gizmos_GameControl.cardSkillSprites"] = 28;
             EngineHost.ArrayLengths["Gizmos_GameControl.pullStoneFlag"] = 4;
         }
+        // Uno: a sprite per card ID 0-53 and a clip per Uno_AudioManager.ClipType; it keeps its mode in a static
+        // runMode, where its game against robots is Offline.
+        if (type == GameType.Uno)
+        {
+            EngineHost.ArrayLengths["Uno_GameController.cardSprites"] = 54;
+            EngineHost.ArrayLengths["Uno_AudioManager.clips"] = 19;
+            Uno_GameController.runMode = mode == "single" ? RunMode.Offline : ToRunMode(mode);
+        }
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");
         Component component = root.AddComponent(control);
@@ -119,6 +127,18 @@ public static class SceneLoader
             object holder = field?.GetValue(control);
             Button button = (holder as GameObject)?.GetComponent<Button>() ?? (holder as Component)?.GetComponent<Button>();
             button?.onClick.AddListener(() => click.Invoke(control, null));
+        }
+        // Uno's dialogs: Btn_3..Btn_6 choose the player count, Btn_0..Btn_3 a colour (blue, green, red, yellow).
+        if (control is Uno_GameController uno)
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                int num = i + 3, color = i;
+                uno.choosePlayerNumDlg.transform.Find("Btn_" + num).GetComponent<Button>().onClick.AddListener(() => uno.choosePlayerNumDlg.OnClick_Choose(num));
+                uno.chooseColorDlg.transform.Find("Btn_" + color).GetComponent<Button>().onClick.AddListener(() => uno.chooseColorDlg.OnClick_Choose(color));
+            }
+            uno.doubtDlg.transform.Find("Btn_Doubt").GetComponent<Button>().onClick.AddListener(uno.doubtDlg.OnClick_Doubt);
+            uno.doubtDlg.transform.Find("Btn_CloseDoubt").GetComponent<Button>().onClick.AddListener(uno.doubtDlg.OnClick_CloseDoubt);
         }
         if (control is Gizmos_GameControl gizmos)
             for (int i = 0; i < 4; i++)

@@ -74,6 +74,23 @@ namespace UnityEngine
             return true;
         }
 
+        // Drags the active object at path by dx, dy: begin drag, drag, end drag through its drag handlers, the pointer
+        // starting on the object, as the engine's input does.
+        public static bool Drag(string path, float dx, float dy)
+        {
+            var g = Engine.FindPath(path, false);
+            if (g == null || !g.activeInHierarchy) return false;
+            Vector2 start = g.transform.position;
+            var e = new PointerEventData { pointerPress = g, position = start, pressPosition = start, dragging = true };
+            Send<IBeginDragHandler>(g, h => h.OnBeginDrag(e));
+            e.delta = new Vector2(dx, dy);
+            e.position = start + e.delta;
+            Send<IDragHandler>(g, h => h.OnDrag(e));
+            e.dragging = false;
+            Send<IEndDragHandler>(g, h => h.OnEndDrag(e));
+            return true;
+        }
+
         static void Send<T>(GameObject g, Action<T> call) where T : class
         {
             for (var t = g.transform; t != null; t = t.parent)
