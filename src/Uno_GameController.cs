@@ -347,7 +347,6 @@ public class Uno_GameController : MonoBehaviour {
     /// </summary>
     public void AfterChooseColor(int playerIndex, Uno_Data.CardType cardType, int color)
     {
-        curPlayerIndex = playerIndex;
         int next = GetNextIndex(playerIndex, 1);
         if (cardType == Uno_Data.CardType.eKing)
         {

@@ -168,6 +168,18 @@ public class UnoTests
     }
 
     [Fact]
+    public void ASingleCardSpringsBackToWhereTheLayoutPutIt()
+    {
+        Uno_GameController gc = Load("online");
+        GameServerRelay.Deliver("{\"code\":1,\"body\":\"{\\\"cards\\\":[5],\\\"revealCardID\\\":31,\\\"curSeat\\\":0}\",\"fromserver\":true}");
+        Transform card = GameObject.Find(Hand + "/Card_5").transform;
+        card.GetComponent<Uno_CardInHand>().ChangePos(true);
+        gc.cardsBtm.ArrangeBtmCard(1);
+        EngineHost.Drag(Hand + "/Card_5", 0, 100);
+        Assert.Equal(Vector3.zero, card.localPosition);
+    }
+
+    [Fact]
     public void CastingRuleMatchesColourValueOrWild()
     {
         Uno_GameController gc = Load("single");
