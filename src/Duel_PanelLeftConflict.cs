@@ -10,9 +10,6 @@ using UnityEngine.UI;
 public class Duel_PanelLeftConflict : MonoBehaviour
 {
     public delegate void EventAnimFinish();
-    /// <summary>
-    /// Must be set before any animation ends, since OnAnimFinish calls it without a null check.
-    /// </summary>
     public EventAnimFinish eventAnimFinish;
     public AudioSource conflictMoveAudio;
 
@@ -218,9 +215,9 @@ public class Duel_PanelLeftConflict : MonoBehaviour
             {
                 Image imageFire = objectAll.transform.Find("Image" + i).GetComponent<Image>();
                 imageFlag.transform.DOMove(imageFire.transform.position, move_time);
-                yield return new WaitForSeconds(0.5f);
+                yield return new WaitForSeconds(move_time / 2);
                 Duel_AudioManager.Instance.PlaySelfAudioSourceOneShot(conflictMoveAudio);
-                yield return new WaitForSeconds(0.5f);
+                yield return new WaitForSeconds(move_time / 2);
                 if (i != 0)
                 {
                     imageFire.sprite = imageFire.sprite == fireNormal ? fireLight : fireNormal;
@@ -323,9 +320,8 @@ public class Duel_PanelLeftConflict : MonoBehaviour
         // 收集被动保留的金币军事惩罚
         Duel_PlayerInfo old_selfPlayerInfo = Duel_Game.Instance().GetSelfPlayerInfo();
         Duel_PlayerInfo old_opponentPlayerInfo = Duel_Game.Instance().GetOppoPlayerInfo();
-        // A zero in punishment slot 1 hides the 2-coin icon and a zero in slot 2 hides both; the
-        // array needs at least 3 entries.
-        if (old_selfPlayerInfo != null && old_selfPlayerInfo.militaryGoldPunishment.Length > 0)
+        // A zero in punishment slot 1 hides the 2-coin icon and a zero in slot 2 hides both.
+        if (old_selfPlayerInfo != null && old_selfPlayerInfo.militaryGoldPunishment.Length > 2)
         {
             if (old_selfPlayerInfo.militaryGoldPunishment[1] == 0)
             {
@@ -337,7 +333,7 @@ public class Duel_PanelLeftConflict : MonoBehaviour
                 transformLosedGold.Find("ImageSelfLosedTwo").gameObject.SetActive(false);
             }
         }
-        if (old_opponentPlayerInfo != null && old_opponentPlayerInfo.militaryGoldPunishment.Length > 0)
+        if (old_opponentPlayerInfo != null && old_opponentPlayerInfo.militaryGoldPunishment.Length > 2)
         {
             if (old_opponentPlayerInfo.militaryGoldPunishment[1] == 0)
             {
@@ -353,11 +349,11 @@ public class Duel_PanelLeftConflict : MonoBehaviour
 
         Image imageFlag = objectAll.transform.Find("ImageFlag").GetComponent<Image>();
         // conflictIndicator must stay within -9..9, since there is no clamping here.
-        Image imageFire = objectAll.transform.Find("Image" + conflictIndicator).GetComponent<Image>();
-        imageFlag.transform.position = imageFire.transform.position;
+        Image imageFireAt = objectAll.transform.Find("Image" + conflictIndicator).GetComponent<Image>();
+        imageFlag.transform.position = imageFireAt.transform.position;
     }
     public void OnAnimFinish()
     {
-        eventAnimFinish();
+        eventAnimFinish?.Invoke();
     }
 }

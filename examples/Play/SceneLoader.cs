@@ -91,10 +91,12 @@ public static class SceneLoader
             EngineHost.ArrayLengths["Gizmos_GameControl.cardSkillSprites"] = 28;
             EngineHost.ArrayLengths["Gizmos_GameControl.pullStoneFlag"] = 4;
         }
+        if (type == GameType.Duel)
+            BuildDuelScene();
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");
         Component component = root.AddComponent(control);
-        FieldInfo runMode = control.GetField("mode");
+        FieldInfo runMode = control.GetField("mode") ?? control.GetField("runMode");
         if (runMode != null && runMode.FieldType == typeof(RunMode))
             runMode.SetValue(component, ToRunMode(mode));
         WireButtons(component);
@@ -126,6 +128,49 @@ public static class SceneLoader
                 int ball = i + 1;
                 gizmos.pullStoneFlag[i].GetComponent<Button>().onClick.AddListener(() => gizmos.Btn_PullBall_Click(ball));
             }
+    }
+
+    /// <summary>
+    /// Duel's scene under "Canvas": a progress-token row of six slots in each player's panel (the five tokens of the board
+    /// and one from the Great Library), each opening the token's view; the panels' buttons; the panels it keeps hidden.
+    /// </summary>
+    static void BuildDuelScene()
+    {
+        Transform canvas = GameObject.Find("Canvas").transform;
+        Duel_PanelSeeDevelopCard see = canvas.Find("PanelSeeDevelopCard").GetComponent<Duel_PanelSeeDevelopCard>();
+        foreach (string player in new[] { "PanelPlayerSelfInfo", "PanelPlayerOpponentInfo" })
+        {
+            GameObject row = new GameObject("PanelDevelopCard");
+            row.transform.SetParent(canvas.Find(player), false);
+            Duel_PanelPlayerDevelopCard develop = row.AddComponent<Duel_PanelPlayerDevelopCard>();
+            // The row's view is the canvas' one: the blank one made for the field goes (the row's children are its slots).
+            typeof(Duel_PanelPlayerDevelopCard).GetField("panelSeeDevelop", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(develop, see);
+            UnityEngine.Object.Destroy(row.transform.Find("panelSeeDevelop").gameObject);
+            for (int i = 0; i < 6; i++)
+            {
+                int index = i;
+                GameObject slot = new GameObject(i.ToString());
+                slot.transform.SetParent(row.transform, false);
+                slot.AddComponent<Image>();
+                slot.AddComponent<Button>().onClick.AddListener(() => develop.Onclick_SeeCardInfo(index));
+                slot.SetActive(false);
+            }
+        }
+        Duel_PanelGameOver over = canvas.Find("PanelGameOver").GetComponent<Duel_PanelGameOver>();
+        Duel_PanelGuideNotice notice = canvas.Find("PanelGuideNotice").GetComponent<Duel_PanelGuideNotice>();
+        var buttons = new Dictionary<string, UnityEngine.Events.UnityAction>
+        {
+            { "PanelGameOver/Content/Buttons/BtnContinue", over.BtnGameContinue },
+            { "PanelGameOver/Content/Buttons/BtnShare", over.BtnGameShared },
+            { "PanelGameOver/Content/Buttons/BtnDiamond", over.OnClickDiamond },
+            { "PanelGameOver/Content/Buttons/BtnProtect", over.OnClickButtonProtect },
+            { "PanelGuideNotice/BtnConfirm", notice.BtnConfirm },
+            { "PanelGuideNotice/BtnCancel", notice.BtnCancel },
+        };
+        foreach (var button in buttons)
+            canvas.Find(button.Key).GetComponent<Button>().onClick.AddListener(button.Value);
+        foreach (string hidden in new[] { "PanelGameOver/Content/Buttons/BtnDiamond", "PanelGameOver/Content/Buttons/BtnProtect", "PanelGameOver", "PanelGuideNotice", "PanelSeeDevelopCard", "PanelTableEraCardState" })
+            canvas.Find(hidden).gameObject.SetActive(false);
     }
 
     public static RunMode ToRunMode(string mode)
