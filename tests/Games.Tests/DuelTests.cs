@@ -170,4 +170,92 @@ public class DuelTests
         Assert.True(EngineHost.Click(Canvas + "PanelPlayerSelfInfo/PanelDevelopCard/1"));
         Assert.Equal("406", Text("PanelSeeDevelopCard/textDevelop"));
     }
+
+    // The end-of-game scoring of a table with the indicator, the players' own scores set to 0; returns what each gained.
+    static int[] Scored(int conflictIndicator, Duel_PlayerInfo me, Duel_PlayerInfo oppo)
+    {
+        Duel_Game game = Load("online");
+        me.score = oppo.score = 0;
+        Table(conflictIndicator, me, oppo);
+        GameObject.Find("Canvas").transform.Find("PanelGameOver").GetComponent<Duel_PanelGameOver>().CalculateScore();
+        return new[] { game.GetSelfPlayerInfo().score, game.GetOppoPlayerInfo().score };
+    }
+
+    static Duel_PlayerInfo Bare(int playerId) => new Duel_PlayerInfo { playerId = playerId };
+
+    [Theory]
+    [InlineData(0, 0, 0)]
+    [InlineData(2, 2, 0)]
+    [InlineData(3, 5, 0)]
+    [InlineData(6, 10, 0)]
+    [InlineData(-1, 0, 2)]
+    [InlineData(-5, 0, 5)]
+    [InlineData(-9, 0, 10)]
+    public void MilitaryPointsGoToTheSideTheMarkerStandsOn(int conflictIndicator, int self, int oppo)
+    {
+        Assert.Equal(new[] { self, oppo }, Scored(conflictIndicator, Bare(1001), Bare(2002)));
+    }
+
+    [Fact]
+    public void MathematicsGivesItsOwnerThreePointsATokenAndGoldOneInThree()
+    {
+        Duel_PlayerInfo oppo = Bare(2002);
+        oppo.ownDevelop = new List<int> { 401, 403, 406 };
+        oppo.rGold = 8;
+        Assert.Equal(new[] { 0, 9 + 2 }, Scored(0, Bare(1001), oppo));
+        Duel_PlayerInfo me = Bare(1001);
+        me.ownDevelop = new List<int> { 406 };
+        Assert.Equal(new[] { 3, 0 }, Scored(0, me, Bare(2002)));
+    }
+
+    // Me: 3 brown, 2 grey, 1 blue, 1 wonder built, 8 gold; Player2: 1 brown, 1 grey, 3 blue, 3 wonders, 11 gold.
+    [Theory]
+    [InlineData(321, 5)]  // shipowners: brown and grey of the city with more (mine)
+    [InlineData(322, 3)]  // magistrates: blue of the city with more (the opponent's)
+    [InlineData(326, 6)]  // builders: two a wonder of the city with more
+    [InlineData(327, 3)]  // moneylenders: one for three coins of the richer
+    public void GuildScoresFromTheCityThatHasMore(int guild, int points)
+    {
+        Duel_PlayerInfo me = Me();
+        me.ownDevelop.Clear();
+        me.earCards = new Dictionary<int, List<int>> { { 1, new List<int> { 1, 2, 3 } }, { 2, new List<int> { 4, 5 } }, { 3, new List<int> { 6 } }, { 7, new List<int> { guild } } };
+        Duel_PlayerInfo oppo = Oppo();
+        oppo.ownDevelop.Clear();
+        oppo.earCards = new Dictionary<int, List<int>> { { 1, new List<int> { 7 } }, { 2, new List<int> { 8 } }, { 3, new List<int> { 9, 10, 11 } } };
+        Assert.Equal(new[] { points + 8 / 3, 11 / 3 }, Scored(0, me, oppo));
+    }
+
+    [Fact]
+    public void OpponentsMoveTakesMyGoldDownToZero()
+    {
+        Logged(() =>
+        {
+            Duel_Game game = Load("online");
+            Duel_PlayerInfo me = Me();
+            me.rGold = 3;
+            Table(-1, me, Oppo());
+            Deliver(Duel_Game.CODE_CONFLICT_MOVE, new Duel_Game.Duel_ConflictMoveData { playerId = 2002, startPosition = -1, endPosition = -6, losedGold = new[] { 2, 5 } });
+            EngineHost.Step(12);
+            Assert.Equal(new[] { 0, 11 }, new[] { game.GetSelfPlayerInfo().rGold, game.GetOppoPlayerInfo().rGold });
+            Assert.Equal("0", Text("PanelPlayerSelfInfo/textGold"));
+            Assert.Equal("-3金币 ", Text("PanelPlayerSelfInfo/textChange"));
+        });
+    }
+
+    [Fact]
+    public void TrackHidesTheMilitaryTokensAlreadyTaken()
+    {
+        Logged(() =>
+        {
+            Load("online");
+            Duel_PlayerInfo me = Me();
+            me.militaryGoldPunishment = new[] { 0, 0, 5 };
+            Duel_PlayerInfo oppo = Oppo();
+            // A short list from the server is not read past its end.
+            oppo.militaryGoldPunishment = new[] { 0 };
+            Table(-3, me, oppo);
+            const string gold = "PanelLeftConflict/objectAll/objectAll/LoseGold/";
+            Assert.Equal(new[] { false, true, true, true }, new[] { Active(gold + "ImageSelfLosedTwo"), Active(gold + "ImageSelfLosedFive"), Active(gold + "ImageOppoLosedTwo"), Active(gold + "ImageOppoLosedFive") });
+        });
+    }
 }
