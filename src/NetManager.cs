@@ -106,6 +106,9 @@ public class NetManager
                 case GameType.MillionsOfDollars:
                     netRecvMsg = new NetRecvMsgMillionsOfDollars();
                     break;
+                case GameType.Duel:
+                    netRecvMsg = new NetRecvMsgDuel();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;
