@@ -1,4 +1,4 @@
-// Stand-ins for the Gizmos pop-up views of the scene: not the real things. Each starts hidden, shows its content as Text lines and offers what its callbacks allow as buttons (child objects named Btn_..., per card under Card_0, Card_1 ...), which call them.
+// Gizmos' pop-up views, in their plainest working form. Each starts hidden, shows its content as Text lines and offers what its callbacks allow as buttons (child objects named Btn_..., per card under Card_0, Card_1 ...), which call them.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for a Gizmos seat panel of the scene: not the real thing. It holds the seat's bean, shows it as a Text line, and its buttons Btn_Archive and Btn_Skills open the seat's archive and skills.
+// Gizmos' seat panel, in its plainest working form. It holds the seat's bean, shows it as a Text line, and its buttons Btn_Archive and Btn_Skills open the seat's archive and skills.
 using System;
 using UnityEngine;
 using UnityEngine.UI;

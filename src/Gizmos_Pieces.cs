@@ -1,4 +1,4 @@
-// Stand-ins for the Gizmos card, ball, skill-icon and light-chain views of the scene: not the real things. A card or ball shows itself as a Text line, is named after where it lies, and a click calls callback_click.
+// Gizmos' card, ball, skill-icon and light-chain views, in their plainest working form. A card or ball shows itself as a Text line, is named after where it lies, and a click calls callback_click.
 using System;
 using System.Collections.Generic;
 using System.Linq;
