@@ -70,7 +70,8 @@ public class BearsPark_Master : AlvaraBaseMaster
                 seatNum = player.seatNum,
                 isVip = player.isVip,
                 skinUrlList = player.skinUrlList,
-                iconUrl = player.iconUrl
+                iconUrl = player.iconUrl,
+                nickname = player.nickname
             });
 		}
 		this.playerBeans = playerBeans_new;
@@ -214,6 +215,8 @@ public class BearsPark_Master : AlvaraBaseMaster
 					 else return 0;
 				 }
 			 });
+			for (int i = 0; i < gameOverPlayers.Count; i++)
+				gameOverPlayers[i].sortnum = i;
 		}
 		else
 		{
@@ -336,7 +339,8 @@ public class BearsPark_Master : AlvaraBaseMaster
 			BearsPark_CardBean cardBean_new = new BearsPark_CardBean();
 			BearsPark_CardBean cardBean = BearsPark_GameDatas.cards[2];
 			cardBean_new.type = cardBean.type;
-			cardBean_new.pices = cardBean.pices;
+			foreach (var cardPiceBean in cardBean.pices)
+				cardBean_new.pices.Add(new BearsPark_CardPiceBean { xy = cardPiceBean.xy });
             BearsPark_Tool.ChangeCardBeanForRotateCard(cardBean_new, 0);
             this.foodStreets.Add(cardBean_new);
 

@@ -1,6 +1,5 @@
 using LitJson;
 using UnityEngine;
-using Wow.Net;
 
 
 /// <summary>
