@@ -109,6 +109,9 @@ public class NetManager
                 case GameType.Duel:
                     netRecvMsg = new NetRecvMsgDuel();
                     break;
+                case GameType.BearsPark:
+                    netRecvMsg = new NetRecvMsgBearsPark();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;
