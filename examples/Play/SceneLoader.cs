@@ -91,6 +91,17 @@ public static class SceneLoader
             EngineHost.ArrayLengths["Gizmos_GameControl.cardSkillSprites"] = 28;
             EngineHost.ArrayLengths["Gizmos_GameControl.pullStoneFlag"] = 4;
         }
+        // Santorini's board has 25 desks and five builders (the fifth for card 51), ten god cards with their ten pictures
+        // (ids 46-55), two player panels, and sounds up to index 20.
+        if (type == GameType.Santorini)
+        {
+            EngineHost.ArrayLengths["GameControl.desk"] = 25;
+            EngineHost.ArrayLengths["GameControl.players"] = 5;
+            EngineHost.ArrayLengths["GameControl.playerInfos"] = 2;
+            EngineHost.ArrayLengths["GameControl.godCards"] = 10;
+            EngineHost.ArrayLengths["GameControl.arrCardSprite"] = 10;
+            EngineHost.ArrayLengths["AlvaraAudioPlayer.sounds"] = 21;
+        }
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");
         Component component = root.AddComponent(control);
@@ -119,6 +130,23 @@ public static class SceneLoader
             object holder = field?.GetValue(control);
             Button button = (holder as GameObject)?.GetComponent<Button>() ?? (holder as Component)?.GetComponent<Button>();
             button?.onClick.AddListener(() => click.Invoke(control, null));
+        }
+        if (control is Santorini.GameControl santorini)
+        {
+            // The scene's resting state: the fifth builder, the cards' confirm buttons and the turn's buttons are hidden.
+            santorini.players[4].SetActive(false);
+            foreach (GameObject card in santorini.godCards)
+            {
+                Transform confirm = card.transform.GetChild(1);
+                confirm.gameObject.SetActive(false);
+                confirm.GetComponent<Button>().onClick.AddListener(santorini.clickConfirmButton);
+            }
+            santorini.btn_useSkill.SetActive(false);
+            santorini.btn_endRound.SetActive(false);
+            santorini.btn_useSkill.GetComponent<Button>().onClick.AddListener(santorini.clickUseSkillButton);
+            santorini.btn_endRound.GetComponent<Button>().onClick.AddListener(santorini.clickEndRoundButton);
+            santorini.btn_giveUp.GetComponent<Button>().onClick.AddListener(santorini.OnClick_giveUp);
+            santorini.btn_exit.GetComponent<Button>().onClick.AddListener(santorini.Btn_click_exitGame);
         }
         if (control is Gizmos_GameControl gizmos)
             for (int i = 0; i < 4; i++)

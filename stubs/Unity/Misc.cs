@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: not the real thing; Debug to standard output, the simulated clock, in-memory PlayerPrefs, JsonUtility, blank assets, scenes, audio, camera, screen.
+// Stand-in for the Unity engine: not the real thing; Debug to standard output, the simulated clock, in-memory PlayerPrefs, JsonUtility, blank assets, scenes, audio, camera, 3D objects, screen.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -103,6 +103,17 @@ namespace UnityEngine
         // No projection: screen and world coordinates are the same.
         public Vector3 WorldToScreenPoint(Vector3 position) => position;
         public Vector3 ScreenToWorldPoint(Vector3 position) => position;
+    }
+
+    // 3D scene objects: a renderer's material, a collider that can be switched off, an animator's parameters, a 3D text.
+    public class Renderer : Component { public Material material; }
+    public class Collider : Component { public bool enabled = true; }
+    public class BoxCollider : Collider { }
+    public class TextMesh : Component { public string text; }
+    public class Animator : Behaviour
+    {
+        [NonSerialized] readonly Dictionary<string, int> integers = new Dictionary<string, int>();
+        public void SetInteger(string name, int value) => integers[name] = value;
     }
 
     public enum ScreenOrientation { Portrait = 1, LandscapeLeft = 3 }

@@ -1,0 +1,10 @@
+namespace Santorini
+{
+    /// <summary>
+    /// A god card: its id (46-55).
+    /// </summary>
+    public class GodCardBean
+    {
+        public int id;
+    }
+}
