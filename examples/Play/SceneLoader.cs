@@ -57,6 +57,9 @@ public static class SceneLoader
             return null;
         }
 
+        // Santorini is played by two.
+        if (type == GameType.Santorini)
+            players = 2;
         EngineHost.Reset();
         UserData user = NetManager.Instance().userData;
         user.userid = UserId;

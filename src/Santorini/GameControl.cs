@@ -471,7 +471,6 @@ namespace Santorini
                 case GameState.UseAbility:
                     {
                         hintText.text="发动英雄卡技能中";
-                        audioPlayer.playSound(audioPlayer.sounds[13]);
                         break;
                     }
                 case GameState.ChooseOtherRole:
@@ -2130,23 +2129,19 @@ namespace Santorini
 
         public void initOnlineGameDesks(List<DeskBean> deskData)
         {
-            foreach (DeskBean bean in deskData)
+            // deskData is in desk order: each desk takes its own bean's values.
+            for (int i = 0; i < deskData.Count; i++)
             {
-                initOnlineGameDesksState(bean);
+                initOnlineGameDesksState(deskData[i], desk[i]);
             }
         }
 
-        private void initOnlineGameDesksState(DeskBean bean)
+        private void initOnlineGameDesksState(DeskBean bean, GameObject theGo)
         {
-            // Every desk gets the values of each incoming bean in turn, so after the loop all
-            // desks hold the last bean's data. The building lists are also emptied once per bean.
-            foreach (GameObject theGo in desk)
-            {
-                DeskControl deskControl = theGo.GetComponent<DeskControl>();
-                deskControl.bean.floor = bean.floor;
-                deskControl.bean.userid = bean.userid;
-                deskControl.bean.iscap = bean.iscap;
-            }
+            DeskControl deskControl = theGo.GetComponent<DeskControl>();
+            deskControl.bean.floor = bean.floor;
+            deskControl.bean.userid = bean.userid;
+            deskControl.bean.iscap = bean.iscap;
             firstFloors = new List<GameObject>();
             secondFloors = new List<GameObject>();
             thirdFloors = new List<GameObject>();
@@ -2645,7 +2640,7 @@ namespace Santorini
                 DeskControl theDeskControl = theDesk.GetComponent<DeskControl>();
                 if (!theDeskControl.hasRole && !theDeskControl.bean.iscap)
                 {
-                    if ((roleControl.state == PlayerState.Idle && theDeskControl.bean.floor != 2 && theDeskControl.bean.floor != 3))
+                    if (((roleControl.state == PlayerState.Idle || roleControl.state == PlayerState.onDesk) && theDeskControl.bean.floor != 2 && theDeskControl.bean.floor != 3))
                     {
                         theDeskControl.GetComponent<Renderer>().material = moveRoleHighLightMaterial;
                         theDeskControl.GetComponent<DeskControl>().canPut = true;
@@ -2695,7 +2690,7 @@ namespace Santorini
                 {
                     DeskControl theDeskControl = (DeskControl)desk[deskControl.neighborResult[i]].GetComponent<DeskControl>();
                     PlayerControl playerControl = (PlayerControl)thePlayer.GetComponent<PlayerControl>();
-                    if (playerControl.state == PlayerState.Idle)
+                    if (playerControl.state == PlayerState.Idle || playerControl.state == PlayerState.onDesk)
                     {
                         if (theDeskControl.bean.floor == 0 && !theDeskControl.hasRole)
                         {
@@ -3356,6 +3351,7 @@ namespace Santorini
             }
             isUseAbility = true;
             state = GameState.UseAbility;
+            audioPlayer.playSound(audioPlayer.sounds[13]);
             cancelAllDeskHighLight();
             btn_useSkill.SetActive(false);
 
@@ -3872,7 +3868,7 @@ namespace Santorini
                     AIBuildFloorPosition = new List<int>();
                     //取第0层可移动的索引中的第0个元素，因为索引是随机进到集合中的，也就随机了。
                     //之后将目的地索引所对应的地图块转换成DeskControl[其中包含了地图块是否可移动的信息]
-                    if (players[random_player].GetComponent<PlayerControl>().state == PlayerState.Idle)
+                    if (players[random_player].GetComponent<PlayerControl>().state == PlayerState.Idle || players[random_player].GetComponent<PlayerControl>().state == PlayerState.onDesk)
                     {
                         if (AIMoveFirstFloor.Count != 0)
                         {
@@ -4439,11 +4435,11 @@ namespace Santorini
                     }
                     // These checks forbid climbing more than one floor: from the ground only to
                     // floors 0 and 1, from floor 1 up to floor 2. Going down is always allowed.
-                    if (playerControl.state == PlayerState.Idle && deskControl.bean.floor == 2)
+                    if ((playerControl.state == PlayerState.Idle || playerControl.state == PlayerState.onDesk) && deskControl.bean.floor == 2)
                     {
                         return false;
                     }
-                    if (playerControl.state == PlayerState.Idle && deskControl.bean.floor == 3)
+                    if ((playerControl.state == PlayerState.Idle || playerControl.state == PlayerState.onDesk) && deskControl.bean.floor == 3)
                     {
                         return false;
                     }
