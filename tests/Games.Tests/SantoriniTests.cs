@@ -189,4 +189,134 @@ public class SantoriniTests
             Assert.True(gc.btn_lose.activeSelf);
         });
     }
+
+    [Fact]
+    public void BuildersMoveOneStepClimbOneFloorAndBuildUpToACap()
+    {
+        Logged(() =>
+        {
+            GameControl gc = SingleAfterSetup();
+            Desk(gc, 6).bean.floor = 2;
+            Desk(gc, 7).bean.floor = 1;
+            // From the ground (desk 12): free neighbours up to the first floor; not two floors up, not a far desk.
+            Click("Root/players/0", 0.1f);
+            Assert.Equal(new[] { 7, 8, 11, 16, 17 }, Enumerable.Range(0, 25).Where(i => Desk(gc, i).canPut));
+            Click("Root/desk/6");
+            Assert.Equal(12, Builder(gc, 0).playerChooseIndex);
+            Click("Root/desk/7");
+            Assert.Equal(PlayerState.onFirstFloor, Builder(gc, 0).state);
+            // A build raises a neighbour by one floor.
+            Click("Root/desk/6", 3);
+            Assert.Equal(3, Desk(gc, 6).bean.floor);
+            // From the first floor the third is out of reach; a build on the third floor caps it.
+            Click("Root/players/0", 0.1f);
+            Assert.False(Desk(gc, 6).canPut);
+            Click("Root/desk/8");
+            Click("Root/desk/2", 3);
+            Click("Root/players/0", 0.1f);
+            Click("Root/desk/7");
+            Click("Root/desk/6", 3);
+            Assert.True(Desk(gc, 6).bean.iscap);
+            Assert.Equal(3, Desk(gc, 6).bean.floor);
+        });
+    }
+
+    [Fact]
+    public void ReachingTheThirdFloorWins()
+    {
+        Logged(() =>
+        {
+            GameControl gc = SingleAfterSetup();
+            Desk(gc, 7).bean.floor = 3;
+            Builder(gc, 0).state = PlayerState.onSecondFloor;
+            Click("Root/players/0", 0.1f);
+            Click("Root/desk/7");
+            Assert.Equal("你赢了", Result(gc));
+
+            // The robot wins the same way.
+            gc = SingleAfterSetup();
+            Desk(gc, 16).bean.floor = 3;
+            Desk(gc, 17).bean.floor = 3;
+            Builder(gc, 2).state = PlayerState.onSecondFloor;
+            Builder(gc, 3).state = PlayerState.onSecondFloor;
+            Click("Root/players/1", 0.1f);
+            Click("Root/desk/9");
+            Click("Root/desk/3", 3);
+            Assert.Equal("电脑赢了", Result(gc));
+        });
+    }
+
+    // The user's builders stand on desks 0 (ground) and 6 (first floor), the other player's on 7 and 24; it is the other's turn.
+    static GameControl OnlineInPlay(int code = 0, PlayerBean step = null)
+    {
+        GameControl gc = Load("online");
+        Deliver(ReceiveMessageType.MessageType_DATA_SYN, new SynData
+        {
+            players = Players(), gameData = Board((0, 0, Me, false), (6, 1, Me, false), (7, 3, -1, true), (20, 0, Other, false), (24, 0, Other, false)),
+            floor1count = 21, floor2count = 18, floor3count = 14, capcount = 14, currentCode = code, currentCodeData = step ?? new PlayerBean { userid = Other }, delay = 20,
+        });
+        return gc;
+    }
+
+    [Fact]
+    public void ResyncRebuildsTheBoardAndResumesTheStep()
+    {
+        Logged(() =>
+        {
+            GameControl gc = OnlineInPlay(18, new PlayerBean { userid = Me, possibleindexmap = new Dictionary<string, List<int>> { { "6", new List<int> { 11 } } } });
+            Assert.Equal(new[] { 6, 7 }, Enumerable.Range(0, 25).Where(i => gc.desk[i].transform.childCount > 0 && gc.desk[i].transform.GetChild(0).childCount == 1));
+            Assert.Equal(4, Enumerable.Range(0, 4).Count(k => gc.desk[7].transform.GetChild(k).childCount == 1));
+            Assert.Equal((6, PlayerState.onFirstFloor), (Builder(gc, 3).playerChooseIndex, Builder(gc, 3).state));
+            Assert.Equal((20, 24), (Builder(gc, 0).playerChooseIndex, Builder(gc, 1).playerChooseIndex));
+            Click("Root/players/3", 0.1f);
+            Click("Root/desk/11");
+            Assert.Equal(11, (int)Sent(ReceiveMessageType.MessageType_MOVE)["positionindex"]);
+        });
+    }
+
+    [Fact]
+    public void GodPowersSendTheirChoices()
+    {
+        Logged(() =>
+        {
+            GameControl gc = OnlineInPlay();
+            // Card 48: the move the server holds in godaction is played when the user uses the card.
+            PlayerBean godMove = new PlayerBean { userid = Me, usedgodcard = 48, possibleindexmap = new Dictionary<string, List<int>> { { "6", new List<int> { 18 } } } };
+            Deliver(ReceiveMessageType.MessageType_PRE_MOVE, new PlayerBean
+            {
+                userid = Me, onceonly = true, possibleindexmap = new Dictionary<string, List<int>> { { "6", new List<int> { 11 } } },
+                godaction = new ReceiveMessageBean { code = ReceiveMessageType.MessageType_PRE_MOVE, body = JsonMapper.ToJson(godMove), fromserver = true },
+            });
+            Click("Root/btn_useSkill/btn_useSkill");
+            Click("Root/players/3", 0.1f);
+            Click("Root/desk/18");
+            JsonData move = Sent(ReceiveMessageType.MessageType_MOVE);
+            Assert.Equal((18, 48), ((int)move["positionindex"], (int)move["extra"]["usedgodcard"]));
+
+            // Card 54: caps on two desks.
+            Deliver(ReceiveMessageType.MessageType_PRE_USE_GOD_CARD, new PlayerBean { userid = Me, usedgodcard = 54 });
+            Click("Root/btn_useSkill/btn_useSkill");
+            Assert.True((bool)Sent(ReceiveMessageType.MessageType_USE_GOD_CARD)["isusegodcard"]);
+            Deliver(ReceiveMessageType.MessageType_PRE_BUILD_CAP, new PlayerBean { userid = Me, capcount = 14, possibleindexmap = new Dictionary<string, List<int>> { { "-1", new List<int> { 3, 4, 9 } } } });
+            Click("Root/desk/3");
+            Click("Root/desk/4");
+            Assert.Equal("[3,4]", Sent(ReceiveMessageType.MessageType_BUILD_CAP)["positionindexs"].ToJson());
+            Assert.True(Desk(gc, 3).bean.iscap && Desk(gc, 4).bean.iscap);
+
+            // Card 53: the other's builder is sent to a corner.
+            Deliver(ReceiveMessageType.MessageType_PRE_MOVE_OTHER, new PlayerBean { userid = Me, usedgodcard = 53, possibleindexmap = new Dictionary<string, List<int>> { { "20", new List<int> { 0, 4 } } } });
+            Click("Root/players/0", 0.1f);
+            Click("Root/desk/4");
+            Assert.Equal("[{\"fromindex\":20,\"positionindex\":4}]", Sent(ReceiveMessageType.MessageType_MOVE_OTHER)["moveinfos"].ToJson());
+
+            // Card 55: the other's builder leaves the game.
+            Deliver(ReceiveMessageType.MessageType_PRE_USE_GOD_CARD, new PlayerBean { userid = Me, usedgodcard = 55 });
+            Click("Root/btn_useSkill/btn_useSkill");
+            Deliver(ReceiveMessageType.MessageType_PRE_REMOVE_BUILDER, new PlayerBean { userid = Me, possibleremoveindexs = new List<int> { 24 } });
+            Click("Root/players/1");
+            Assert.Equal(24, (int)Sent(ReceiveMessageType.MessageType_REMOVE_BUILDER)["positionindex"]);
+            Assert.False(gc.players[1].activeSelf);
+            Assert.False(Desk(gc, 24).hasRole);
+        });
+    }
 }
