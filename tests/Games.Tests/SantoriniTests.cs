@@ -52,9 +52,10 @@ public class SantoriniTests
         EngineHost.Step(seconds);
     }
 
-    static void Deliver(ReceiveMessageType code, object body)
+    static void Deliver(ReceiveMessageType code, object body, long at = -1, bool fromserver = true)
     {
-        string message = JsonMapper.ToJson(new Dictionary<string, object> { { "code", (int)code }, { "body", JsonMapper.ToJson(body) }, { "fromserver", true }, { "timestamp", ++timestamp } });
+        timestamp = at < 0 ? timestamp + 1 : at;
+        string message = JsonMapper.ToJson(new Dictionary<string, object> { { "code", (int)code }, { "body", JsonMapper.ToJson(body) }, { "fromserver", fromserver }, { "timestamp", timestamp } });
         GameServerRelay.Deliver(message);
         EngineHost.Step(1);
     }
@@ -317,6 +318,22 @@ public class SantoriniTests
             Assert.Equal(24, (int)Sent(ReceiveMessageType.MessageType_REMOVE_BUILDER)["positionindex"]);
             Assert.False(gc.players[1].activeSelf);
             Assert.False(Desk(gc, 24).hasRole);
+        });
+    }
+
+    [Fact]
+    public void StaleRelayedAndOwnMessagesAreLeftAndTheNextOneIsApplied()
+    {
+        Logged(() =>
+        {
+            GameControl gc = OnlineInPlay();
+            Deliver(ReceiveMessageType.MessageType_MOVE, new PlayerBean { userid = Other, fromindex = 20, positionindex = 15 }, 5);
+            Deliver(ReceiveMessageType.MessageType_MOVE, new PlayerBean { userid = Other, fromindex = 15, positionindex = 10 }, 4);
+            Deliver(ReceiveMessageType.MessageType_MOVE, new PlayerBean { userid = Me, isrelay = true, fromindex = 0, positionindex = 1 }, 6);
+            Deliver(ReceiveMessageType.MessageType_MOVE, new PlayerBean { userid = Other, fromindex = 15, positionindex = 10 }, 7, false);
+            Assert.Equal((15, 0), (Builder(gc, 0).playerChooseIndex, Builder(gc, 2).playerChooseIndex));
+            Deliver(ReceiveMessageType.MessageType_MOVE, new PlayerBean { userid = Other, fromindex = 24, positionindex = 23 }, 8);
+            Assert.Equal(23, Builder(gc, 1).playerChooseIndex);
         });
     }
 }
