@@ -112,6 +112,9 @@ public class NetManager
                 case GameType.BearsPark:
                     netRecvMsg = new NetRecvMsgBearsPark();
                     break;
+                case GameType.Santorini:
+                    netRecvMsg = new NetRecvMsgSantorini();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;

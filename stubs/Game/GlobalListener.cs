@@ -1,4 +1,4 @@
-// Stand-in for the hall's share SDK listener (GlobalListener): not the real thing; nothing is shared, the request is logged.
+// Stand-in for the hall's share service (GlobalListener): not the real thing. Nothing is shared; it logs the request.
 using UnityEngine;
 
 public class GlobalListener : MonoBehaviour
