@@ -60,7 +60,7 @@ public class Cita_AnimScoreChange
 		// The prefab is scaled by the canvas scale so it matches the size of canvas children after
 		// being parented in world space.
 		objectScoreRise.transform.localScale = new Vector3(objectScoreRise.transform.localScale.x * cvs.localScale.x, objectScoreRise.transform.localScale.y * cvs.localScale.y, objectScoreRise.transform.localScale.z * cvs.localScale.z);
-		Vector3 endPos = new Vector3(startPos.x, startPos.y + DeviceTools.TransformToDeviceY(17), startPos.z);
+		Vector3 endPos = new Vector3(startPos.x, startPos.y + Cita_DeviceTools.TransformToDeviceY(17), startPos.z);
 		objectScoreRise.transform.DOMove(endPos, COST_TIME);
 		yield return new WaitForSeconds(COST_TIME);
 		// Destroying immediately removes the label before the callback runs.

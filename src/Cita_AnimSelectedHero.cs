@@ -9,11 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class Cita_AnimSelectedHero
 {
-	/// <summary>
-	/// The parameter order here is (hero, userid), but the call below passes (userid, heroid), so
-	/// handlers receive the user id first.
-	/// </summary>
-	public delegate void EventOnAnimFinish(int hero, int userid, bool islast);
+	public delegate void EventOnAnimFinish(int userid, int heroid, bool islast);
 
 	public EventOnAnimFinish eventOnAnimFinish;
 

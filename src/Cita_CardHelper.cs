@@ -70,7 +70,7 @@ public class Cita_CardHelper
 	}
 
 	/// <summary>
-	/// Every card id appears num times. With the data above the deck has 71 ids, grouped by card
+	/// Every card id appears num times. With the data above the deck has 67 ids, grouped by card
 	/// and not shuffled.
 	/// </summary>
 	public List<int> InitGameFreeCardids()

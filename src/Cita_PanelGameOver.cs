@@ -99,6 +99,8 @@ public class Cita_PanelGameOver : MonoBehaviour {
                     }
                 }
                 flagme[i].gameObject.SetActive(true);
+                //根据输赢播放音乐
+                Cita_AudioManager.Instance.PlayGameOver(gameResult[i].iswin == 2 ? "music_game_winner" : "music_game_lose");
                 textExp.text = gameResult[i].addExp.ToString();         //增加经验
                 textGold.text = gameResult[i].addGold.ToString();       //增加金币
                 textStanding.text = gameResult[i].addStanding.ToString();
@@ -106,17 +108,6 @@ public class Cita_PanelGameOver : MonoBehaviour {
             else
             {
                 flagme[i].gameObject.SetActive(false);
-            }
-
-            //根据输赢播放音乐
-            if (gameResult[i].iswin == 0 || gameResult[i].iswin == 1)
-            {
-            	//音乐管理器播放这个声音
-                Cita_AudioManager.Instance.PlayGameOver("music_game_winner");
-            }
-            else
-            {
-                Cita_AudioManager.Instance.PlayGameOver("music_game_lose");
             }
         }
 

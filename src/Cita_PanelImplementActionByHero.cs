@@ -99,9 +99,7 @@ public class Cita_PanelImplementActionByHero : MonoBehaviour {
 
     public void OnSelectedHero(int index)
     {
-        // The upper bound allows index == objectHeros.Length, which passes this check;
-        // heroIdList[index] further down still needs index below heroIdList.Count.
-        if (index < 0 || index > objectHeros.Length)
+        if (index < 0 || index >= heroIdList.Count)
         {
             return;
         }

@@ -95,9 +95,11 @@ public class Cita_PanelPlayerAction : MonoBehaviour {
         //如果选择了卡牌的话执行操作
         if (cardids != null && cardids.Count > 0)
         {
-            // playerData is used here before the later null checks, so it must exist at this
-            // point.
             Cita_PlayerData playerData = Cita_Game.Instance().GetPlayerDataByUserid(NetManager.Instance().userData.userid);
+            if (playerData == null)
+            {
+                return;
+            }
             Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardids[0]);
             // A duplicate of an owned building is allowed only when building 27 is already built.
             if (playerData.buildCards.Contains(cardids[0]))

@@ -70,6 +70,7 @@ public class Cita_PanelPreviewOrDestroyCard : MonoBehaviour, IPointerDownHandler
     {
 	    //记录被摧毁玩家的id
         this.userid = userid;
+        select_cardid = -1;
         if (cardNos == null || cardNos.Count <= 0)
         {
             return;

@@ -46,7 +46,7 @@ public class NetSendMsgMrJack : NetSendMsgGame { public NetSendMsgMrJack() : bas
 public class NetSendMsgDominion : NetSendMsgGame { public NetSendMsgDominion() : base(99) { } }
 public class NetSendMsgDuel : NetSendMsgGame { public NetSendMsgDuel() : base(99) { } }
 public class NetSendMsgArt : NetSendMsgGame { public NetSendMsgArt() : base(99) { } }
-public class NetSendMsgCitadels : NetSendMsgGame { public NetSendMsgCitadels() : base(320) { } }
+public class NetSendMsgCitadels : Cita_Game_SendMessage { }
 public class NetSendMsgAvalon : NetSendMsgGame { public NetSendMsgAvalon() : base(99) { } }
 public class NetSendMsgLoveLetter : NetSendMsgGame { public NetSendMsgLoveLetter() : base(99) { } }
 public class NetSendMsgUno : NetSendMsgGame { public NetSendMsgUno() : base(99) { } }

@@ -91,6 +91,14 @@ public static class SceneLoader
             EngineHost.ArrayLengths["Gizmos_GameControl.cardSkillSprites"] = 28;
             EngineHost.ArrayLengths["Gizmos_GameControl.pullStoneFlag"] = 4;
         }
+        // Citadels' seats by the room's size; two cards to pick from, eight roles to aim at, two aim flags.
+        if (type == GameType.Citadels)
+        {
+            EngineHost.ArrayLengths["Cita_Game.panelPlayerList"] = players;
+            EngineHost.ArrayLengths["Cita_PanelSelectCard.imageFlag"] = 2;
+            EngineHost.ArrayLengths["Cita_PanelImplementActionByHero.objectHeros"] = 8;
+            EngineHost.ArrayLengths["Cita_PanelImplementActionByHero.actionFlag"] = 2;
+        }
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");
         Component component = root.AddComponent(control);
@@ -120,12 +128,63 @@ public static class SceneLoader
             Button button = (holder as GameObject)?.GetComponent<Button>() ?? (holder as Component)?.GetComponent<Button>();
             button?.onClick.AddListener(() => click.Invoke(control, null));
         }
+        if (control is Cita_Game cita)
+            WireCitadels(cita);
         if (control is Gizmos_GameControl gizmos)
             for (int i = 0; i < 4; i++)
             {
                 int ball = i + 1;
                 gizmos.pullStoneFlag[i].GetComponent<Button>().onClick.AddListener(() => gizmos.Btn_PullBall_Click(ball));
             }
+    }
+
+    static void On(Transform button, UnityEngine.Events.UnityAction click) => button.GetComponent<Button>().onClick.AddListener(click);
+
+    // Citadels' scene buttons: the row's role cards and the panels' buttons, by the names the panels' code gives them.
+    static void WireCitadels(Cita_Game cita)
+    {
+        Transform heros = GameObject.Find("Canvas/PanelSelectedHero/Content/Heros").transform;
+        for (int i = 0; i < 8; i++)
+        {
+            int index = i;
+            On(heros.GetChild(i), () => cita.OnClickedHero(index));
+        }
+        Cita_PanelPlayerAction action = cita.panelPlayerAction;
+        On(action.btnCoinOrCard.transform, action.OnClickedSelectCoinOrCard);
+        On(action.btnBuildCard.transform, action.OnClickedBuild);
+        On(action.btnActionStop.transform, action.OnClickedActionComplete);
+        On(action.transform.Find("objectActionReset/objectActionReset/ButtonConfirm"), action.OnClickedResetConfirm);
+        On(action.transform.Find("objectActionReset/objectActionReset/ButtonCancel"), action.OnClickedResetCancel);
+        On(action.transform.Find("objectActionAbandonCard/objectActionAbandonCard/ButtonConfirm"), action.OnClickedActionAbandonCard);
+        On(action.transform.Find("objectActionAbandonCard/objectActionAbandonCard/ButtonCancel"), action.OnClickedResetCancel);
+        On(cita.panelSelectCoinOrCardAction.transform.Find("ButtonCoin"), cita.panelSelectCoinOrCardAction.OnClickedSelectCoin);
+        On(cita.panelSelectCoinOrCardAction.transform.Find("ButtonCard"), cita.panelSelectCoinOrCardAction.OnClickedSelectCard);
+        for (int i = 0; i < 2; i++)
+        {
+            int index = i;
+            On(cita.panelSelectCard.transform.Find("Content/Cards/ImageCard" + i), () => cita.panelSelectCard.OnClickedSelectCard(index));
+        }
+        On(cita.panelSelectCard.transform.Find("ButtonConfirm"), cita.panelSelectCard.OnClickedConfirm);
+        Cita_PanelImplementActionByHero byHero = cita.panelImplementActionByHero;
+        for (int i = 0; i < byHero.objectHeros.Length; i++)
+        {
+            int index = i;
+            On(byHero.objectHeros[i].transform, () => byHero.OnSelectedHero(index));
+            On(byHero.objectHeros[i].transform.Find("Comfirm"), byHero.OnConfirm);
+        }
+        Cita_PanelPreviewOrDestroyCard destroy = cita.panelPreviewOrDestroyCard;
+        for (int i = 0; i < destroy.gameObjectCards.Length; i++)
+        {
+            int index = i;
+            On(destroy.gameObjectCards[i].transform, () => destroy.Click_Card(index));
+        }
+        On(destroy.btnDestroy.transform, destroy.Confirm_DestroyCard);
+        On(destroy.btnCancle.transform, destroy.Cancle_Destroy);
+        Transform buttons = cita.panelGameOver.transform.Find("Content/Buttons");
+        On(buttons.Find("ButtonContinue"), cita.panelGameOver.BtnGameContinue);
+        On(buttons.Find("ButtonShare"), cita.panelGameOver.BtnGameShared);
+        On(buttons.Find("ButtonProtect"), cita.panelGameOver.OnClickButtonProtect);
+        On(buttons.Find("ButtonDiamond"), cita.panelGameOver.OnClickDiamond);
     }
 
     public static RunMode ToRunMode(string mode)
