@@ -103,6 +103,9 @@ public class NetManager
                 case GameType.Citadels:
                     netRecvMsg = new NetRecvMsgCitadels();
                     break;
+                case GameType.SpiceRoad:
+                    netRecvMsg = new NetRecvMsgSpiceRoad();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;

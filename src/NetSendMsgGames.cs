@@ -51,4 +51,4 @@ public class NetSendMsgAvalon : NetSendMsgGame { public NetSendMsgAvalon() : bas
 public class NetSendMsgLoveLetter : NetSendMsgGame { public NetSendMsgLoveLetter() : base(99) { } }
 public class NetSendMsgUno : NetSendMsgGame { public NetSendMsgUno() : base(99) { } }
 public class NetSendMsgMillionsOfDollars : NetSendMsgGame { public NetSendMsgMillionsOfDollars() : base(99) { } }
-public class NetSendMsgSpiceRoad : NetSendMsgGame { public NetSendMsgSpiceRoad() : base(320) { } }
+public class NetSendMsgSpiceRoad : Spice_Game_SendMessage { }

@@ -15,13 +15,12 @@ public class Spice_TableData
     public List<int> scoreCards = new List<int>();
 
     /// <summary>
-    /// The piles are the card helper's own lists, so drawing removes cards from them until
-    /// InitCards runs again.
+    /// The piles are copies of the card helper's lists, so drawing leaves the catalogue whole.
     /// </summary>
     public void InitData(int totalPlayerNum)
     {
-        this.traderCardPile = Spice_CardHelper.Instance().GetCommonTraderCards();
-        this.scoreCardPile = Spice_CardHelper.Instance().GetScoreCards();
+        this.traderCardPile = new List<int>(Spice_CardHelper.Instance().GetCommonTraderCards());
+        this.scoreCardPile = new List<int>(Spice_CardHelper.Instance().GetScoreCards());
         goldCoinNum = 0;
         silverCoinNum = 0;
         traderCards.Clear();

@@ -383,7 +383,7 @@ public class Spice_PanelPlayer : MonoBehaviour {
 
 	public List<int> GetSelectedCardid() {
 		List<int> cardids = new List<int>();
-		Transform transCards = transform.Find("Content/Cards").transform;
+		Transform transCards = transform.Find("Content/Cards");
 		if (transCards != null) {
 			cardids.AddRange(transCards.GetComponent<Cita_UpdateSelfHandCard>().GetSelectedIds());
 		}
@@ -451,7 +451,7 @@ public class Spice_PanelPlayer : MonoBehaviour {
 
 	public void ShowActionFlag() {
 		if (bgActionFlag != null) {
-			bgActionFlag.SetActive(Cita_Game.Instance().GetCurrentUserid() == playerData.userid);
+			bgActionFlag.SetActive(Spice_Game.Instance().GetCurrentUserid() == playerData.userid);
 		}
 	}
 
@@ -460,7 +460,7 @@ public class Spice_PanelPlayer : MonoBehaviour {
 	}
 
 	public void SetHandCardSelectedType(Cita_HandCardSelectedType selectedType) {
-		Transform transCards = transform.Find("Content/Cards").transform;
+		Transform transCards = transform.Find("Content/Cards");
 		if (transCards != null) {
 			transCards.GetComponent<Cita_UpdateSelfHandCard>().SetSelectedStatus(selectedType);
 		}

@@ -99,6 +99,8 @@ public static class SceneLoader
             EngineHost.ArrayLengths["Cita_PanelImplementActionByHero.objectHeros"] = 8;
             EngineHost.ArrayLengths["Cita_PanelImplementActionByHero.actionFlag"] = 2;
         }
+        if (type == GameType.SpiceRoad)
+            EngineHost.ArrayLengths["Spice_Game.panelPlayerList"] = players;
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");
         Component component = root.AddComponent(control);
@@ -130,6 +132,8 @@ public static class SceneLoader
         }
         if (control is Cita_Game cita)
             WireCitadels(cita);
+        if (control is Spice_Game spice)
+            WireSpiceRoad(spice);
         if (control is Gizmos_GameControl gizmos)
             for (int i = 0; i < 4; i++)
             {
@@ -185,6 +189,26 @@ public static class SceneLoader
         On(buttons.Find("ButtonShare"), cita.panelGameOver.BtnGameShared);
         On(buttons.Find("ButtonProtect"), cita.panelGameOver.OnClickButtonProtect);
         On(buttons.Find("ButtonDiamond"), cita.panelGameOver.OnClickDiamond);
+    }
+
+    // Spice Road's scene buttons: the spice-return panel's arrows (yellow, red, green, brown), confirm and reset, the
+    // robot choices, and the user's used-card heap.
+    static void WireSpiceRoad(Spice_Game spice)
+    {
+        Spice_PanelSpice panel = spice.panelSpice;
+        GameObject[] arrows = { panel.objectArrowYellow, panel.objectArrowRed, panel.objectArrowGreen, panel.objectArrowBrown };
+        for (int i = 0; i < arrows.Length; i++)
+        {
+            int index = i;
+            On(arrows[i].transform, () => panel.OnClickSpiceButton(index));
+        }
+        On(panel.objectConfirm.transform, () => panel.OnClickOk(0));
+        On(panel.objectCancel.transform, panel.OnClickReset);
+        Spice_PanelSelectRobot robot = spice.panelSelectRobot;
+        On(robot.transRobotEasy, () => robot.OnClickRobotEasy((int)Spice_PanelSelectRobot.Robot.ROBOT_EASY));
+        On(robot.transRobotMedium, () => robot.OnClickRobotEasy((int)Spice_PanelSelectRobot.Robot.ROBOT_MEDIUM));
+        On(robot.transRobotHard, () => robot.OnClickRobotEasy((int)Spice_PanelSelectRobot.Robot.ROBOT_HARD));
+        On(spice.panelPlayerList[0].transform.Find("Content/Right/UsedCardHeap"), spice.panelPlayerList[0].OnClickedRecycle);
     }
 
     public static RunMode ToRunMode(string mode)
