@@ -283,10 +283,14 @@ public class Spice_Game : MonoBehaviour
 		}
 		if (body.Keys.Contains(Spice_BodyData.playerDatas))
 		{
+			// Copied into the seats' own data, which the panels hold.
 			foreach (Spice_PlayerData newData in To<List<Spice_PlayerData>>(body, Spice_BodyData.playerDatas))
 			{
-				playerDataList[playerDataList.FindIndex(p => p.userid == newData.userid)] = newData;
-				GetPanelPlayerByUserid(newData.userid).Init(newData);
+				Spice_PlayerData oldData = GetPlayerDataByUserid(newData.userid);
+				foreach (System.Reflection.FieldInfo field in typeof(Spice_PlayerData).GetFields())
+				{
+					field.SetValue(oldData, field.GetValue(newData));
+				}
 			}
 		}
 		if (body.Keys.Contains(Spice_BodyData.tableData))

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The tutorial's steps under Canvas/GameGuide (Step_1 to Step_9): finishing the step shown hides
-/// it and shows the next; a step that is not the one shown is ignored.
+/// The tutorial's steps under Canvas/GameGuide (Step_1 to Step_9): finishing a step hides it and
+/// shows the next.
 /// </summary>
 public class Spice_GameGuide : MonoBehaviour
 {
@@ -21,8 +21,6 @@ public class Spice_GameGuide : MonoBehaviour
 
 	private static Spice_GameGuide instance;
 
-	private GuideStep step = GuideStep.STEP_1;
-
 	public static Spice_GameGuide Instance()
 	{
 		if (instance == null)
@@ -39,12 +37,7 @@ public class Spice_GameGuide : MonoBehaviour
 
 	public void OnStepFinish(GuideStep finishedStep)
 	{
-		if (finishedStep != step)
-		{
-			return;
-		}
-		transform.Find("Step_" + (int)step).gameObject.SetActive(false);
-		step++;
-		transform.Find("Step_" + (int)step).gameObject.SetActive(true);
+		transform.Find("Step_" + (int)finishedStep).gameObject.SetActive(false);
+		transform.Find("Step_" + ((int)finishedStep + 1)).gameObject.SetActive(true);
 	}
 }

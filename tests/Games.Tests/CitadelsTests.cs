@@ -257,6 +257,23 @@ public class CitadelsTests
         });
     }
 
+    [Fact]
+    public void TheRecoverRequestGoesThroughTheGamesSenderAndTheAnswerRestoresTheTurn()
+    {
+        Toasts(() =>
+        {
+            Cita_Game game = Start();
+            NetManager.Instance().RecoverGame();
+            Assert.Equal("{\"code\":320,\"body\":\"1001\"}", GameServerRelay.Sent.Last());
+            Recv(100, "{'gameRecoverData':{'currentPlayerId':1001,'nowMsgCode':308,'roundNum':3,'forPickCardList':[7,8],"
+                + "'tableData':{'killheroId':5},'playerDataList':[{'userid':1001,'nickName':'Me','coin':6,'heroid':4},{'userid':2002,'nickName':'Player2'}]}}");
+            Assert.Equal((3, 5, 6), (game.roundNum, game.GetTableData().killheroId, game.GetPlayerDataByUserid(1001).coin));
+            Assert.True(Active("Root/panelPlayerAction/panelPlayerAction"));
+            Assert.Equal("card_8", GameObject.Find("Root/panelSelectCard/panelSelectCard/Content/Cards/ImageCard1").GetComponent<Image>().sprite.name);
+            Assert.False(Active("Root/panelPlayerList/2"));
+        });
+    }
+
     // The local rules behind the jobs.
 
     [Fact]

@@ -103,6 +103,8 @@ public class SpiceRoadTests
             Assert.Equal("9", Text("Root/panelPlayerList/1/objectCountDown/objectCountDown/Text"));
             Recv(303, "{'userid':2002,'actionData':{'actionid':3,'cardid':47}}");
             Assert.Equal("2/6", Text("Root/panelPlayerList/1/textScoreCardNum/textScoreCardNum"));
+            Recv(303, "{'userid':2002,'actionData':{'actionid':0,'cardid':1},'playerDatas':[{'userid':2002,'nickName':'Player2','actionNo':1,'traderCards':[2]}]}");
+            Assert.Equal(1, GameObject.Find("Root/panelPlayerList/1/Content/Center/TraderCardHeap").transform.childCount);
             Assert.False(Active("Root/panelPlayerList/1/objectCountDown/objectCountDown"));
         });
     }
