@@ -115,6 +115,12 @@ public class NetManager
                 case GameType.Santorini:
                     netRecvMsg = new NetRecvMsgSantorini();
                     break;
+                case GameType.Citadels:
+                    netRecvMsg = new NetRecvMsgCitadels();
+                    break;
+                case GameType.SpiceRoad:
+                    netRecvMsg = new NetRecvMsgSpiceRoad();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;
