@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using UnityEngine.Events;
 using DG.Tweening;
 using LitJson;
-using System;
 
 [DisallowMultipleComponent]
 public class Dominion_Card : MonoBehaviour
@@ -2045,7 +2043,7 @@ public class Dominion_Card : MonoBehaviour
                 anim.ClearBuyCardSelectStatus();
                 CardNum--;
                 int cardnum = Dominion_Data.Instance().GetCardNumWithCardCode(cardBean.cardcode);
-                Dominion_Data.Instance().SetCardNumWithCardCode(cardBean.cardcode, cardnum--);
+                Dominion_Data.Instance().SetCardNumWithCardCode(cardBean.cardcode, --cardnum);
                 Debug.Log("BuyCard cardnum = " + cardnum);
                 //记录获得的卡牌
                 Dominion_Data.Instance().cardGetCardCode = cardBean.cardcode;
@@ -2134,7 +2132,7 @@ public class Dominion_Card : MonoBehaviour
             return;
         }
         IsCardSelected = true;
-        transform.Find("front/removeEffect").gameObject.SetActive(true);
+        transform.Find("removeEffect").gameObject.SetActive(true);
         //设置确认选择按钮
         transform.root.Find("UIRoot").GetComponent<Dominion_UIRootController>().ChangeButtons(Buttons.QueRenXuanZe);
     }

@@ -43,7 +43,6 @@ public class NetSendMsgCarcassonne : NetSendMsgGame
 
 public class NetSendMsgManila : NetSendMsgGame { public NetSendMsgManila() : base(99) { } }
 public class NetSendMsgMrJack : NetSendMsgGame { public NetSendMsgMrJack() : base(99) { } }
-public class NetSendMsgDominion : NetSendMsgGame { public NetSendMsgDominion() : base(99) { } }
 public class NetSendMsgDuel : NetSendMsgGame { public NetSendMsgDuel() : base(99) { } }
 public class NetSendMsgArt : NetSendMsgGame { public NetSendMsgArt() : base(99) { } }
 public class NetSendMsgCitadels : NetSendMsgGame { public NetSendMsgCitadels() : base(320) { } }

@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start: `dotnet run --project examples/Play -- Game mode [commands-file]`. Loads the game as the host would and
-/// reads commands from the file or standard input: recv, click, press, act, wait, show, quit.
+/// reads commands from the file or standard input: recv, click, press, drag, act, wait, show, quit.
 /// </summary>
 public static class Program
 {
@@ -57,6 +57,11 @@ public static class Program
                 if (at < 0 || !EngineHost.Press(rest.Substring(0, at), float.Parse(rest.Substring(at + 1))))
                     Console.WriteLine("nothing to press at " + rest);
                 break;
+            case "drag":
+                string[] drag = rest.Split(' ');
+                if (drag.Length < 3 || !EngineHost.Drag(string.Join(" ", drag, 0, drag.Length - 2), float.Parse(drag[drag.Length - 2]), float.Parse(drag[drag.Length - 1])))
+                    Console.WriteLine("nothing to drag at " + rest);
+                break;
             case "act":
                 // The player's action as the game's client hands it to its control's SendMsg (Alvara games).
                 foreach (MonoBehaviour control in root.GetComponents<MonoBehaviour>())
@@ -76,7 +81,7 @@ public static class Program
                 Console.Write(EngineHost.Show(rest.Length == 0 ? null : rest));
                 break;
             default:
-                Console.WriteLine("unknown command: " + command + " (recv, click, press, act, wait, show, quit)");
+                Console.WriteLine("unknown command: " + command + " (recv, click, press, drag, act, wait, show, quit)");
                 return;
         }
         EngineHost.Frame();

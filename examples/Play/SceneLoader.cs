@@ -28,7 +28,7 @@ public static class SceneLoader
         { GameType.SpiceRoad, "Spice_Game" },
         { GameType.Uno, "Uno_GameController" },
         { GameType.Duel, "Duel_Game" },
-        { GameType.Dominion, "Dominion_Game" },
+        { GameType.Dominion, "Dominion_Data" },
         { GameType.Avalon, "Avalon_GameRootControl" },
         { GameType.MillionsOfDollars, "MillionsOfDollars_GameRootControl" },
     };
@@ -90,6 +90,12 @@ public static class SceneLoader
         {
             EngineHost.ArrayLengths["Gizmos_GameControl.cardSkillSprites"] = 28;
             EngineHost.ArrayLengths["Gizmos_GameControl.pullStoneFlag"] = 4;
+        }
+        // Dominion: the count badges go up to the 60 Coppers; the user plays online, or against the room's robots.
+        if (type == GameType.Dominion)
+        {
+            EngineHost.ArrayLengths["Dominion_GameProcedure.NumberSprites"] = 61;
+            Dominion_Data.runMode = mode == "single" ? Dominion_RunMode.AI : mode == "online" ? Dominion_RunMode.Play : Dominion_RunMode.Watch;
         }
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");

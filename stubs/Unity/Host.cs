@@ -74,6 +74,31 @@ namespace UnityEngine
             return true;
         }
 
+        // Drags the active object at path by dx, dy as the engine does: pointer down, begin drag, a drag each frame
+        // (steps of at most 20 units), end drag, pointer up; the drag's events go to the object it began on.
+        public static bool Drag(string path, float dx, float dy)
+        {
+            var g = Engine.FindPath(path, false);
+            if (g == null || !g.activeInHierarchy) return false;
+            var e = new PointerEventData { pointerPress = g, pointerEnter = g, position = g.transform.position, pressPosition = g.transform.position };
+            e.pointerCurrentRaycast = new RaycastResult { gameObject = g };
+            Send<IPointerDownHandler>(g, h => h.OnPointerDown(e));
+            e.dragging = true;
+            Send<IBeginDragHandler>(g, h => h.OnBeginDrag(e));
+            int steps = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(dx), Math.Abs(dy)) / 20f));
+            for (int i = 0; i < steps; i++)
+            {
+                e.delta = new Vector2(dx / steps, dy / steps);
+                e.position += e.delta;
+                Send<IDragHandler>(g, h => h.OnDrag(e));
+                Frame();
+            }
+            Send<IEndDragHandler>(g, h => h.OnEndDrag(e));
+            e.dragging = false;
+            Send<IPointerUpHandler>(g, h => h.OnPointerUp(e));
+            return true;
+        }
+
         static void Send<T>(GameObject g, Action<T> call) where T : class
         {
             for (var t = g.transform; t != null; t = t.parent)

@@ -1,0 +1,22 @@
+using LitJson;
+using UnityEngine;
+
+/// <summary>
+/// Hands Dominion's room messages to the match data, Dominion_Data on "Root"; does nothing if the
+/// scene has none.
+/// </summary>
+public class NetRecvMsgDominion : NetRecvMsgBase
+{
+    public override void RecvMessageInGame(string message, MessageBaseBean msg)
+    {
+        Dominion_Data data = Dominion_Data.Instance();
+        if (data == null)
+            return;
+        data.ReceiveMessage(message);
+    }
+
+    public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
+    {
+        RecvMessageInGame(message, msg);
+    }
+}
