@@ -85,7 +85,8 @@ public class Dominion_Animation : MonoBehaviour
     }
 
     /// <summary>
-    /// Puts the cards into the hand, from where they come, then calls done.
+    /// Puts the cards into the hand, from where they come, then calls done. The seat is the drawing
+    /// player's; only the user's own hand (seat 0 of the table) is shown.
     /// </summary>
     public void ChouPai(List<int> cardcodes, TweenCallback done, Transform from, int seat)
     {

@@ -178,4 +178,158 @@ public class DominionTests
         Assert.Equal("{\"cardcode\":17,\"handcards\":[],\"showcards\":[28]}", Sent);
         NoException();
     }
+
+    // What each phase lets the hand select, by card.
+    static string SelectableInHand(HandCardStatus status)
+    {
+        Anim.handCtrl.HandCardStatus = status;
+        return string.Join(",", Anim.transHandRoot.Cast<Transform>().Where(t => t.GetComponentInChildren<Dominion_Card>().GetBCanBeSelected()).Select(t => t.name));
+    }
+
+    [Fact]
+    public void EachPhaseSelectsItsCards()
+    {
+        Dominion_Data data = Load();
+        int[] hand = Hand(CardKind.Moat, CardKind.Village, CardKind.Copper, CardKind.Silver, CardKind.Estate);
+        State(hand, action: 0);
+        Assert.Equal("Copper,Silver", SelectableInHand(HandCardStatus.DaPai));
+        State(hand, action: 1, endAction: true);
+        Assert.Equal("Copper,Silver", SelectableInHand(HandCardStatus.DaPai));
+        Assert.Equal("Moat", SelectableInHand(HandCardStatus.HuChenghe));
+        Assert.True(Shown("HandRoot/Moat/front/DownEffectImageCyan"));
+        Assert.Equal("Moat,Village,Copper,Silver,Estate", SelectableInHand(HandCardStatus.QiPai));
+        data.zhixingCardCode = (int)CardKind.Bureaucart;
+        Assert.Equal("Estate", SelectableInHand(HandCardStatus.QiPai));
+        Assert.Equal("Moat,Village", SelectableInHand(HandCardStatus.WangZuo));
+        Assert.Equal("Moat,Village,Copper,Silver,Estate", SelectableInHand(HandCardStatus.YiChu));
+        Assert.Equal("Copper", SelectableInHand(HandCardStatus.QianZhuang));
+        Assert.Equal("Copper,Silver", SelectableInHand(HandCardStatus.KuangKeng));
+        Assert.Equal("", SelectableInHand(HandCardStatus.JiaChen));
+        Assert.Equal("", SelectableInHand(HandCardStatus.OutTurn));
+        // A spectator's cards never answer.
+        Load("watch");
+        State(hand);
+        Assert.Equal("", SelectableInHand(HandCardStatus.YiChu));
+        NoException();
+    }
+
+    [Fact]
+    public void BuyingAndGainingCheckTheirLimits()
+    {
+        Dominion_Data data = Load();
+        State(Hand(CardKind.Copper), action: 0, buy: 1, gold: 5);
+        Click("PurchaseRoot", CardKind.Village);
+        Anim.RefreshBuyCardForGameCard(5);
+        Click("PurchaseRoot", CardKind.Village);
+        Assert.Contains("message: 无法购买", log.ToString());
+        data.SetCardNumWithCardCode((int)CardKind.Chapel, 0);
+        Click("PurchaseRoot", CardKind.Chapel);
+        Assert.Contains("message: 该牌堆已空，无法购买", log.ToString());
+        Assert.Single(GameServerRelay.Sent);
+
+        // The Workshop gains a card costing up to 4.
+        State(Hand(CardKind.Workshop));
+        Dominion_Card.PlayCardCallback((int)CardKind.Workshop);
+        Assert.False(Selectable("PurchaseRoot", CardKind.Library));
+        Click("PurchaseRoot", CardKind.Village);
+        Assert.Equal("{\"buycode\":7,\"cardtype\":1,\"cardcode\":8}", Sent);
+
+        // The Artisan gains one up to 5 into the hand, then a card of the hand goes back.
+        State(Hand(CardKind.Artisan, CardKind.Estate));
+        Dominion_Card.PlayCardCallback((int)CardKind.Artisan);
+        Anim.RefreshBuyCardForGameCard(6);
+        Click("CashRoot", CardKind.Gold);
+        Assert.Contains("message: 无法购买", log.ToString());
+        Click("CashRoot", CardKind.Silver);
+        EngineHost.Step(1);
+        Assert.Equal(9, data.GetCardNumWithCardCode((int)CardKind.Silver));
+        Assert.Equal(9, Front("CashRoot", CardKind.Silver).CardNum);
+        Assert.NotNull(Card("HandRoot", CardKind.Silver));
+        Assert.Equal(HandCardStatus.QiPai, Anim.handCtrl.HandCardStatus);
+        Drag(CardKind.Estate, 200);
+        Assert.True(EngineHost.Click("Canvas/UIRoot/QueRenXuanZe"));
+        Assert.Equal("{\"cardcode\":26,\"handcards\":[30],\"showcards\":[],\"getcards\":[28]}", Sent);
+
+        // The Remodel trashes a card and gains one costing up to 2 more.
+        State(Hand(CardKind.Remodel, CardKind.Silver, CardKind.Estate));
+        Drag(CardKind.Remodel, 200);
+        EngineHost.Step(1);
+        Drag(CardKind.Silver, 200);
+        Drag(CardKind.Estate, 200);
+        Assert.Contains("message: 最多选择1张牌", log.ToString());
+        Assert.NotNull(Card("HandRoot", CardKind.Estate));
+        EngineHost.Click("Canvas/UIRoot/QueRenYiChu");
+        Assert.True(Selectable("PurchaseRoot", CardKind.Library));
+        Assert.False(Selectable("CashRoot", CardKind.Gold));
+        Click("PurchaseRoot", CardKind.Library);
+        Assert.Equal("{\"yichucardcode\":28,\"maicardcode\":21,\"maicardtype\":1,\"cardcode\":14}", Sent);
+        NoException();
+    }
+
+    [Fact]
+    public void PlayedCardSetsUpItsChoiceOrGoesToTheServer()
+    {
+        Dominion_Data data = Load();
+        State(Hand(CardKind.Cellar, CardKind.Estate));
+        Dominion_Card.PlayCardCallback((int)CardKind.Cellar);
+        Assert.Equal((HandCardStatus.QiPai, 1000), (Anim.handCtrl.HandCardStatus, data.canSelectCardNum));
+        Assert.True(Shown("UIRoot/QueRenQiDiao"));
+
+        Dominion_Card.PlayCardCallback((int)CardKind.Moneylender);
+        Assert.Equal("{\"isremove\":0,\"cardcode\":12}", Sent);
+        State(Hand(CardKind.Moneylender, CardKind.Copper));
+        Dominion_Card.PlayCardCallback((int)CardKind.Moneylender);
+        Assert.Equal(HandCardStatus.QianZhuang, Anim.handCtrl.HandCardStatus);
+
+        // The Poacher discards a card per empty pile (the Curses), but keeps one in hand.
+        State(Hand(CardKind.Poacher, CardKind.Estate));
+        Dominion_Card.PlayCardCallback((int)CardKind.Poacher);
+        Assert.Equal((HandCardStatus.QiPai, 1), (Anim.handCtrl.HandCardStatus, data.canSelectCardNum));
+        State(Hand(CardKind.Poacher));
+        Dominion_Card.PlayCardCallback((int)CardKind.Poacher);
+        Assert.Equal("{\"cardcode\":13}", Sent);
+
+        Dominion_Card.PlayCardCallback((int)CardKind.Remodel);
+        Assert.Equal("{\"cardcode\":14}", Sent);
+        Dominion_Card.PlayCardCallback((int)CardKind.Throneroom);
+        Assert.Equal("{\"cardcode\":16}", Sent);
+        State(Hand(CardKind.Throneroom, CardKind.Village));
+        Dominion_Card.PlayCardCallback((int)CardKind.Throneroom);
+        Assert.Equal(HandCardStatus.WangZuo, Anim.handCtrl.HandCardStatus);
+        Drag(CardKind.Village, 200);
+        EngineHost.Step(1);
+        Assert.Equal("{\"wangzuocardcode\":7,\"cardcode\":16}", Sent);
+
+        Dominion_Card.PlayCardCallback((int)CardKind.Vassal);
+        Assert.Equal("{\"cardcode\":-6}", Sent);
+        Dominion_Card.PlayCardCallback((int)CardKind.Copper);
+        Assert.Contains("\"code\":301", GameServerRelay.Sent.Last());
+
+        // The Library draws up to 8 cards in hand, then goes to the server.
+        State(Hand(CardKind.Library, CardKind.Copper, CardKind.Copper, CardKind.Estate, CardKind.Estate), deck: new[] { 28, 27, 30, 29 });
+        Dominion_Card.PlayCardCallback((int)CardKind.Library);
+        EngineHost.Step(2);
+        Assert.Equal("{\"cardcode\":21}", Sent);
+        Assert.Equal((3, 3), (Front("HandRoot", CardKind.Copper).CardNum, Front("HandRoot", CardKind.Estate).CardNum));
+        Assert.NotNull(Card("HandRoot", CardKind.Silver));
+        Assert.Null(Card("HandRoot", CardKind.Gold));
+        NoException();
+    }
+
+    [Fact]
+    public void CardReleasedLowGoesBackOntoItsStack()
+    {
+        Load();
+        State(Hand(CardKind.Village, CardKind.Village, CardKind.Copper));
+        Drag(CardKind.Village, 60);
+        EngineHost.Step(1);
+        Assert.Equal(2, Front("HandRoot", CardKind.Village).CardNum);
+        Assert.Equal(0, Anim.transTopAnimationRoot.childCount);
+        Assert.Empty(GameServerRelay.Sent);
+        Drag(CardKind.Village, 200);
+        EngineHost.Step(1);
+        Assert.Equal(1, Front("HandRoot", CardKind.Village).CardNum);
+        Assert.Equal("{\"cardcode\":7}", Sent);
+        NoException();
+    }
 }
