@@ -98,7 +98,7 @@ public class Dominion_HandCardController : MonoBehaviour
     /// </summary>
     public Sequence ShowDetailCard(Transform front)
     {
-        return DOTween.Sequence().Append(front.DOMove(front.parent.position + new Vector3(0f, CELL_SIZE.y / 4f, 0f), 0.1f));
+        return DOTween.Sequence().Append(front.DOLocalMove(new Vector3(0f, CELL_SIZE.y / 4f, 0f), 0.1f));
     }
 
     /// <summary>
@@ -106,7 +106,7 @@ public class Dominion_HandCardController : MonoBehaviour
     /// </summary>
     public void HideDetailCard(Transform front, TweenCallback callback, float duration)
     {
-        Tweener tweener = front.DOMove(front.parent.position, duration);
+        Tweener tweener = front.DOLocalMove(Vector3.zero, duration);
         if (callback != null)
             tweener.OnComplete(callback);
     }

@@ -53,12 +53,12 @@ public class Dominion_HarbingerController : MonoBehaviour
 
     public void ShowHarCard(Transform front)
     {
-        front.DOMove(front.parent.position + new Vector3(0f, Dominion_HandCardController.CELL_SIZE.y / 4f, 0f), 0.1f);
+        front.DOLocalMove(new Vector3(0f, Dominion_HandCardController.CELL_SIZE.y / 4f, 0f), 0.1f);
     }
 
     public void HideDetailCard(Transform front, TweenCallback callback)
     {
-        Tweener tweener = front.DOMove(front.parent.position, 0.1f);
+        Tweener tweener = front.DOLocalMove(Vector3.zero, 0.1f);
         if (callback != null)
             tweener.OnComplete(callback);
     }

@@ -1,5 +1,4 @@
 using LitJson;
-using UnityEngine;
 
 /// <summary>
 /// Hands Dominion's room messages to the match data, Dominion_Data on "Root"; does nothing if the

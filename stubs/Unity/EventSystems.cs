@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.EventSystems): not the real thing; pointer handler interfaces and EventTrigger, fed by EngineHost.Click/Press.
+// Stand-in for the Unity engine (UnityEngine.EventSystems): not the real thing; pointer handler interfaces and EventTrigger, fed by EngineHost.Click/Press/Drag.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
