@@ -18,4 +18,15 @@ public class NetRecvMsgDominion : NetRecvMsgBase
     {
         RecvMessageInGame(message, msg);
     }
+
+    /// <summary>
+    /// Dominion's table has no seats' panels and no gift animation to hand these to.
+    /// </summary>
+    public override void RefreshMembersInRoom()
+    {
+    }
+
+    public override void ReceiveGift(ReceiveGiftData receiveGiftData)
+    {
+    }
 }

@@ -34,12 +34,12 @@ public class DominionTests
     }
 
     // The state of the table: the user's hand and turn; 10 of each kingdom card, the Curses gone.
-    static void State(int[] hand, int action = 1, int buy = 1, int gold = 0, int turn = Me, int[] deck = null, bool endAction = false)
+    static void State(int[] hand, int action = 1, int buy = 1, int gold = 0, int turn = Me, int[] deck = null, bool endAction = false, int code = Dominion_Data.CODE_STATE)
     {
         List<Dominion_PileBean> piles = new[] { 1, 2, 7, 8, 13, 14, 16, 21, 24, 26, 27, 28, 29, 30, 31, 32 }
             .Select(code => new Dominion_PileBean { cardcode = code, cardnum = 10 }).ToList();
         piles.Add(new Dominion_PileBean { cardcode = (int)CardKind.Curse, cardnum = 0 });
-        Deliver(Dominion_Data.CODE_STATE, new Dominion_GameDataBean
+        Deliver(code, new Dominion_GameDataBean
         {
             nowActionUserid = turn, actionNum = action, buyNum = buy, goldNum = gold, isEndAction = endAction, piles = piles,
             players = new List<Dominion_PlayerData>
@@ -70,7 +70,8 @@ public class DominionTests
     public void HandOffersWhatItsPhaseMaySelect()
     {
         Load();
-        State(Hand(CardKind.Copper, CardKind.Copper, CardKind.Remodel, CardKind.Estate));
+        // A data sync brings the state as the state's own message does.
+        State(Hand(CardKind.Copper, CardKind.Copper, CardKind.Remodel, CardKind.Estate), code: NetManager.CODE_DATA_SYNC);
         Assert.True(Selectable("HandRoot", CardKind.Remodel));
         Assert.False(Selectable("HandRoot", CardKind.Copper));
         Assert.True(Shown("HandRoot/Remodel/front/SelectGreen"));
