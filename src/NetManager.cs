@@ -121,6 +121,9 @@ public class NetManager
                 case GameType.SpiceRoad:
                     netRecvMsg = new NetRecvMsgSpiceRoad();
                     break;
+                case GameType.Dominion:
+                    netRecvMsg = new NetRecvMsgDominion();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;

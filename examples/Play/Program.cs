@@ -59,7 +59,7 @@ public static class Program
                 break;
             case "drag":
                 string[] drag = rest.Split(' ');
-                if (drag.Length != 3 || !EngineHost.Drag(drag[0], float.Parse(drag[1]), float.Parse(drag[2])))
+                if (drag.Length < 3 || !EngineHost.Drag(string.Join(" ", drag, 0, drag.Length - 2), float.Parse(drag[drag.Length - 2]), float.Parse(drag[drag.Length - 1])))
                     Console.WriteLine("nothing to drag at " + rest);
                 break;
             case "act":

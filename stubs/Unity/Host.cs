@@ -74,20 +74,28 @@ namespace UnityEngine
             return true;
         }
 
-        // Drags the active object at path by dx, dy: begin drag, drag, end drag through its drag handlers, the pointer
-        // starting on the object, as the engine's input does.
+        // Drags the active object at path by dx, dy as the engine does: pointer down, begin drag, a drag each frame
+        // (steps of at most 20 units), end drag, pointer up; the drag's events go to the object it began on.
         public static bool Drag(string path, float dx, float dy)
         {
             var g = Engine.FindPath(path, false);
             if (g == null || !g.activeInHierarchy) return false;
-            Vector2 start = g.transform.position;
-            var e = new PointerEventData { pointerPress = g, position = start, pressPosition = start, dragging = true };
+            var e = new PointerEventData { pointerPress = g, pointerEnter = g, position = g.transform.position, pressPosition = g.transform.position };
+            e.pointerCurrentRaycast = new RaycastResult { gameObject = g };
+            Send<IPointerDownHandler>(g, h => h.OnPointerDown(e));
+            e.dragging = true;
             Send<IBeginDragHandler>(g, h => h.OnBeginDrag(e));
-            e.delta = new Vector2(dx, dy);
-            e.position = start + e.delta;
-            Send<IDragHandler>(g, h => h.OnDrag(e));
-            e.dragging = false;
+            int steps = Math.Max(1, (int)Math.Ceiling(Math.Max(Math.Abs(dx), Math.Abs(dy)) / 20f));
+            for (int i = 0; i < steps; i++)
+            {
+                e.delta = new Vector2(dx / steps, dy / steps);
+                e.position += e.delta;
+                Send<IDragHandler>(g, h => h.OnDrag(e));
+                Frame();
+            }
             Send<IEndDragHandler>(g, h => h.OnEndDrag(e));
+            e.dragging = false;
+            Send<IPointerUpHandler>(g, h => h.OnPointerUp(e));
             return true;
         }
 
