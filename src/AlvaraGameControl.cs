@@ -98,6 +98,17 @@ public class AlvaraGameControl : MonoBehaviour
             target.localScale = target.localScale * (2f / ratio);
     }
 
+    /// <summary>
+    /// Fits the canvas to the screen: wholly shown (the screen's height followed when the screen is
+    /// wider than the canvas's reference size, else its width), or, without showWhole, covering it.
+    /// </summary>
+    protected void FitCanvasScaler(CanvasScaler scaler, bool showWhole)
+    {
+        float screenRatio = (float)Screen.width / Screen.height;
+        float referenceRatio = scaler.referenceResolution.x / scaler.referenceResolution.y;
+        scaler.matchWidthOrHeight = (screenRatio > referenceRatio) == showWhole ? 1f : 0f;
+    }
+
     protected void FitSpecialPhonesOfTransform(Transform target)
     {
         FitSpecialPhoneForTransform(target);

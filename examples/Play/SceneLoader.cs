@@ -69,7 +69,7 @@ public static class SceneLoader
         for (int seat = 0; seat < players; seat++)
         {
             bool me = seat == 0 && mode != "watch";
-            user.roomMemberDataList.Add(new RoomMemberData { userid = me ? UserId : 2001 + seat, nickName = me ? UserName : "Player" + (seat + 1), seatNum = seat });
+            user.roomMemberDataList.Add(new RoomMemberData { userid = me ? UserId : 2001 + seat, nickName = me ? UserName : "Player" + (seat + 1), seatNum = seat, skinUrlList = new List<string> { "" } });
         }
         NetManager.Instance().netSendMsg.Init();
 
@@ -91,9 +91,21 @@ public static class SceneLoader
             EngineHost.ArrayLengths["Gizmos_GameControl.cardSkillSprites"] = 28;
             EngineHost.ArrayLengths["Gizmos_GameControl.pullStoneFlag"] = 4;
         }
+        // CatanIsland's lists of board pieces are filled by the game itself (InitGame): the scene leaves them empty.
+        if (type == GameType.CatanIsland)
+            foreach (string list in new[] { "Pices", "Nums", "playerControls", "piceCoontrols", "buildControls", "roadControls" })
+                EngineHost.ArrayLengths["GameControl." + list] = 0;
         // "Root" is a scene object: what the scene would hold under it answers as blank placeholders.
         GameObject root = GameObject.Find("Root");
+        // A board laid out in the scene is there before the control wakes: the control is added to the inactive root.
+        if (type == GameType.CatanIsland)
+            root.SetActive(false);
         Component component = root.AddComponent(control);
+        if (type == GameType.CatanIsland)
+        {
+            LayCatanBoard(component);
+            root.SetActive(true);
+        }
         FieldInfo runMode = control.GetField("mode");
         if (runMode != null && runMode.FieldType == typeof(RunMode))
             runMode.SetValue(component, ToRunMode(mode));
@@ -103,6 +115,34 @@ public static class SceneLoader
         if (mode == "watch")
             NetManager.Instance().WatchGame();
         return root;
+    }
+
+    // CatanIsland's board in the scene, sized from the code: four seat panels (the game keeps playerNum of them), and
+    // MapPropertys' 19 hexes, 54 building spots and 72 roads with their numbers and highlights. The spots and roads
+    // are out of the raycast (layer 2) until the game lights them; the labels hold what ResetSingleGame writes. The guide
+    // has seven hints (ShowNextStepInPage).
+    static readonly Dictionary<string, int> CatanLayers = new Dictionary<string, int>
+    {
+        { "PlayersLayer", 4 }, { "ResourcesLayer", 19 }, { "NumsLayer", 19 }, { "ResourcesTagLayer", 19 },
+        { "BuildsLayer", 54 }, { "BuildsTagLayer", 54 }, { "RoadsLayer", 72 }, { "RoadsTagLayer", 72 },
+    };
+
+    static void LayCatanBoard(Component control)
+    {
+        foreach (KeyValuePair<string, int> layer in CatanLayers)
+        {
+            Transform holder = (Transform)control.GetType().GetField(layer.Key).GetValue(control);
+            for (int i = 0; i < layer.Value; i++)
+                holder.GetChild(i).gameObject.layer = layer.Key == "BuildsLayer" || layer.Key == "RoadsLayer" || layer.Key == "ResourcesLayer" ? 2 : 0;
+        }
+        foreach (string label in new[] { "text_roadNum:15", "text_build1Num:5", "text_build2Num:4", "CardsNum:25" })
+            ((Text)control.GetType().GetField(label.Split(':')[0]).GetValue(control)).text = label.Split(':')[1];
+        // What the scene keeps hidden until the game shows it: the confirmations, toasts, flags and the guide's hints.
+        foreach (string hidden in new[] { "view_Sure", "view_SureExit", "view_SureSurrender", "RobToast", "toastView", "flashing", "RoadFlag", "RiderFlag", "btn_surrender", "btn_jump", "guideView" })
+            ((GameObject)control.GetType().GetField(hidden).GetValue(control)).SetActive(false);
+        GameObject guideView = (GameObject)control.GetType().GetField("guideView").GetValue(control);
+        for (int i = 0; i < 7; i++)
+            guideView.transform.GetChild(i).gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -120,6 +160,22 @@ public static class SceneLoader
             Button button = (holder as GameObject)?.GetComponent<Button>() ?? (holder as Component)?.GetComponent<Button>();
             button?.onClick.AddListener(() => click.Invoke(control, null));
         }
+        // CatanIsland's other buttons: the level-up and seat-bar buttons, and the Sure/Cancel of its three confirmations.
+        if (control.GetType().FullName == "CatanIsland.GameControl")
+            foreach (string wire in new[] { "Btn_levelUpBuild:Btn_LevelUp_Click", "btn_exit:Btn_ExitGame_Click", "btn_surrender:Btn_SurrenderGame",
+                "btn_speak:Btn_begSpeak_click", "btn_listen:Btn_Listen_Click", "btn_chat:OnClick_Chat",
+                "view_Sure/Btn_Sure:Btn_Sure_Click", "view_Sure/Btn_Cancel:Btn_Cancel_Click",
+                "view_SureExit/Btn_Sure:Btn_SureExit_Click", "view_SureExit/Btn_Cancel:Btn_CancelExit_Click",
+                "view_SureSurrender/Btn_Sure:Btn_SureSurrender_Click", "view_SureSurrender/Btn_Cancel:Btn_CancelSurrender_Click" })
+            {
+                string[] path = wire.Split(':', '/');
+                object holder = control.GetType().GetField(path[0]).GetValue(control);
+                Transform at = (holder as GameObject)?.transform ?? ((Component)holder).transform;
+                if (path.Length == 3)
+                    at = at.Find(path[1]);
+                MethodInfo click = control.GetType().GetMethod(path[path.Length - 1]);
+                at.GetComponent<Button>().onClick.AddListener(() => click.Invoke(control, null));
+            }
         if (control is Gizmos_GameControl gizmos)
             for (int i = 0; i < 4; i++)
             {

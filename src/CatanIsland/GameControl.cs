@@ -2164,7 +2164,7 @@ namespace CatanIsland
         /// The count rises at once, but the label refreshes only when the icon lands, so the number
         /// shown trails the real count during the animation.
         /// </summary>
-        void SendResourceToPlayer(int playerSeat, int resourceType, Vector3 fromPosition, float delayTime, Action callback = null)
+        void SendResourceToPlayer(int playerSeat, int resourceType, Vector3 fromPosition, float delayTime = 0f, Action callback = null)
         {
             CatanPlayerControl playerControl = playerControls[playerSeat];
             switch (resourceType)
@@ -5290,7 +5290,7 @@ namespace CatanIsland
 
             playerControl.score = playerBean.score;
             playerControl.roadLength = playerBean.roadLength;
-            playerControl.riderNum = playerBean.usedKnight;
+            playerControl.riderNum = playerBean.useKnight;
             if (playerBean.cards != null)
             {
                 playerControl.cards = playerBean.cards;

@@ -85,7 +85,8 @@ namespace UnityEngine
             }
         }
 
-        static bool Clickable(GameObject g) => g.components.Any(c => c is Behaviour b && b.isActiveAndEnabled &&
+        // The raycast does not hit the Ignore Raycast layer (2).
+        static bool Clickable(GameObject g) => g.layer != 2 && g.components.Any(c => c is Behaviour b && b.isActiveAndEnabled &&
             (c is Selectable s ? s.interactable : c is IPointerClickHandler || c is IPointerDownHandler || c is IPointerUpHandler));
 
         // The active objects under path (or all roots) as an indented tree: name, Text texts, "[click]" on clickable ones.

@@ -59,4 +59,11 @@ namespace UnityEngine.UI
     }
 
     public class GridLayoutGroup : MonoBehaviour { }
+
+    // Scales a canvas with the screen: its reference size, and how far it follows the screen's height (1) rather than its width (0).
+    public class CanvasScaler : MonoBehaviour
+    {
+        public Vector2 referenceResolution = new Vector2(800, 600);
+        public float matchWidthOrHeight;
+    }
 }
