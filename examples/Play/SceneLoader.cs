@@ -140,6 +140,9 @@ public static class SceneLoader
         // What the scene keeps hidden until the game shows it: the confirmations, toasts, flags and the guide's hints.
         foreach (string hidden in new[] { "view_Sure", "view_SureExit", "view_SureSurrender", "RobToast", "toastView", "flashing", "RoadFlag", "RiderFlag", "btn_surrender", "btn_jump", "guideView" })
             ((GameObject)control.GetType().GetField(hidden).GetValue(control)).SetActive(false);
+        // The turn's buttons wait for the player's turn.
+        foreach (string button in new[] { "Btn_build", "Btn_road", "Btn_levelUpBuild", "Btn_BuyCard", "Btn_Bank", "Btn_UseCards", "Btn_FinishAction", "Btn_Dice" })
+            ((Button)control.GetType().GetField(button).GetValue(control)).interactable = false;
         GameObject guideView = (GameObject)control.GetType().GetField("guideView").GetValue(control);
         for (int i = 0; i < 7; i++)
             guideView.transform.GetChild(i).gameObject.SetActive(false);

@@ -1664,7 +1664,7 @@ namespace CatanIsland
             // The count and ownership change at once, before any animation. Checks made while the
             // animation plays already see the road as taken.
             playerControl.RoadedNum++;
-            if (turnSeat == meSeat)
+            if (playerSeat == meSeat)
             {
                 text_roadNum.text = "" + (15 - playerControl.RoadedNum);
                 if (playerControl.RoadedNum > 14)
@@ -1709,7 +1709,7 @@ namespace CatanIsland
                                  bool canUseRoadCard = false;
                                  foreach (RoadControl item in roadControls)
                                  {
-                                     if (JudgeCanRoad(meSeat, item))
+                                     if (JudgeCanRoad(playerSeat, item))
                                      {
                                          canUseRoadCard = true;
                                          break;
@@ -1896,7 +1896,7 @@ namespace CatanIsland
             // is freed.
             playerControl.Builded1Num--;
 
-            if (turnSeat == meSeat)
+            if (playerSeat == meSeat)
             {
                 text_build1Num.text = "" + (5 - playerControl.Builded1Num);
                 if (playerControl.Builded1Num < 5)
@@ -3044,7 +3044,7 @@ namespace CatanIsland
                                     int robePosition = CatanAIControl.Instance().ComputePlaceTheRobe(this, turnSeat);
                                     PutRobber(robePosition, true, () =>
                                     {
-                                        int robPlayerSeat = CatanAIControl.Instance().ComputeRobePlayer(this, robePosition, playerSeat);
+                                        int robPlayerSeat = CatanAIControl.Instance().ComputeRobePlayer(this, robePosition, turnSeat);
                                         if (robPlayerSeat == -1)
                                         {
                                             dice1.gameObject.SetActive(false);
@@ -3595,10 +3595,8 @@ namespace CatanIsland
                                     // single game
                                     if (GameSettingControl.Instance().mode == GameMode.Single)
                                     {
-                                        CreateRoad(turnSeat, CatanAIControl.Instance().ComputRoadPosition(this, turnSeat), 0, (isUseCardEnd) =>
-                                        {
-                                            Invoke("NextPlayerAction", 1f);
-                                        });
+                                        HighlightCanRoadLocations(true);
+                                        ShowToastInfo("请点击修建道路");
                                     }
                                 }
                                 else
@@ -4668,7 +4666,7 @@ namespace CatanIsland
                                     {
                                         // A robot acting for this seat sent an action this client
                                         // had also posted, so state is re-synced from the server.
-                                        if (actionBean.actionType == actionBeanHold.actionType)
+                                        if (actionBeanHold != null && actionBean.actionType == actionBeanHold.actionType)
                                         {
                                             NetManager.Instance().RecoverGame();
                                         }
@@ -4723,13 +4721,13 @@ namespace CatanIsland
                                                     Vector3 fromPosition = MainCamera.WorldToScreenPoint(piceCoontrols[piceCoontrols.IndexOf(item)].transform.position);
                                                     if (i == sendResourcesList.Count - 1)
                                                     {
-                                                        SendResourceToPlayer(turnSeat, item.resourceType, fromPosition, 0, () =>
+                                                        SendResourceToPlayer(actionBean.seatNum, item.resourceType, fromPosition, 0, () =>
                                                         {
                                                         });
                                                     }
                                                     else
                                                     {
-                                                        SendResourceToPlayer(turnSeat, item.resourceType, fromPosition, 0);
+                                                        SendResourceToPlayer(actionBean.seatNum, item.resourceType, fromPosition, 0);
                                                     }
                                                 }
                                             }
