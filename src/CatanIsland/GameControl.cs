@@ -5048,11 +5048,12 @@ namespace CatanIsland
         }
 
         /// <summary>
-        /// Rebuilds the board from a snapshot. This assumes a fresh board, because counts are
-        /// incremented on top of whatever is already there.
+        /// Rebuilds the board from a snapshot, on a board cleared first, because counts are
+        /// incremented as the pieces are laid.
         /// </summary>
         private void RecoverGameData(RecoverBean recoverBean)
         {
+            ResetSingleGame();
             roadLongestSeat = recoverBean.longestRoadSeatNum;
             riderSeat = recoverBean.mostRiderSeatNum;
             CardsNum.text = "" + recoverBean.cardsNum;
