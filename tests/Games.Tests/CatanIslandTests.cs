@@ -329,6 +329,9 @@ public class CatanIslandTests
         string log = Logged(output =>
         {
             GameControl gc = Load("online");
+            // The server's robot acting for this seat before the client posted anything needs no recover.
+            Deliver(ResponseCode.UserActionBroadcast, new PlayerActionBean { playerId = 1001, seatNum = 0, actionType = 10, isRobot = true, hasPost = true }, 0.1f);
+            Assert.Empty(GameServerRelay.Sent);
             Deliver(ResponseCode.StartGame, new MapBean { resourceAndIndex = Hexes() });
             Assert.Equal(9, gc.RobberPosition);
             Deliver(ResponseCode.GameAction, new ServerPlayerActionBean { actionType = (int)CatanIsland.PlayerActionState.JudgeBuild, nextSeatNum = 0, leftTime = 30 }, 1);
@@ -342,6 +345,9 @@ public class CatanIslandTests
             Deliver(ResponseCode.UserActionBroadcast, new PlayerActionBean { playerId = 2002, seatNum = 1, actionType = 1, position = 36 }, 5);
             Assert.Equal(1, gc.buildControls[36].playerSeat);
             Assert.Equal(3, gc.playerControls[1].ResourceCount);
+            // His road leaves the user's count of roads left as it was.
+            Deliver(ResponseCode.UserActionBroadcast, new PlayerActionBean { playerId = 2002, seatNum = 1, actionType = 2, position = 50 });
+            Assert.Equal("15", gc.text_roadNum.text);
 
             Deliver(ResponseCode.GameAction, new ServerPlayerActionBean { actionType = (int)CatanIsland.PlayerActionState.NormalAction, nextSeatNum = 0, leftTime = 30 }, 1);
             Assert.True(EngineHost.Click("Root/Btn_Dice/Btn_Dice"));
@@ -395,6 +401,27 @@ public class CatanIslandTests
             Assert.Equal(1, gc.buildControls[40].transform.childCount);
             Assert.Equal(1, gc.turnSeat);
             Assert.Equal("24", gc.CardsNum.text);
+        });
+    }
+
+    [Fact]
+    public void AnotherPlayersRoadCardLaysTwoFreeRoads()
+    {
+        Logged(output =>
+        {
+            // The user has nothing on the board, so no road of his own could be laid.
+            GameControl gc = Load("online");
+            PlayerBean other = new PlayerBean { playerId = 2002, seatNum = 1, score = 1, road = new List<int> { 50 }, village = new List<int> { 40 }, resource = new List<int> { 1, 2 }, cards = new List<CardBean> { new CardBean { cardType = 1, canUse = true } } };
+            Deliver(ResponseCode.RecoverGame, new RecoverBean
+            {
+                playerId = 1001, currentSeatNum = 1, actionType = 12, robberStay = 9, cardsNum = 24, longestRoadSeatNum = -1, mostRiderSeatNum = -1,
+                hexagonInfo = Hexes(), playerTableInfos = new List<PlayerBean> { new PlayerBean { playerId = 1001, seatNum = 0 }, other, new PlayerBean { playerId = 2003, seatNum = 2 } },
+            });
+            Deliver(ResponseCode.UserActionBroadcast, new PlayerActionBean { playerId = 2002, seatNum = 1, actionType = 9, cardIndex = 0 });
+            Deliver(ResponseCode.UserActionBroadcast, new PlayerActionBean { playerId = 2002, seatNum = 1, actionType = 2, position = 56 });
+            Deliver(ResponseCode.UserActionBroadcast, new PlayerActionBean { playerId = 2002, seatNum = 1, actionType = 2, position = 57 });
+            CatanPlayerControl player = gc.playerControls[1];
+            Assert.Equal(new[] { 3, 1, 1 }, new[] { player.RoadedNum, player.wood, player.brick });
         });
     }
 }
