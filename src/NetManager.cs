@@ -124,6 +124,9 @@ public class NetManager
                 case GameType.Dominion:
                     netRecvMsg = new NetRecvMsgDominion();
                     break;
+                case GameType.CatanIsland:
+                    netRecvMsg = new NetRecvMsgCatanIsland();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;

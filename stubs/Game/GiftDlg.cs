@@ -7,4 +7,9 @@ public class GiftDlg : MonoBehaviour
     {
         Debug.Log("gift " + giftid + " sent");
     }
+
+    public void StartCatanSendGiftAnim(Vector3 aimPosition, int giftid)
+    {
+        Debug.Log("gift " + giftid + " sent");
+    }
 }
