@@ -234,7 +234,8 @@ namespace Stones
                 }
             
 			}
-				Sequence _seq_close_box = CloseChooseBox (thePlayer);
+				// The box may be closed already: an empty move still carries on.
+				Tweener _seq_close_box = CloseChooseBox (thePlayer) ?? thePlayer.transform.GetChild(1).DOLocalMove(thePlayer.transform.GetChild(1).localPosition, 0);
 				_seq_close_box.onComplete = delegate() {
 
 					if(theActionBean.card_click != null){
@@ -739,7 +740,7 @@ namespace Stones
 						ClearChoose(thePlayer);
 					}  
 				}
-			}else if(GameRuleSetting.instance().mode == GameMode.Local && GameRuleSetting.instance().stoneVersion == StoneGameVersion.CityExpand)
+			}else if(GameRuleSetting.instance().mode == GameMode.Single && GameRuleSetting.instance().stoneVersion == StoneGameVersion.CityExpand)
 			{
 				// Over 10 gems: the local player enters PullStones and the turn does not advance
 				// here. Only other players have gems discarded and the turn moved on.
@@ -747,7 +748,7 @@ namespace Stones
 					if (me == thePlayer) {
 						ClearChoose(thePlayer);
 						ShowToast("请退还多余的宝石");
-						if(GameRuleSetting.instance().mode == GameMode.Local)
+						if(GameRuleSetting.instance().mode == GameMode.Single)
 						{
 							state = GameState.PullStones;
 							if(needShowEastCard) {
@@ -767,13 +768,13 @@ namespace Stones
 										PlayerAutoPullStones(thePlayer);
 										// nextTurn is skipped once the game has ended or a noble
 										// must be chosen, since those states take over the flow.
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 								}else{
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								}
@@ -783,13 +784,13 @@ namespace Stones
 							if(_seq != null) {
 								_seq.onComplete += delegate {
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 							}else{
 								PlayerAutoPullStones(thePlayer);
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 							}
@@ -802,12 +803,12 @@ namespace Stones
 							Sequence seq_close_choosebox = ClearChoose(thePlayer);
 							if(seq_close_choosebox != null) {
 									seq_close_choosebox.onComplete += delegate {
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 							}else{
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 							}
@@ -817,12 +818,12 @@ namespace Stones
 
 						if(_seq != null) {
 								_seq.onComplete += delegate {
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 						}else{
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 						}
@@ -833,7 +834,7 @@ namespace Stones
 					if (me == thePlayer) {
 						ClearChoose(thePlayer);
 						ShowToast("请退还多余的宝石");
-						if(GameRuleSetting.instance().mode == GameMode.Local)
+						if(GameRuleSetting.instance().mode == GameMode.Single)
 						{
 							state = GameState.PullStones;
 							if(needShowEastCard) {
@@ -852,13 +853,13 @@ namespace Stones
 								if(seq_close_choosebox != null) {
 									seq_close_choosebox.onComplete += delegate {
 										PlayerAutoPullStones(thePlayer);
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 								}else{
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								}
@@ -869,13 +870,13 @@ namespace Stones
 							if(_seq != null) {
 								_seq.onComplete += delegate {
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 							}else{
 								PlayerAutoPullStones(thePlayer);
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 							}
@@ -889,12 +890,12 @@ namespace Stones
 
 							if(seq_close_choosebox != null) {
 									seq_close_choosebox.onComplete += delegate {
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 							}else{
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 							}
@@ -904,12 +905,12 @@ namespace Stones
 
 						if(_seq != null) {
 								_seq.onComplete += delegate {
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 						}else{
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 						}

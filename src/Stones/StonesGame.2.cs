@@ -4,7 +4,7 @@ using DG.Tweening;
 using UnityEngine.UI;
 namespace Stones
 {
-    public partial class StonesGame : CodoneGameControl
+    public partial class StonesGame : AlvaraGameControl
     {
         /// <summary>
         /// Copies one player's synced state into its Player bean, then redraws the seat. Only for

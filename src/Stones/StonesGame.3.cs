@@ -4,11 +4,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using STONE.StoneProtocol;
-using Crosstales.FB;
 using LitJson;
 using System.Net.Sockets;
-using com.kx.proto_message.m;
 
 namespace Stones
 {
@@ -48,7 +45,7 @@ namespace Stones
 
             // The VIP badge follows isvip in every mode, before the mode-specific branch runs.
             player.transform.GetChild(2).GetChild(0).GetChild(2).GetChild(1).gameObject.SetActive(playerscript.bean.isvip);
-            if (GameRuleSetting.instance().mode == GameMode.Local)
+            if (GameRuleSetting.instance().mode == GameMode.Single)
             {
                 GameObject robortimage = player.transform.GetChild(2).GetChild(0).GetChild(0).gameObject;
                 GameObject playerimage = player.transform.GetChild(2).gameObject;

@@ -1,9 +1,7 @@
 using DG.Tweening;
-using Rabbit_UnitePackage;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 namespace Stones

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using LitJson;
 using Random = UnityEngine.Random;
-using DefaultNamespace;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
