@@ -923,10 +923,9 @@ namespace Stones
 		void PlayerAutoPullStones(GameObject thePlayer){
 
 			Player thePlayerScript = thePlayer.GetComponent<Player>();
-			// Picks the shown card that needs the fewest gems as the target to keep gems for. The
-			// first slot is read before the null check, so if showCards[0] is null this throws
-			// even when other slots hold cards.
-			GameObject theCard = showCards[0];
+			// Picks the shown card that needs the fewest gems as the target to keep gems for,
+			// starting from the first slot that holds a card.
+			GameObject theCard = System.Array.Find(showCards, c => c != null);
 			foreach (GameObject card in showCards) {
 				if (card != null) {
 					Card cardScript = theCard.GetComponent<Card> ();
@@ -937,35 +936,36 @@ namespace Stones
 				}
 			}
 				
-			Card theScript = theCard.GetComponent<Card> ();
+			CardBean theBean = theCard != null ? theCard.GetComponent<Card> ().bean : new CardBean ();
 			int index = 15;
-			// Discards one gem per pass, cycling 15 to 19, and only from colours held above the
-			// target card's cost. If every colour is at or below that cost while the total is
-			// still over 10, nothing is paid and the loop never ends.
+			// Discards one gem per pass, cycling 15 to 19, first only from colours held above the
+			// target card's cost. A pass that pays nothing lifts that limit for the passes after it.
+			bool anyColour = false;
+			int passStart = thePlayerScript.bean.stones.allStoneNum ();
 			while (thePlayerScript.bean.stones.allStoneNum () > 10) {
 				switch (index) {
 				case 15:
-					if(thePlayerScript.bean.stones.white>theScript.bean.white && thePlayerScript.bean.stones.white>0){
+					if((anyColour || thePlayerScript.bean.stones.white>theBean.white) && thePlayerScript.bean.stones.white>0){
 						PayStone (thePlayer, 15);
 					}
 					break;
 				case 16:
-					if(thePlayerScript.bean.stones.blue > theScript.bean.blue && thePlayerScript.bean.stones.blue>0){
+					if((anyColour || thePlayerScript.bean.stones.blue > theBean.blue) && thePlayerScript.bean.stones.blue>0){
 						PayStone (thePlayer, 16);
 					}
 					break;
 				case 17:
-					if(thePlayerScript.bean.stones.green>theScript.bean.green && thePlayerScript.bean.stones.green>0){
+					if((anyColour || thePlayerScript.bean.stones.green>theBean.green) && thePlayerScript.bean.stones.green>0){
 						PayStone (thePlayer, 17);
 					}
 					break;
 				case 18:
-					if(thePlayerScript.bean.stones.red>theScript.bean.red && thePlayerScript.bean.stones.red>0){
+					if((anyColour || thePlayerScript.bean.stones.red>theBean.red) && thePlayerScript.bean.stones.red>0){
 						PayStone (thePlayer, 18);
 					}
 					break;
 				case 19:
-					if(thePlayerScript.bean.stones.brown>theScript.bean.brown && thePlayerScript.bean.stones.brown>0){
+					if((anyColour || thePlayerScript.bean.stones.brown>theBean.brown) && thePlayerScript.bean.stones.brown>0){
 						PayStone (thePlayer, 19);
 					}
 					break;
@@ -973,6 +973,8 @@ namespace Stones
 				index++;
 				if (index == 20) {
 					index = 15;
+					anyColour = anyColour || thePlayerScript.bean.stones.allStoneNum () == passStart;
+					passStart = thePlayerScript.bean.stones.allStoneNum ();
 				}
 			}
 		}

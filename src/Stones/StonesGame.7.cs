@@ -72,7 +72,7 @@ namespace Stones
                     for (int index = 0; index < myOrderNoble.Count; index++)
                     {
                         GameObject oNoble = myOrderNoble[index];
-                        theNoble.GetComponent<Noble>().index = index;
+                        oNoble.GetComponent<Noble>().index = index;
                         oNoble.transform.position = view_checkOrderNoble.transform.GetChild(index + 1).position;
                         oNoble.transform.SetParent(view_checkOrderNoble.transform.GetChild(index + 1));
                         oNoble.transform.localScale = new Vector3(1.2f, 1.2f, 1);

@@ -219,11 +219,16 @@ namespace Stones
                             // move animates immediately.
                             case 1://正常购买场上卡牌
                                 {
+                                    CardBean pickedBean = showCards[chooseResult.cardid].GetComponent<Card>().bean;
                                     Tweener tWOpen = OpenChooseBox(thePlayer);//翻转选择板
                                     if (tWOpen != null)
                                     {
                                         tWOpen.onComplete = delegate
                                         {
+                                            playerChooseCard(thePlayer, chooseResult.cardid).onComplete = delegate
+                                            {
+                                                playerChoosed(thePlayer);
+                                            };
                                         };
                                     }
                                     else//玩家选择牌
@@ -231,14 +236,15 @@ namespace Stones
                                         Tweener tw = playerChooseCard(thePlayer, chooseResult.cardid);
                                         tw.onComplete = delegate
                                         {
+                                            playerChoosed(thePlayer);
                                         };
                                     }
                                     // Only the HonourExPand version tracks fortresses on a normal
-                                    // buy. The fortress count read here comes from the card still
-                                    // in showCards at cardid.
-                                    if (GameRuleSetting.instance().stoneVersion == StoneGameVersion.HonourExPand && showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count > 0)
+                                    // buy. The fortress count read here comes from the card that
+                                    // was in showCards at cardid.
+                                    if (GameRuleSetting.instance().stoneVersion == StoneGameVersion.HonourExPand && pickedBean.fortresses.Count > 0)
                                     {
-                                        thePlayer.GetComponent<Player>().bean.fortressNum += showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count;
+                                        thePlayer.GetComponent<Player>().bean.fortressNum += pickedBean.fortresses.Count;
                                         ShowPlayerFortressNum(thePlayer);
                                     }
                                     break;
@@ -277,6 +283,7 @@ namespace Stones
                                             }
                                             playerChooseStoneSequence.onComplete = delegate
                                             {
+                                                playerChoosed(thePlayer);
                                             };
                                         };
                                     }
@@ -305,17 +312,28 @@ namespace Stones
                                         }
                                         playerChooseStoneSequence.onComplete = delegate
                                         {
+                                            playerChoosed(thePlayer);
                                         };
                                     }
                                     break;
                                 }
                             case 3://购买暗置的卡牌
                                 action.isWanted = true;
+                                CardBean wantedBean = showCards[chooseResult.cardid].GetComponent<Card>().bean;
                                 Tweener tWOpen1 = OpenChooseBox(thePlayer);//翻转选择板
                                 if (tWOpen1 != null)
                                 {
                                     tWOpen1.onComplete = delegate
                                     {
+                                        Tweener tw = playerChooseCard(thePlayer, chooseResult.cardid);
+                                        if (chooseResult.gold > 0)
+                                        {
+                                            playerChooseStone(thePlayer, 20);
+                                        }
+                                        tw.onComplete = delegate
+                                        {
+                                            playerChoosed(thePlayer);
+                                        };
                                     };
                                 }
                                 else
@@ -330,13 +348,14 @@ namespace Stones
                                     //购买手上牌
                                     tw.onComplete = delegate
                                     {
+                                        playerChoosed(thePlayer);
                                     };
                                 }
                                 // Unlike action 1, this runs in every game version, and it also
                                 // removes the fortresses from the bought card.
-                                if (showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count > 0)
+                                if (wantedBean.fortresses.Count > 0)
                                 {
-                                    thePlayer.GetComponent<Player>().bean.fortressNum += showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count;
+                                    thePlayer.GetComponent<Player>().bean.fortressNum += wantedBean.fortresses.Count;
                                     PlayerRemoveFortress(thePlayer, chooseResult.cardid);
                                     ShowPlayerFortressNum(thePlayer);
                                 }
@@ -350,6 +369,23 @@ namespace Stones
                                     {
                                         _playerScript.actionBean.pasteColor = chooseResult.ccolor;
                                     }
+                                    // The bought card is one of the player's reserved cards: cardid is its
+                                    // slot (0-2), or 100 with its id for one reserved from a deck.
+                                    CardBean boughtBean = null;
+                                    if (chooseResult.cardid != 100)
+                                    {
+                                        boughtBean = _playerScript.bean.wanteds[chooseResult.cardid];
+                                    }
+                                    else
+                                    {
+                                        foreach (var wantcard in _playerScript.bean.wanteds)
+                                        {
+                                            if (wantcard.id == chooseResult.id)
+                                            {
+                                                boughtBean = wantcard;
+                                            }
+                                        }
+                                    }
                                     Tweener tWOpen = OpenChooseBox(thePlayer);//翻转选择板
                                     if (tWOpen != null)
                                     {
@@ -357,7 +393,7 @@ namespace Stones
                                         {
                                             if (_playerScript.sState == _playerScript.sState_OTHER && GameRuleSetting.instance().stoneVersion == StoneGameVersion.HonourExPand)
                                             {
-                                                if (showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count > 0)
+                                                if (boughtBean != null && boughtBean.fortresses.Count > 0)
                                                 {
                                                     // Slots above 11 are treated as reserved cards; this
                                                     // sets the player's order marker to slot 12.
@@ -372,6 +408,11 @@ namespace Stones
                                                     }
                                                 }
                                             }
+                                            Tweener twOrder = _thePlayer == me ? ChooseOrderCard(_thePlayer, cards_order[chooseResult.cardid]) : otherPlayerChooseOrder(_thePlayer, boughtBean);
+                                            twOrder.onComplete = delegate
+                                            {
+                                                playerChoosed(_thePlayer);
+                                            };
                                         };
                                     }
                                     else
@@ -384,29 +425,13 @@ namespace Stones
                                         }
                                         else
                                         {
-                                            CardBean card = null;
-                                            //判断是否暗置
-                                            if (chooseResult.cardid != 100)
-                                            {
-                                                card = _playerScript.bean.wanteds[chooseResult.cardid];
-                                            }
-                                            else
-                                            {
-                                                foreach (var wantcard in _playerScript.bean.wanteds)
-                                                {
-                                                    if (wantcard.id == chooseResult.id)
-                                                    {
-                                                        card = wantcard;
-                                                    }
-                                                }
-                                            }
-                                            tw = otherPlayerChooseOrder(_thePlayer, card);
+                                            tw = otherPlayerChooseOrder(_thePlayer, boughtBean);
                                         }
                                         tw.onComplete = delegate
                                         {
                                             if (_playerScript.sState == _playerScript.sState_OTHER && GameRuleSetting.instance().stoneVersion == StoneGameVersion.HonourExPand)
                                             {
-                                                if (showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count > 0)
+                                                if (boughtBean != null && boughtBean.fortresses.Count > 0)
                                                 {
                                                     if (chooseResult.cardid > 11)
                                                     {
@@ -419,11 +444,12 @@ namespace Stones
                                                     }
                                                 }
                                             }
+                                            playerChoosed(_thePlayer);
                                         };
                                     }
-                                    if (showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count > 0)
+                                    if (boughtBean != null && boughtBean.fortresses.Count > 0)
                                     {
-                                        thePlayer.GetComponent<Player>().bean.fortressNum += showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count;
+                                        thePlayer.GetComponent<Player>().bean.fortressNum += boughtBean.fortresses.Count;
                                         ShowPlayerFortressNum(thePlayer);
                                     }
                                     break;
@@ -499,6 +525,26 @@ namespace Stones
                                 {
                                     tWOpen2.onComplete = delegate
                                     {
+                                        Sequence playerOrderCardSequence = PlayerOrderInCards(thePlayer, chooseResult.cardid);
+                                        if (chooseResult.gold > 0)
+                                        {
+                                            playerChooseStone(thePlayer, 20);
+                                        }
+                                        playerOrderCardSequence.onComplete = delegate
+                                        {
+                                            if (thePlayer == me)
+                                            {
+                                                NetManager.Instance().RequestDataSyn();
+                                            }
+                                            else
+                                            {
+                                                InvokeCompleteMessage(0);
+                                            }
+                                            if (nextRoundIsLastRound)
+                                            {
+                                                canShowRankingAnimation = true;
+                                            }
+                                        };
 
                                     };
                                 }
@@ -579,11 +625,16 @@ namespace Stones
                                 }
                                 else
                                 {
+                                    CardBean awardBean = showCards[chooseResult.cardid].GetComponent<Card>().bean;
                                     Tweener tWOpens = OpenChooseBox(thePlayer);//翻转选择板
                                 if (tWOpens != null)
                                 {
                                     tWOpens.onComplete = delegate
                                         {
+                                            playerChooseCard(thePlayer, chooseResult.cardid).onComplete = delegate
+                                            {
+                                                playerChoosed(thePlayer);
+                                            };
                                         };
                                 }
                                 else
@@ -591,12 +642,13 @@ namespace Stones
                                     Tweener tw = playerChooseCard(thePlayer, chooseResult.cardid);
                                     tw.onComplete = delegate
                                     {
+                                        playerChoosed(thePlayer);
                                             
                                         };
                                 }
-                                if (showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count > 0)
+                                if (awardBean.fortresses.Count > 0)
                                 {
-                                    thePlayer.GetComponent<Player>().bean.fortressNum += showCards[chooseResult.cardid].GetComponent<Card>().bean.fortresses.Count;
+                                    thePlayer.GetComponent<Player>().bean.fortressNum += awardBean.fortresses.Count;
                                     ShowPlayerFortressNum(thePlayer);
                                 }
                                 }
@@ -632,6 +684,7 @@ namespace Stones
                                             }
                                             playerChooseStoneSequence.onComplete = delegate
                                             {
+                                                playerChoosed(thePlayer);
                                             };
                                         };
                                     }
@@ -660,6 +713,7 @@ namespace Stones
                                         }
                                         playerChooseStoneSequence.onComplete = delegate
                                         {
+                                            playerChoosed(thePlayer);
                                         };
                                     }
                                     break;
@@ -672,6 +726,10 @@ namespace Stones
                             {
                                 tWOpen.onComplete = delegate
                                 {
+                                    playerChooseCard(thePlayer, chooseResult.cardid).onComplete = delegate
+                                    {
+                                        playerChoosed(thePlayer);
+                                    };
                                 };
                             }
                             else//玩家选择牌
@@ -679,6 +737,7 @@ namespace Stones
                                 Tweener tw = playerChooseCard(thePlayer, chooseResult.cardid);
                                 tw.onComplete = delegate
                                 {
+                                    playerChoosed(thePlayer);
                                 };
                             }
                             break;
@@ -709,13 +768,33 @@ namespace Stones
                                 {
                                     tWOpen3.onComplete = delegate
                                     {
+                                        Sequence playerOrderCardSequence = PlayerOrderInEastCards(thePlayer, chooseResult.cardid);
+                                        if (chooseResult.gold > 0)
+                                        {
+                                            playerChooseStone(thePlayer, 20);
+                                        }
+                                        playerOrderCardSequence.onComplete = delegate
+                                        {
+                                            if (thePlayer == me)
+                                            {
+                                                NetManager.Instance().RequestDataSyn();
+                                            }
+                                            else
+                                            {
+                                                InvokeCompleteMessage(0);
+                                            }
+                                            if (nextRoundIsLastRound)
+                                            {
+                                                canShowRankingAnimation = true;
+                                            }
+                                        };
 
                                     };
                                 }
                                 else
                                 {
                                     // This is the same as action 7 but uses the east-door card
-                                    // rows. No completion is sent here for other players.
+                                    // rows.
                                     Sequence playerOrderEastCardSequence = PlayerOrderInEastCards(thePlayer, chooseResult.cardid);
                                     if (chooseResult.gold > 0)
                                     {
@@ -727,6 +806,10 @@ namespace Stones
                                         if (thePlayer == me)
                                         {
                                             NetManager.Instance().RequestDataSyn();
+                                        }
+                                        else
+                                        {
+                                            InvokeCompleteMessage(0);
                                         }
                                         if (nextRoundIsLastRound)
                                         {
@@ -970,10 +1053,10 @@ namespace Stones
                         if (index_turn != firstSeat)
                         {
                             GameObject olderPlayer = null;
-                            // When firstSeat is 1, the player covered is the one at the last seat
+                            // At seat 0 the player covered is the one at the last seat
                             // (rule num - 1). Otherwise it is the seat before the current turn.
                             // This covers the players who have already finished the final round.
-                            if (firstSeat == 1)
+                            if (index_turn == 0)
                             {
                                 olderPlayer = players[GameRuleSetting.instance().gameRule.num - 1];
                             }
