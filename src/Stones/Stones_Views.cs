@@ -203,6 +203,12 @@ namespace Stones
                 StonesText.Show(gameObject, "Stone_" + StonesText.colors[index - 14], StonesText.colors[index - 14] + (choosed ? " (taken)" : ""));
         }
 
+        // A gem put away is no longer found by its colour's name.
+        void OnDisable()
+        {
+            name = "Stone";
+        }
+
         public void OnPointerClick(PointerEventData eventData)
         {
             if (clickCallBack != null)
