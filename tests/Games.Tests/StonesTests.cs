@@ -119,4 +119,97 @@ public class StonesTests
         Assert.Contains("game over:", log);
         Assert.Matches(@"1\. Me (1[5-9]|2\d) pt", log);
     }
+
+    static CardBean Card(int id, int level, int color, int score, int white = 0, int blue = 0) =>
+        new CardBean { id = id, level = level, fcolor = color, score = score, white = white, blue = blue };
+
+    static void Deliver(int code, object body, long timestamp)
+    {
+        GameServerRelay.Deliver(JsonMapper.ToJson(new Dictionary<string, object> { { "code", code }, { "body", body as string ?? JsonMapper.ToJson(body) }, { "fromserver", true }, { "timestamp", timestamp } }));
+        EngineHost.Step(4);
+    }
+
+    [Fact]
+    public void OnlineServerDrivesTheTableAndTheMovesAreSent()
+    {
+        string log = Logged(output =>
+        {
+            StonesGame game = Load("online");
+            GameData deal = new GameData
+            {
+                cardList = new CardListBean
+                {
+                    levelOne = Enumerable.Range(1, 6).Select(i => Card(i, 1, i % 5 + 1, 0, 1, 1)).ToList(),
+                    levelTwo = Enumerable.Range(41, 5).Select(i => Card(i, 2, i % 5 + 1, 2, 3, 3)).ToList(),
+                    levelThree = Enumerable.Range(71, 5).Select(i => Card(i, 3, i % 5 + 1, 4, 7)).ToList(),
+                },
+                chips = new StonesBean { white = 5, blue = 5, green = 5, red = 5, brown = 5, gold = 5 },
+                nobleList = new List<NobleCardBean> { new NobleCardBean { id = 1, score = 3, white = 4, blue = 4 } },
+            };
+            Deliver(ReceiveMessageType.MessageType_START, "", 1);
+            Deliver(ReceiveMessageType.MessageType_DEALCARD, deal, 2);
+            Deliver(ReceiveMessageType.MessageType_PRO_PICKCARD, new PlayerBean { userid = SceneLoader.UserId, seatnum = 0 }, 3);
+            foreach (string colour in new[] { "white", "blue", "green" })
+            {
+                EngineHost.Click(Gems + "/Stone_" + colour);
+                EngineHost.Step(1);
+            }
+            EngineHost.Click("Root/btn_submit/btn_submit");
+            EngineHost.Step(1);
+            ChooseResult sent = JsonMapper.ToObject<ChooseResult>((string)JsonMapper.ToObject(GameServerRelay.Sent.Single())["body"]);
+            Assert.Equal((int)StoneChooseAction.PickStone, sent.action);
+            Assert.Equal(new[] { 1, 1, 1 }, new[] { sent.white, sent.blue, sent.green });
+            Deliver(ReceiveMessageType.MessageType_POST_PICKCARD, new ChooseResult { userid = SceneLoader.UserId, action = 2, white = 1, blue = 1, green = 1, level = "1" }, 4);
+            // Another player's move is played on his seat; a stale turn is acknowledged and dropped.
+            Deliver(ReceiveMessageType.MessageType_PRO_PICKCARD, new PlayerBean { userid = 2002, seatnum = 1 }, 5);
+            Deliver(ReceiveMessageType.MessageType_POST_PICKCARD, new ChooseResult { userid = 2002, action = 3, cardid = 8, gold = 1, level = "1" }, 6);
+            Deliver(ReceiveMessageType.MessageType_PRO_PICKCARD, new PlayerBean { userid = SceneLoader.UserId, seatnum = 0 }, 5);
+            Assert.Equal(GameState.Wait, State(game));
+            Assert.Equal(3, Me(game).stones.allStoneNum());
+            Deliver(ReceiveMessageType.MessageType_GAMEOVER, new GameOverData { gamecosttime = 65, countor = 2, playerlist = new List<PlayerBean> { new PlayerBean { userid = 2002, nickname = "Player2", score = 16 }, new PlayerBean { userid = SceneLoader.UserId, nickname = "Me", score = 3 } } }, 7);
+        });
+        Assert.Contains("1. Player2 16 pt", log);
+    }
+
+    [Fact]
+    public void RulesOfCardsNoblesAndReturningAboveTen()
+    {
+        Logged(output =>
+        {
+            StonesGame game = Load("single");
+            for (int second = 0; second < 60 && State(game) != GameState.PlayerTurn; second++)
+                EngineHost.Step(1);
+            GameObject me = Get<GameObject>(game, "me");
+            PlayerBean bean = Me(game);
+            // Cards: the cost less the player's cards of that colour, in gems, the rest in gold.
+            CardBean card = Card(99, 2, 1, 2, 4, 2);
+            bean.whiteCards.Add(Card(98, 1, 1, 0));
+            bean.stones = new StonesBean { white = 2, blue = 1, gold = 2 };
+            Assert.True((bool)Call(game, "judgeCard", me, card));
+            bean.stones.gold = 1;
+            Assert.False((bool)Call(game, "judgeCard", me, card));
+            // Above ten gems a click on a pile gives one back; at ten the turn moves on.
+            bean.stones = new StonesBean { white = 5, blue = 7 };
+            Set(game, "state", GameState.PullStones);
+            EngineHost.Click("Root/stoneBox_blue/stoneBox_blue");
+            Assert.Equal(GameState.PullStones, State(game));
+            int turn = Get<int>(game, "index_turn");
+            EngineHost.Click("Root/stoneBox_blue/stoneBox_blue");
+            Assert.Equal(10, bean.stones.allStoneNum());
+            Assert.Equal(GameState.Wait, State(game));
+            EngineHost.Click("Root/stoneBox_blue/stoneBox_blue");
+            Assert.Equal(5, bean.stones.blue);
+            Assert.NotEqual(turn, Get<int>(game, "index_turn"));
+            Set(game, "state", GameState.PlayerTurn);
+            // Nobles: met by the cards the player holds.
+            NobleCardBean noble = Get<GameObject[]>(game, "showNobles")[0].GetComponent<Noble>().bean;
+            Assert.Null(Call(game, "PlayerMatchedNobles", me));
+            foreach (int i in Enumerable.Range(0, 4))
+            {
+                bean.whiteCards.Add(Card(100 + i, 1, 1, 0)); bean.blueCards.Add(Card(110 + i, 1, 2, 0)); bean.greenCards.Add(Card(120 + i, 1, 3, 0));
+                bean.redCards.Add(Card(130 + i, 1, 4, 0)); bean.brownCards.Add(Card(140 + i, 1, 5, 0));
+            }
+            Assert.Contains(Get<GameObject[]>(game, "showNobles")[0], (List<GameObject>)Call(game, "PlayerMatchedNobles", me));
+        });
+    }
 }
