@@ -166,13 +166,16 @@ public class StonesTests
             Deliver(ReceiveMessageType.MessageType_PRO_PICKCARD, new PlayerBean { userid = SceneLoader.UserId, seatnum = 0 }, 5);
             Assert.Equal(GameState.Wait, State(game));
             Assert.Equal(3, Me(game).stones.allStoneNum());
+            PlayerBean other = game.playersLayer.transform.Cast<Transform>().Select(t => t.GetComponent<Player>().bean).Single(b => b.userid == 2002);
+            Assert.Equal(1, other.wanteds.Count);
+            Assert.Equal(1, other.stones.gold);
             Deliver(ReceiveMessageType.MessageType_GAMEOVER, new GameOverData { gamecosttime = 65, countor = 2, playerlist = new List<PlayerBean> { new PlayerBean { userid = 2002, nickname = "Player2", score = 16 }, new PlayerBean { userid = SceneLoader.UserId, nickname = "Me", score = 3 } } }, 7);
         });
         Assert.Contains("1. Player2 16 pt", log);
     }
 
     [Fact]
-    public void RulesOfCardsNoblesAndReturningAboveTen()
+    public void RulesOfGemsCardsNoblesAndReturningAboveTen()
     {
         Logged(output =>
         {
@@ -181,6 +184,32 @@ public class StonesTests
                 EngineHost.Step(1);
             GameObject me = Get<GameObject>(game, "me");
             PlayerBean bean = Me(game);
+            // Gems: three of different colours, or two of one from a pile of four or more.
+            Func<int, int, List<GameObject>> pile = (index, count) => Enumerable.Range(0, count).Select(i =>
+            {
+                GameObject stone = UnityEngine.Object.Instantiate(game.Prefab_stone);
+                stone.GetComponent<Stone>().index = index;
+                return stone;
+            }).ToList();
+            Set(game, "whiteStones", pile(15, 3));
+            Set(game, "blueStones", pile(16, 4));
+            Set(game, "greenStones", pile(17, 5));
+            Set(game, "redStones", pile(18, 0));
+            Set(game, "brownStones", pile(19, 5));
+            Assert.False((bool)Call(game, "JudgeStone", me, 18));
+            Call(game, "playerChooseStone", me, 15);
+            Assert.False((bool)Call(game, "JudgeStone", me, 15));
+            Call(game, "playerChooseStone", me, 16);
+            Assert.False((bool)Call(game, "JudgeStone", me, 16));
+            Call(game, "playerChooseStone", me, 17);
+            Assert.False((bool)Call(game, "JudgeHaveStones"));
+            Call(game, "CancelChoose");
+            Call(game, "playerChooseStone", me, 16);
+            Assert.True((bool)Call(game, "JudgeStone", me, 16));
+            Call(game, "playerChooseStone", me, 16);
+            Assert.False((bool)Call(game, "JudgeStone", me, 17));
+            Call(game, "CancelChoose");
+            Assert.Equal(4, Get<List<GameObject>>(game, "blueStones").Count);
             // Cards: the cost less the player's cards of that colour, in gems, the rest in gold.
             CardBean card = Card(99, 2, 1, 2, 4, 2);
             bean.whiteCards.Add(Card(98, 1, 1, 0));
