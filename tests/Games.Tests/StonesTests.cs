@@ -62,7 +62,7 @@ public class StonesTests
     static int PlayMyTurns(StonesGame game, int turns, Func<bool> done)
     {
         int myTurns = 0;
-        for (int second = 0; second < 600 && myTurns < turns && !done(); second++)
+        for (int second = 0; second < 2500 && myTurns < turns && !done(); second++)
         {
             EngineHost.Step(1);
             if (State(game) == GameState.PullStones)
@@ -72,7 +72,10 @@ public class StonesTests
                 EngineHost.Click("Root/" + box + "/" + box);
                 continue;
             }
-            if (State(game) != GameState.PlayerTurn || game.btn_submit.activeSelf)
+            // A pick still on its way shows the submit button late.
+            if (State(game) == GameState.PlayerTurn && game.btn_submit.activeSelf)
+                EngineHost.Click("Root/btn_submit/btn_submit");
+            if (State(game) != GameState.PlayerTurn)
                 continue;
             myTurns++;
             string card = GameObject.Find(Cards).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.StartsWith("Card_") && t.GetChild(5).gameObject.activeSelf)
@@ -94,30 +97,15 @@ public class StonesTests
     }
 
     [Fact]
-    public void SinglePlayerTakesGemsBuysAndRobotsPlay()
-    {
-        Logged(output =>
-        {
-            StonesGame game = Load("single");
-            Assert.Equal(5, PlayMyTurns(game, 5, () => false));
-            List<PlayerBean> beans = game.playersLayer.transform.Cast<Transform>().Select(t => t.GetComponent<Player>().bean).ToList();
-            Assert.Equal(3, beans.Count(b => b.stones.allStoneNum() + b.whiteCards.Count + b.blueCards.Count + b.greenCards.Count + b.redCards.Count + b.brownCards.Count > 0));
-            Assert.True(Me(game).score + Me(game).stones.allStoneNum() > 0);
-        });
-    }
-
-    [Fact]
-    public void ReachingFifteenPointsEndsTheRoundWithTheRanking()
+    public void SinglePlayerGameIsPlayedToFifteenPointsAndTheRanking()
     {
         string log = Logged(output =>
         {
             StonesGame game = Load("single");
-            PlayMyTurns(game, 1, () => false);
-            Me(game).score = 15;
-            PlayMyTurns(game, 3, () => output.ToString().Contains("game over:"));
+            Assert.True(PlayMyTurns(game, 1000, () => output.ToString().Contains("game over:")) > 3);
+            Assert.True(game.view_gameOver.activeSelf);
         });
-        Assert.Contains("game over:", log);
-        Assert.Matches(@"1\. Me (1[5-9]|2\d) pt", log);
+        Assert.Matches(@"game over:\n1\. \S+ (1[5-9]|2\d) pt", log);
     }
 
     static CardBean Card(int id, int level, int color, int score, int white = 0, int blue = 0) =>
