@@ -100,6 +100,9 @@ public class NetManager
                 case GameType.Bricks:
                     netRecvMsg = new NetRecvMsgBricks();
                     break;
+                case GameType.Stones:
+                    netRecvMsg = new NetRecvMsgStones();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;
