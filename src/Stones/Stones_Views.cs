@@ -221,19 +221,20 @@ namespace Stones
     /// </summary>
     public class DeleteStone : MonoBehaviour, IPointerClickHandler
     {
+        [NonSerialized]
         public GameObject stone;
         public Action<DeleteStone> clickCallBack;
 
+        // The prefab's resting state: hidden until its gem is taken.
         void Awake()
         {
-            if (stone == null && transform.parent != null)
+            if (transform.parent != null)
                 stone = transform.parent.gameObject;
+            gameObject.SetActive(false);
         }
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (stone == null)
-                stone = transform.parent.gameObject;
             if (clickCallBack != null)
                 clickCallBack(this);
         }
