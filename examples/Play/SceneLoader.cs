@@ -85,17 +85,6 @@ public static class SceneLoader
         setting.playerNum = user.curRoomData.maxNum;
         setting.timeout = user.curRoomData.timeOut;
 
-        // Stones reads its own settings; a single game's table as the hall sets it for the seats: 4, 5 or 7 gems of
-        // each colour for 2, 3 or 4 players, 5 gold, one noble more than players.
-        if (type == GameType.Stones)
-        {
-            Stones.GameRuleSetting rule = Stones.GameRuleSetting.instance();
-            rule.mode = setting.mode;
-            rule.stoneVersion = Stones.StoneGameVersion.Normal;
-            rule.room = new Stones.GameRoomItem { timeout = setting.timeout, maxnum = players };
-            int gems = players == 2 ? 4 : players == 3 ? 5 : 7;
-            rule.gameRule = new Stones.GameRuleItem { num = players, white = gems, blue = gems, green = gems, red = gems, brown = gems, gold = 5, noble = players + 1 };
-        }
         // The scene's lists, sized from the code: Gizmos_Datas has skill types 0-27, and four colours of balls go back.
         if (type == GameType.Gizmos)
         {
