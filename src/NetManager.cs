@@ -127,6 +127,9 @@ public class NetManager
                 case GameType.CatanIsland:
                     netRecvMsg = new NetRecvMsgCatanIsland();
                     break;
+                case GameType.Stones:
+                    netRecvMsg = new NetRecvMsgStones();
+                    break;
                 default:
                     netRecvMsg = new NetRecvMsgBase();
                     break;

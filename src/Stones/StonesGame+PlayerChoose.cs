@@ -234,7 +234,8 @@ namespace Stones
                 }
             
 			}
-				Sequence _seq_close_box = CloseChooseBox (thePlayer);
+				// The box may be closed already: an empty move still carries on.
+				Tweener _seq_close_box = CloseChooseBox (thePlayer) ?? thePlayer.transform.GetChild(1).DOLocalMove(thePlayer.transform.GetChild(1).localPosition, 0);
 				_seq_close_box.onComplete = delegate() {
 
 					if(theActionBean.card_click != null){
@@ -739,7 +740,7 @@ namespace Stones
 						ClearChoose(thePlayer);
 					}  
 				}
-			}else if(GameRuleSetting.instance().mode == GameMode.Local && GameRuleSetting.instance().stoneVersion == StoneGameVersion.CityExpand)
+			}else if(GameRuleSetting.instance().mode == GameMode.Single && GameRuleSetting.instance().stoneVersion == StoneGameVersion.CityExpand)
 			{
 				// Over 10 gems: the local player enters PullStones and the turn does not advance
 				// here. Only other players have gems discarded and the turn moved on.
@@ -747,7 +748,7 @@ namespace Stones
 					if (me == thePlayer) {
 						ClearChoose(thePlayer);
 						ShowToast("请退还多余的宝石");
-						if(GameRuleSetting.instance().mode == GameMode.Local)
+						if(GameRuleSetting.instance().mode == GameMode.Single)
 						{
 							state = GameState.PullStones;
 							if(needShowEastCard) {
@@ -767,13 +768,13 @@ namespace Stones
 										PlayerAutoPullStones(thePlayer);
 										// nextTurn is skipped once the game has ended or a noble
 										// must be chosen, since those states take over the flow.
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 								}else{
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								}
@@ -783,13 +784,13 @@ namespace Stones
 							if(_seq != null) {
 								_seq.onComplete += delegate {
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 							}else{
 								PlayerAutoPullStones(thePlayer);
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 							}
@@ -802,12 +803,12 @@ namespace Stones
 							Sequence seq_close_choosebox = ClearChoose(thePlayer);
 							if(seq_close_choosebox != null) {
 									seq_close_choosebox.onComplete += delegate {
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 							}else{
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 							}
@@ -817,12 +818,12 @@ namespace Stones
 
 						if(_seq != null) {
 								_seq.onComplete += delegate {
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 						}else{
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 						}
@@ -833,7 +834,7 @@ namespace Stones
 					if (me == thePlayer) {
 						ClearChoose(thePlayer);
 						ShowToast("请退还多余的宝石");
-						if(GameRuleSetting.instance().mode == GameMode.Local)
+						if(GameRuleSetting.instance().mode == GameMode.Single)
 						{
 							state = GameState.PullStones;
 							if(needShowEastCard) {
@@ -852,13 +853,13 @@ namespace Stones
 								if(seq_close_choosebox != null) {
 									seq_close_choosebox.onComplete += delegate {
 										PlayerAutoPullStones(thePlayer);
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 								}else{
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								}
@@ -869,13 +870,13 @@ namespace Stones
 							if(_seq != null) {
 								_seq.onComplete += delegate {
 									PlayerAutoPullStones(thePlayer);
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 							}else{
 								PlayerAutoPullStones(thePlayer);
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 							}
@@ -889,12 +890,12 @@ namespace Stones
 
 							if(seq_close_choosebox != null) {
 									seq_close_choosebox.onComplete += delegate {
-										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+										if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 											nextTurn ();
 										}
 									};
 							}else{
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 							}
@@ -904,12 +905,12 @@ namespace Stones
 
 						if(_seq != null) {
 								_seq.onComplete += delegate {
-									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+									if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 										nextTurn ();
 									}
 								};
 						}else{
-								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Local) {
+								if (state != GameState.End && state != GameState.ChooseNoble && GameRuleSetting.instance().mode == GameMode.Single) {
 									nextTurn ();
 								}
 						}
@@ -922,10 +923,9 @@ namespace Stones
 		void PlayerAutoPullStones(GameObject thePlayer){
 
 			Player thePlayerScript = thePlayer.GetComponent<Player>();
-			// Picks the shown card that needs the fewest gems as the target to keep gems for. The
-			// first slot is read before the null check, so if showCards[0] is null this throws
-			// even when other slots hold cards.
-			GameObject theCard = showCards[0];
+			// Picks the shown card that needs the fewest gems as the target to keep gems for,
+			// starting from the first slot that holds a card.
+			GameObject theCard = System.Array.Find(showCards, c => c != null);
 			foreach (GameObject card in showCards) {
 				if (card != null) {
 					Card cardScript = theCard.GetComponent<Card> ();
@@ -936,35 +936,36 @@ namespace Stones
 				}
 			}
 				
-			Card theScript = theCard.GetComponent<Card> ();
+			CardBean theBean = theCard != null ? theCard.GetComponent<Card> ().bean : new CardBean ();
 			int index = 15;
-			// Discards one gem per pass, cycling 15 to 19, and only from colours held above the
-			// target card's cost. If every colour is at or below that cost while the total is
-			// still over 10, nothing is paid and the loop never ends.
+			// Discards one gem per pass, cycling 15 to 19, first only from colours held above the
+			// target card's cost. A pass that pays nothing lifts that limit for the passes after it.
+			bool anyColour = false;
+			int passStart = thePlayerScript.bean.stones.allStoneNum ();
 			while (thePlayerScript.bean.stones.allStoneNum () > 10) {
 				switch (index) {
 				case 15:
-					if(thePlayerScript.bean.stones.white>theScript.bean.white && thePlayerScript.bean.stones.white>0){
+					if((anyColour || thePlayerScript.bean.stones.white>theBean.white) && thePlayerScript.bean.stones.white>0){
 						PayStone (thePlayer, 15);
 					}
 					break;
 				case 16:
-					if(thePlayerScript.bean.stones.blue > theScript.bean.blue && thePlayerScript.bean.stones.blue>0){
+					if((anyColour || thePlayerScript.bean.stones.blue > theBean.blue) && thePlayerScript.bean.stones.blue>0){
 						PayStone (thePlayer, 16);
 					}
 					break;
 				case 17:
-					if(thePlayerScript.bean.stones.green>theScript.bean.green && thePlayerScript.bean.stones.green>0){
+					if((anyColour || thePlayerScript.bean.stones.green>theBean.green) && thePlayerScript.bean.stones.green>0){
 						PayStone (thePlayer, 17);
 					}
 					break;
 				case 18:
-					if(thePlayerScript.bean.stones.red>theScript.bean.red && thePlayerScript.bean.stones.red>0){
+					if((anyColour || thePlayerScript.bean.stones.red>theBean.red) && thePlayerScript.bean.stones.red>0){
 						PayStone (thePlayer, 18);
 					}
 					break;
 				case 19:
-					if(thePlayerScript.bean.stones.brown>theScript.bean.brown && thePlayerScript.bean.stones.brown>0){
+					if((anyColour || thePlayerScript.bean.stones.brown>theBean.brown) && thePlayerScript.bean.stones.brown>0){
 						PayStone (thePlayer, 19);
 					}
 					break;
@@ -972,6 +973,8 @@ namespace Stones
 				index++;
 				if (index == 20) {
 					index = 15;
+					anyColour = anyColour || thePlayerScript.bean.stones.allStoneNum () == passStart;
+					passStart = thePlayerScript.bean.stones.allStoneNum ();
 				}
 			}
 		}
