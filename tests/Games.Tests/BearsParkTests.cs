@@ -6,6 +6,7 @@ using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static Output;
 
 /// <summary>BearsPark, loaded as the start loads it, and the rules its jobs rest on.</summary>
 public class BearsParkTests
@@ -22,24 +23,6 @@ public class BearsParkTests
 	static T Get<T>(BearsPark_Master master, string name) => (T)typeof(BearsPark_Master).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(master);
 
 	static BearsPark_PlayerBean Me(BearsPark_GameControl gc) => Get<List<BearsPark_PlayerBean>>((BearsPark_Master)gc.master, "playerBeans")[gc.meSeat];
-
-	// Runs the play with standard output caught, and returns what it printed; the engine prints exceptions there.
-	static string Logged(Action<StringWriter> play)
-	{
-		StringWriter log = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(log);
-		try
-		{
-			play(log);
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
-		Assert.DoesNotContain("Exception", log.ToString());
-		return log.ToString();
-	}
 
 	static void Act(BearsPark_GameControl gc, BearsPark_ActionBean action, float seconds = 3)
 	{

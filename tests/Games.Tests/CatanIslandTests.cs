@@ -6,6 +6,7 @@ using CatanIsland;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static Output;
 
 /// <summary>CatanIsland, loaded as the start loads it.</summary>
 public class CatanIslandTests
@@ -19,24 +20,6 @@ public class CatanIslandTests
         UnityEngine.Random.InitState(seed);
         GameServerRelay.Sent.Clear();
         return root.GetComponent<GameControl>();
-    }
-
-    // Runs the play with standard output caught, and returns what it printed; the engine prints exceptions there.
-    static string Logged(Action<StringWriter> play)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            play(log);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
-        return log.ToString();
     }
 
     // Clicks the first object of the board layer that the game has lit (put in the raycast).

@@ -5,6 +5,7 @@ using System.Text.Json;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Output;
 
 /// <summary>Duel, loaded as the start loads it, with the server's messages delivered through the room relay.</summary>
 public class DuelTests
@@ -59,24 +60,6 @@ public class DuelTests
     static string Text(string path) => GameObject.Find(Canvas + path + "/" + path.Substring(path.LastIndexOf('/') + 1)).GetComponent<Text>().text;
 
     static bool Active(string path) => GameObject.Find(Canvas + path) != null;
-
-    // Runs the play with standard output caught, and returns what it printed; the engine prints exceptions there.
-    static string Logged(Action play)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            play();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
-        return log.ToString();
-    }
 
     [Fact]
     public void GameOverPanelShowsWinnerFirstWithBadgeAndRewards()

@@ -5,6 +5,7 @@ using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static Output;
 
 /// <summary>Gizmos, loaded as the start loads it.</summary>
 public class GizmosTests
@@ -30,24 +31,6 @@ public class GizmosTests
     }
 
     static string Toast() => GameObject.Find("Root/Toast").GetComponent<UnityEngine.UI.Text>().text;
-
-    // Runs the play with standard output caught, and returns what it printed; the engine prints exceptions there.
-    static string Logged(Action<StringWriter> play)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            play(log);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
-        return log.ToString();
-    }
 
     [Fact]
     public void SinglePlayerGameIsPlayedToTheRanking()

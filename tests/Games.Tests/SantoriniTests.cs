@@ -7,6 +7,7 @@ using Santorini;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Output;
 
 /// <summary>Santorini, loaded as the start loads it.</summary>
 public class SantoriniTests
@@ -21,24 +22,6 @@ public class SantoriniTests
         GameServerRelay.Sent.Clear();
         timestamp = 0;
         return root.GetComponent<GameControl>();
-    }
-
-    // Runs the play with standard output caught, and returns what it printed; the engine prints exceptions there.
-    static string Logged(Action play)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            play();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
-        return log.ToString();
     }
 
     static DeskControl Desk(GameControl gc, int index) => gc.desk[index].GetComponent<DeskControl>();

@@ -6,6 +6,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Output;
 
 /// <summary>Spice Road, loaded as the start loads it; online the server's part is played with room messages.</summary>
 public class SpiceRoadTests
@@ -42,18 +43,6 @@ public class SpiceRoadTests
         MessageBaseBean msg = JsonMapper.ToObject<MessageBaseBean>(GameServerRelay.Sent.Last());
         Assert.Equal(code, msg.code);
         return JsonMapper.ToObject(msg.body);
-    }
-
-    // Runs the play with standard output caught and returns it; no exception may be printed.
-    static string Logged(Action play)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try { play(); }
-        finally { Console.SetOut(console); }
-        Assert.DoesNotContain("Exception", log.ToString());
-        return log.ToString();
     }
 
     static void Click(string path) => Assert.True(EngineHost.Click(path), path);

@@ -7,6 +7,7 @@ using LitJson;
 using Stones;
 using UnityEngine;
 using Xunit;
+using static Output;
 
 /// <summary>Stones, loaded as the start loads it.</summary>
 public class StonesTests
@@ -31,23 +32,6 @@ public class StonesTests
     static PlayerBean Me(StonesGame game) => Get<GameObject>(game, "me").GetComponent<Player>().bean;
 
     static GameState State(StonesGame game) => Get<GameState>(game, "state");
-
-    static string Logged(Action<StringWriter> play)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            play(log);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
-        return log.ToString();
-    }
 
     // The first active object under the path whose name starts so, and for which the test holds.
     static string First(string path, string prefix, Func<GameObject, bool> test = null)

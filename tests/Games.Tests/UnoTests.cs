@@ -6,6 +6,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Output;
 
 /// <summary>Uno, loaded as the start loads it: its jobs, then the rules they rest on.</summary>
 public class UnoTests
@@ -37,23 +38,6 @@ public class UnoTests
     static List<int> MyCards(Uno_GameController gc) => gc.GetPlayerList()[0].GetCardIDList();
 
     static string Text(string path) => GameObject.Find(path).GetComponent<Text>().text;
-
-    static string Logged(Action play)
-    {
-        StringWriter log = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(log);
-        try
-        {
-            play();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.DoesNotContain("Exception", log.ToString());
-        return log.ToString();
-    }
 
     [Fact]
     public void PlayerCountShowsItsSeatsAndDealsEach()
