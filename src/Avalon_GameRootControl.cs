@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -10,14 +9,11 @@ using UnityEngine.UI;
 /// message opened, the mission history and the seats (under the scene's playerRoot), each shown as text. A result
 /// panel stays up for ShowSeconds and then calls its callback, so the message queue moves on.
 /// </summary>
-public class Avalon_GameRootControl : MonoBehaviour
+public class Avalon_GameRootControl : TableRootControl
 {
-    public const float ShowSeconds = 2f;
-
     static Avalon_GameRootControl instance;
 
-    public GameObject playerRoot;
-    Text title, countDown, panel, history;
+    Text history;
 
     public static Avalon_GameRootControl Instance()
     {
@@ -34,24 +30,11 @@ public class Avalon_GameRootControl : MonoBehaviour
         InitGameMode();
     }
 
-    Text Line(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(transform, false);
-        return go.AddComponent<Text>();
-    }
-
     Avalon_PlayerRootControl Seats => playerRoot.GetComponent<Avalon_PlayerRootControl>();
 
     public void InitGameMode()
     {
         Debug.Log("mode: " + Avalon_Data.Instance().runMode);
-    }
-
-    public void ChangeTitle(string text)
-    {
-        title.text = text;
-        Debug.Log("title: " + text);
     }
 
     public void InitMainUI(int count)
@@ -140,30 +123,6 @@ public class Avalon_GameRootControl : MonoBehaviour
     public void StartCountDown(int timenum, int userid)
     {
         countDown.text = (NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(userid) + 1) + ": " + timenum;
-    }
-
-    public void StartAvalonSendGiftAnim(ReceiveGiftData data)
-    {
-        Debug.Log("gift " + data.giftid + " sent to " + data.targetuserid);
-    }
-
-    public void PlayAvalonGiftAnim(ReceiveGiftData data)
-    {
-        Debug.Log("gift " + data.giftid + " from " + data.userid + " to " + data.targetuserid);
-    }
-
-    void ShowPanel(string text, Action done = null)
-    {
-        panel.text = text;
-        Debug.Log("panel: " + text);
-        if (done != null)
-            StartCoroutine(After(ShowSeconds, done));
-    }
-
-    IEnumerator After(float seconds, Action done)
-    {
-        yield return new WaitForSeconds(seconds);
-        done();
     }
 }
 

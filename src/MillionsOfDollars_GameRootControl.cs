@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using MillionsOfDollars;
@@ -11,14 +10,11 @@ using UnityEngine.UI;
 /// server's message opened, the player's actions and the seats, each shown as text. An animation or result stays up
 /// for ShowSeconds and then calls its callback, so the message queue moves on. The seats lie under the scene's playerRoot.
 /// </summary>
-public class MillionsOfDollars_GameRootControl : MonoBehaviour
+public class MillionsOfDollars_GameRootControl : TableRootControl
 {
-    public const float ShowSeconds = 2f;
-
     static MillionsOfDollars_GameRootControl instance;
 
-    public GameObject playerRoot;
-    Text title, round, countDown, panel, buttons;
+    Text round, buttons;
     bool inputActive;
 
     public static MillionsOfDollars_GameRootControl Instance()
@@ -37,24 +33,11 @@ public class MillionsOfDollars_GameRootControl : MonoBehaviour
         InitGameMode();
     }
 
-    Text Line(string name)
-    {
-        GameObject go = new GameObject(name);
-        go.transform.SetParent(transform, false);
-        return go.AddComponent<Text>();
-    }
-
     MillionsOfDollars_PlayerRootControl Seats => playerRoot.GetComponent<MillionsOfDollars_PlayerRootControl>();
 
     public void InitGameMode()
     {
         Debug.Log("mode: " + MillionsOfDollars_Data.Instance().runMode);
-    }
-
-    public void ChangeTitle(string text)
-    {
-        title.text = text;
-        Debug.Log("title: " + text);
     }
 
     public void ActiveInput(bool active)
@@ -211,30 +194,6 @@ public class MillionsOfDollars_GameRootControl : MonoBehaviour
     public void RoundEnd(JsonData data, Action done)
     {
         ShowPanel("round result: " + data.ToJson(), done);
-    }
-
-    public void StartAvalonSendGiftAnim(ReceiveGiftData data)
-    {
-        Debug.Log("gift " + data.giftid + " sent to " + data.targetuserid);
-    }
-
-    public void PlayAvalonGiftAnim(ReceiveGiftData data)
-    {
-        Debug.Log("gift " + data.giftid + " from " + data.userid + " to " + data.targetuserid);
-    }
-
-    void ShowPanel(string text, Action done = null)
-    {
-        panel.text = text;
-        Debug.Log("panel: " + text);
-        if (done != null)
-            StartCoroutine(After(ShowSeconds, done));
-    }
-
-    IEnumerator After(float seconds, Action done)
-    {
-        yield return new WaitForSeconds(seconds);
-        done();
     }
 }
 
