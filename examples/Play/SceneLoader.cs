@@ -81,12 +81,15 @@ public static class SceneLoader
             .FirstOrDefault(m => m.Name.StartsWith("ResetBeforeLoad"));
         if (reset != null)
             reset.Invoke(null, reset.GetParameters().Length == 0 ? null : new object[] { ToGameMode(mode) });
-        // CatanIsland and Santorini have no receiver of their own: the host fills their settings the same way.
-        GameSettingControl setting = GameSettingControl.Instance();
-        setting.mode = ToGameMode(mode);
-        setting.title = user.curRoomData.title;
-        setting.playerNum = user.curRoomData.maxNum;
-        setting.timeout = user.curRoomData.timeOut;
+        else
+        {
+            // CatanIsland and Santorini have no ResetBeforeLoad* method: the host fills their settings the same way.
+            GameSettingControl setting = GameSettingControl.Instance();
+            setting.mode = ToGameMode(mode);
+            setting.title = user.curRoomData.title;
+            setting.playerNum = user.curRoomData.maxNum;
+            setting.timeout = user.curRoomData.timeOut;
+        }
 
         // The scene's lists, sized from the code: Gizmos_Datas has skill types 0-27, and four colours of balls go back.
         if (type == GameType.Gizmos)

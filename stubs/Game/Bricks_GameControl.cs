@@ -20,20 +20,8 @@ namespace Bricks
         }
     }
 
-    public class GameSettingControl
+    // Bricks' name for the settings of the game about to load: the one GameSettingControl, which ResetBeforeLoadBricks fills.
+    public class GameSettingControl : global::GameSettingControl
     {
-        static GameSettingControl instance;
-
-        public GameMode mode;
-        public string title;
-        public int playerNum;
-        public int timeout;
-
-        public static GameSettingControl Instance()
-        {
-            if (instance == null)
-                instance = new GameSettingControl();
-            return instance;
-        }
     }
 }
