@@ -152,7 +152,7 @@ public abstract class AlvaraBaseMaster
     /// <summary>
     /// A shuffled copy of the list.
     /// </summary>
-    protected List<T> RandomChange<T>(List<T> list)
+    public static List<T> RandomChange<T>(List<T> list)
     {
         List<T> result = new List<T>(list);
         for (int i = result.Count - 1; i > 0; i--)

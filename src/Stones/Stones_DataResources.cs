@@ -84,33 +84,17 @@ namespace Stones
 
         public List<CardBean> RandomCardList(List<CardBean> cards)
         {
-            return Shuffle(cards);
+            return AlvaraBaseMaster.RandomChange(cards);
         }
 
         public List<NobleCardBean> RandomNobleList(List<NobleCardBean> nobles)
         {
-            return Shuffle(nobles);
+            return AlvaraBaseMaster.RandomChange(nobles);
         }
 
         public List<CityCardBean> RandomCityList(List<CityCardBean> citys)
         {
-            return Shuffle(citys);
-        }
-
-        /// <summary>
-        /// A shuffled copy; the table itself stays as it is.
-        /// </summary>
-        static List<T> Shuffle<T>(List<T> list)
-        {
-            List<T> copy = new List<T>(list);
-            for (int i = copy.Count - 1; i > 0; i--)
-            {
-                int j = UnityEngine.Random.Range(0, i + 1);
-                T temp = copy[i];
-                copy[i] = copy[j];
-                copy[j] = temp;
-            }
-            return copy;
+            return AlvaraBaseMaster.RandomChange(citys);
         }
     }
 }
