@@ -1,4 +1,3 @@
-using LitJson;
 using UnityEngine;
 
 /// <summary>
@@ -18,11 +17,6 @@ public class NetRecvMsgCitadels : NetRecvMsgBase
 			return;
 
 		game.ReceiveMessage(msg);
-	}
-
-	public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
-	{
-		RecvMessageInGame(message, msg);
 	}
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// Hands Dominion's room messages to the match data, Dominion_Data on "Root"; does nothing if the
@@ -12,11 +11,6 @@ public class NetRecvMsgDominion : NetRecvMsgBase
         if (data == null)
             return;
         data.ReceiveMessage(message);
-    }
-
-    public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
-    {
-        RecvMessageInGame(message, msg);
     }
 
     /// <summary>

@@ -1,4 +1,3 @@
-using LitJson;
 using UnityEngine;
 
 /// <summary>
@@ -12,11 +11,6 @@ public class NetRecvMsgSpiceRoad : NetRecvMsgBase
 		Spice_Game game = GetGame();
 		if (game != null)
 			game.ReceiveMessage(msg);
-	}
-
-	public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
-	{
-		RecvMessageInGame(message, msg);
 	}
 
 	public override void RefreshMembersInRoom()
