@@ -150,7 +150,7 @@ public static class SceneLoader
         Component component = root.AddComponent(control);
         if (type == GameType.CatanIsland)
         {
-            LayCatanBoard(component);
+            LayCatanBoard((CatanIsland.GameControl)component);
             root.SetActive(true);
         }
         FieldInfo runMode = control.GetField("mode");
@@ -168,31 +168,28 @@ public static class SceneLoader
     // MapPropertys' 19 hexes, 54 building spots and 72 roads with their numbers and highlights. The spots and roads
     // are out of the raycast (layer 2) until the game lights them; the labels hold what ResetSingleGame writes. The guide
     // has seven hints (ShowNextStepInPage).
-    static readonly Dictionary<string, int> CatanLayers = new Dictionary<string, int>
+    static void LayCatanBoard(CatanIsland.GameControl catan)
     {
-        { "PlayersLayer", 4 }, { "ResourcesLayer", 19 }, { "NumsLayer", 19 }, { "ResourcesTagLayer", 19 },
-        { "BuildsLayer", 54 }, { "BuildsTagLayer", 54 }, { "RoadsLayer", 72 }, { "RoadsTagLayer", 72 },
-    };
-
-    static void LayCatanBoard(Component control)
-    {
-        foreach (KeyValuePair<string, int> layer in CatanLayers)
+        var layers = new (Transform layer, int count)[]
         {
-            Transform holder = (Transform)control.GetType().GetField(layer.Key).GetValue(control);
-            for (int i = 0; i < layer.Value; i++)
-                holder.GetChild(i).gameObject.layer = layer.Key == "BuildsLayer" || layer.Key == "RoadsLayer" || layer.Key == "ResourcesLayer" ? 2 : 0;
-        }
-        foreach (string label in new[] { "text_roadNum:15", "text_build1Num:5", "text_build2Num:4", "CardsNum:25" })
-            ((Text)control.GetType().GetField(label.Split(':')[0]).GetValue(control)).text = label.Split(':')[1];
+            (catan.PlayersLayer, 4), (catan.ResourcesLayer, 19), (catan.NumsLayer, 19), (catan.ResourcesTagLayer, 19),
+            (catan.BuildsLayer, 54), (catan.BuildsTagLayer, 54), (catan.RoadsLayer, 72), (catan.RoadsTagLayer, 72),
+        };
+        foreach (var (layer, count) in layers)
+            for (int i = 0; i < count; i++)
+                layer.GetChild(i).gameObject.layer = layer == catan.BuildsLayer || layer == catan.RoadsLayer || layer == catan.ResourcesLayer ? 2 : 0;
+        catan.text_roadNum.text = "15";
+        catan.text_build1Num.text = "5";
+        catan.text_build2Num.text = "4";
+        catan.CardsNum.text = "25";
         // What the scene keeps hidden until the game shows it: the confirmations, toasts, flags and the guide's hints.
-        foreach (string hidden in new[] { "view_Sure", "view_SureExit", "view_SureSurrender", "RobToast", "toastView", "flashing", "RoadFlag", "RiderFlag", "btn_surrender", "btn_jump", "guideView" })
-            ((GameObject)control.GetType().GetField(hidden).GetValue(control)).SetActive(false);
+        foreach (GameObject hidden in new[] { catan.view_Sure, catan.view_SureExit, catan.view_SureSurrender, catan.RobToast, catan.toastView, catan.flashing, catan.RoadFlag, catan.RiderFlag, catan.btn_surrender, catan.btn_jump, catan.guideView })
+            hidden.SetActive(false);
         // The turn's buttons wait for the player's turn.
-        foreach (string button in new[] { "Btn_build", "Btn_road", "Btn_levelUpBuild", "Btn_BuyCard", "Btn_Bank", "Btn_UseCards", "Btn_FinishAction", "Btn_Dice" })
-            ((Button)control.GetType().GetField(button).GetValue(control)).interactable = false;
-        GameObject guideView = (GameObject)control.GetType().GetField("guideView").GetValue(control);
+        foreach (Button button in new[] { catan.Btn_build, catan.Btn_road, catan.Btn_levelUpBuild, catan.Btn_BuyCard, catan.Btn_Bank, catan.Btn_UseCards, catan.Btn_FinishAction, catan.Btn_Dice })
+            button.interactable = false;
         for (int i = 0; i < 7; i++)
-            guideView.transform.GetChild(i).gameObject.SetActive(false);
+            catan.guideView.transform.GetChild(i).gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -216,11 +213,11 @@ public static class SceneLoader
             for (int i = 0; i < 4; i++)
             {
                 int num = i + 3, color = i;
-                uno.choosePlayerNumDlg.transform.Find("Btn_" + num).GetComponent<Button>().onClick.AddListener(() => uno.choosePlayerNumDlg.OnClick_Choose(num));
-                uno.chooseColorDlg.transform.Find("Btn_" + color).GetComponent<Button>().onClick.AddListener(() => uno.chooseColorDlg.OnClick_Choose(color));
+                On(uno.choosePlayerNumDlg.transform.Find("Btn_" + num), () => uno.choosePlayerNumDlg.OnClick_Choose(num));
+                On(uno.chooseColorDlg.transform.Find("Btn_" + color), () => uno.chooseColorDlg.OnClick_Choose(color));
             }
-            uno.doubtDlg.transform.Find("Btn_Doubt").GetComponent<Button>().onClick.AddListener(uno.doubtDlg.OnClick_Doubt);
-            uno.doubtDlg.transform.Find("Btn_CloseDoubt").GetComponent<Button>().onClick.AddListener(uno.doubtDlg.OnClick_CloseDoubt);
+            On(uno.doubtDlg.transform.Find("Btn_Doubt"), uno.doubtDlg.OnClick_Doubt);
+            On(uno.doubtDlg.transform.Find("Btn_CloseDoubt"), uno.doubtDlg.OnClick_CloseDoubt);
         }
         if (control is Santorini.GameControl santorini)
         {
@@ -230,40 +227,40 @@ public static class SceneLoader
             {
                 Transform confirm = card.transform.GetChild(1);
                 confirm.gameObject.SetActive(false);
-                confirm.GetComponent<Button>().onClick.AddListener(santorini.clickConfirmButton);
+                On(confirm, santorini.clickConfirmButton);
             }
             santorini.btn_useSkill.SetActive(false);
             santorini.btn_endRound.SetActive(false);
-            santorini.btn_useSkill.GetComponent<Button>().onClick.AddListener(santorini.clickUseSkillButton);
-            santorini.btn_endRound.GetComponent<Button>().onClick.AddListener(santorini.clickEndRoundButton);
-            santorini.btn_giveUp.GetComponent<Button>().onClick.AddListener(santorini.OnClick_giveUp);
-            santorini.btn_exit.GetComponent<Button>().onClick.AddListener(santorini.Btn_click_exitGame);
+            On(santorini.btn_useSkill.transform, santorini.clickUseSkillButton);
+            On(santorini.btn_endRound.transform, santorini.clickEndRoundButton);
+            On(santorini.btn_giveUp.transform, santorini.OnClick_giveUp);
+            On(santorini.btn_exit.transform, santorini.Btn_click_exitGame);
         }
         if (control is Cita_Game cita)
             WireCitadels(cita);
         if (control is Spice_Game spice)
             WireSpiceRoad(spice);
         // CatanIsland's other buttons: the level-up and seat-bar buttons, and the Sure/Cancel of its three confirmations.
-        if (control.GetType().FullName == "CatanIsland.GameControl")
-            foreach (string wire in new[] { "Btn_levelUpBuild:Btn_LevelUp_Click", "btn_exit:Btn_ExitGame_Click", "btn_surrender:Btn_SurrenderGame",
-                "btn_speak:Btn_begSpeak_click", "btn_listen:Btn_Listen_Click", "btn_chat:OnClick_Chat",
-                "view_Sure/Btn_Sure:Btn_Sure_Click", "view_Sure/Btn_Cancel:Btn_Cancel_Click",
-                "view_SureExit/Btn_Sure:Btn_SureExit_Click", "view_SureExit/Btn_Cancel:Btn_CancelExit_Click",
-                "view_SureSurrender/Btn_Sure:Btn_SureSurrender_Click", "view_SureSurrender/Btn_Cancel:Btn_CancelSurrender_Click" })
-            {
-                string[] path = wire.Split(':', '/');
-                object holder = control.GetType().GetField(path[0]).GetValue(control);
-                Transform at = (holder as GameObject)?.transform ?? ((Component)holder).transform;
-                if (path.Length == 3)
-                    at = at.Find(path[1]);
-                MethodInfo click = control.GetType().GetMethod(path[path.Length - 1]);
-                at.GetComponent<Button>().onClick.AddListener(() => click.Invoke(control, null));
-            }
+        if (control is CatanIsland.GameControl catan)
+        {
+            On(catan.Btn_levelUpBuild.transform, catan.Btn_LevelUp_Click);
+            On(catan.btn_exit.transform, catan.Btn_ExitGame_Click);
+            On(catan.btn_surrender.transform, catan.Btn_SurrenderGame);
+            On(catan.btn_speak.transform, catan.Btn_begSpeak_click);
+            On(catan.btn_listen.transform, catan.Btn_Listen_Click);
+            On(catan.btn_chat.transform, catan.OnClick_Chat);
+            On(catan.view_Sure.transform.Find("Btn_Sure"), catan.Btn_Sure_Click);
+            On(catan.view_Sure.transform.Find("Btn_Cancel"), catan.Btn_Cancel_Click);
+            On(catan.view_SureExit.transform.Find("Btn_Sure"), catan.Btn_SureExit_Click);
+            On(catan.view_SureExit.transform.Find("Btn_Cancel"), catan.Btn_CancelExit_Click);
+            On(catan.view_SureSurrender.transform.Find("Btn_Sure"), catan.Btn_SureSurrender_Click);
+            On(catan.view_SureSurrender.transform.Find("Btn_Cancel"), catan.Btn_CancelSurrender_Click);
+        }
         if (control is Gizmos_GameControl gizmos)
             for (int i = 0; i < 4; i++)
             {
                 int ball = i + 1;
-                gizmos.pullStoneFlag[i].GetComponent<Button>().onClick.AddListener(() => gizmos.Btn_PullBall_Click(ball));
+                On(gizmos.pullStoneFlag[i].transform, () => gizmos.Btn_PullBall_Click(ball));
             }
     }
 
@@ -305,7 +302,7 @@ public static class SceneLoader
             { "PanelGuideNotice/BtnCancel", notice.BtnCancel },
         };
         foreach (var button in buttons)
-            canvas.Find(button.Key).GetComponent<Button>().onClick.AddListener(button.Value);
+            On(canvas.Find(button.Key), button.Value);
         foreach (string hidden in new[] { "PanelGameOver/Content/Buttons/BtnDiamond", "PanelGameOver/Content/Buttons/BtnProtect", "PanelGameOver", "PanelGuideNotice", "PanelSeeDevelopCard", "PanelTableEraCardState" })
             canvas.Find(hidden).gameObject.SetActive(false);
     }
