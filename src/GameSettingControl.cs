@@ -1,6 +1,7 @@
 /// <summary>
-/// The settings of the game about to load (CatanIsland, Santorini): how it is played, the room's title, its seats
-/// and the time a turn may take. The host sets them before the scene loads.
+/// The settings of the game about to load (CatanIsland, Santorini; BearsPark and Bricks call it by names of their
+/// own): how it is played, the room's title, its seats and the time a turn may take. A game's ResetBeforeLoad*
+/// method, or else the host, sets them before the scene loads.
 /// </summary>
 public class GameSettingControl
 {
