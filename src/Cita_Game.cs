@@ -231,6 +231,7 @@ public class Cita_Game : MonoBehaviour
 		{
 			heroidsOnCards[i] = 0;
 			objectHeros[i].transform.localScale = Vector3.one;
+			objectHeros[i].transform.Find("Name").GetComponent<Text>().text = "";
 		}
 		panelPlayerAcitonHint.Show("第" + roundNum + "轮");
 		new Cita_AnimPlaceHero(this, objectHeros, null).Play();
@@ -289,8 +290,12 @@ public class Cita_Game : MonoBehaviour
 		tableData.heroRoles.Remove(heroid);
 		tableData.selectedHeroRoles.Add(heroid);
 		GetPlayerDataByUserid(userid).heroid = heroid;
-		// The picked card leaves the row: the master's own, or the last one for another's pick.
+		// The picked card leaves the row: the master's own (the one in front once he has sent it), or the last one for another's pick.
 		int index = heroidsOnCards.IndexOf(heroid);
+		if (index < 0 && userid == GetMasterUserid())
+		{
+			index = selectedHeroIndex;
+		}
 		if (index < 0 || !objectHeros[index].activeSelf)
 		{
 			index = System.Array.FindLastIndex(objectHeros, o => o.activeSelf);
@@ -376,8 +381,8 @@ public class Cita_Game : MonoBehaviour
 		Cita_PlayerData playerData = GetPlayerDataByUserid(userid);
 		Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardid);
 		playerData.cards.Remove(cardid);
-		playerData.buildCards.Add(cardid);
 		playerData.coin -= cardData.type == Cita_CardType.Special && playerData.buildCards.Contains(Cita_UniqueCardID.GongChang) ? cardData.cost - 1 : cardData.cost;
+		playerData.buildCards.Add(cardid);
 		playerData.buildNum--;
 		if (userid == GetMasterUserid() && playerData.buildNum <= 0)
 		{
@@ -503,7 +508,12 @@ public class Cita_Game : MonoBehaviour
 		currentUserid = recoverData.currentPlayerId;
 		if (recoverData.currentPlayerId == GetMasterUserid() && recoverData.nowMsgCode >= Cita_MsgCode.CODE_PLAYER_ACTION_START)
 		{
+			// The buttons as the live turn left them: before the pick of coins or a card, or after it.
+			bool picked = recoverData.nowMsgCode == Cita_MsgCode.CODE_PLAYER_ACTION_PICK_COIN || recoverData.nowMsgCode == Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_COMPLETE;
 			panelPlayerAction.Show();
+			panelPlayerAction.SetBtnCoinOrCardClickEnable(!picked);
+			panelPlayerAction.SetBtnBuildCardClickEnable(true);
+			panelPlayerAction.SetBtnActionStopClickEnable(picked);
 			if (recoverData.nowMsgCode == Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_ASKFOR && recoverData.forPickCardList != null)
 			{
 				panelSelectCard.Show(recoverData.forPickCardList);

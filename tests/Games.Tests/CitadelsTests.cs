@@ -90,9 +90,15 @@ public class CitadelsTests
             Click("Canvas/PanelSelectedHero/Content/Heros/3");
             Assert.Equal((304, 2), (Sent().code, (int)Sent().body["heroid"]));
 
-            Recv(304, "{'userid':1001,'heroid':2,'isLast':true}", 1.2f);
+            Recv(304, "{'userid':1001,'heroid':2,'isLast':true}");
+            Assert.Equal((false, true), (Active("Canvas/PanelSelectedHero/Content/Heros/3"), Active("Canvas/PanelSelectedHero/Content/Heros/7")));
+            EngineHost.Step(1.1f);
             Assert.Equal("hero_2", game.panelPlayerList[0].GetHeroImage().sprite.name);
             Assert.False(Active("Canvas/PanelSelectedHero"));
+
+            // The next round's row names no role until the user is asked to pick.
+            Recv(302, "{'heroRoles':[1,2,3,4,5,7],'hideHeroRoles':[6],'showHeroRoles':[8]}", 6);
+            Assert.Equal("", Text("Canvas/PanelSelectedHero/Content/Heros/3/Name"));
 
             Recv(305, "{'userid':2002,'heroid':4}", 1.1f);
             Assert.Equal("hero_4", game.panelPlayerList[1].GetHeroImage().sprite.name);
@@ -269,6 +275,7 @@ public class CitadelsTests
                 + "'tableData':{'killheroId':5},'playerDataList':[{'userid':1001,'nickName':'Me','coin':6,'heroid':4},{'userid':2002,'nickName':'Player2'}]}}");
             Assert.Equal((3, 5, 6), (game.roundNum, game.GetTableData().killheroId, game.GetPlayerDataByUserid(1001).coin));
             Assert.True(Active("Root/panelPlayerAction/panelPlayerAction"));
+            Assert.False(game.panelPlayerAction.btnActionStop.interactable);
             Assert.Equal("card_8", GameObject.Find("Root/panelSelectCard/panelSelectCard/Content/Cards/ImageCard1").GetComponent<Image>().sprite.name);
             Assert.False(Active("Root/panelPlayerList/2"));
         });
@@ -305,10 +312,11 @@ public class CitadelsTests
         Toasts(() =>
         {
             Cita_Game game = Start();
-            Cita_PlayerData me = MyTurn(game, 4);
-            me.cards = new List<int> { Cita_UniqueCardID.BaoLei };
-            me.buildCards.Add(Cita_UniqueCardID.GongChang);
-            game.panelPlayerList[0].UpdatePlayerInfo();
+            Cita_PlayerData me = MyTurn(game, 7);
+            me.cards = new List<int> { Cita_UniqueCardID.GongChang, Cita_UniqueCardID.BaoLei };
+            me.coin = 7;
+            Recv(310, "{'userid':1001,'cardid':23}");
+            Assert.Equal(2, me.coin);
             Click(Me + "Cards/Card0");
             Click(Bar + "btnBuildCard/btnBuildCard");
             Assert.Equal(310, Sent().code);
