@@ -509,7 +509,7 @@ public class Cita_Game : MonoBehaviour
 		if (recoverData.currentPlayerId == GetMasterUserid() && recoverData.nowMsgCode >= Cita_MsgCode.CODE_PLAYER_ACTION_START)
 		{
 			// The buttons as the live turn left them: before the pick of coins or a card, or after it.
-			bool picked = recoverData.nowMsgCode == Cita_MsgCode.CODE_PLAYER_ACTION_PICK_COIN || recoverData.nowMsgCode == Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_COMPLETE;
+			bool picked = recoverData.nowMsgCode != Cita_MsgCode.CODE_PLAYER_ACTION_START && recoverData.nowMsgCode != Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_ASKFOR;
 			panelPlayerAction.Show();
 			panelPlayerAction.SetBtnCoinOrCardClickEnable(!picked);
 			panelPlayerAction.SetBtnBuildCardClickEnable(true);
