@@ -342,12 +342,18 @@ public class Cita_Game : MonoBehaviour
 		panelPlayerAcitonHint.ShowAction(heroNames[heroid], playerData.nickName, "正在行动");
 		if (userid == GetMasterUserid())
 		{
-			panelPlayerAction.Show();
-			panelPlayerAction.SetBtnCoinOrCardClickEnable(true);
-			panelPlayerAction.SetBtnBuildCardClickEnable(true);
-			panelPlayerAction.SetBtnActionStopClickEnable(false);
+			ShowPlayerAction(false);
 			panel.SetHandCardSelectedType(Cita_HandCardSelectedType.Type_Build);
 		}
+	}
+
+	// The master's turn bar, before his pick of coins or a card or past it.
+	private void ShowPlayerAction(bool picked)
+	{
+		panelPlayerAction.Show();
+		panelPlayerAction.SetBtnCoinOrCardClickEnable(!picked);
+		panelPlayerAction.SetBtnBuildCardClickEnable(true);
+		panelPlayerAction.SetBtnActionStopClickEnable(picked);
 	}
 
 	private void PlayerActionComplete(int userid)
@@ -508,12 +514,7 @@ public class Cita_Game : MonoBehaviour
 		currentUserid = recoverData.currentPlayerId;
 		if (recoverData.currentPlayerId == GetMasterUserid() && recoverData.nowMsgCode >= Cita_MsgCode.CODE_PLAYER_ACTION_START)
 		{
-			// The buttons as the live turn left them: before the pick of coins or a card, or after it.
-			bool picked = recoverData.nowMsgCode != Cita_MsgCode.CODE_PLAYER_ACTION_START && recoverData.nowMsgCode != Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_ASKFOR;
-			panelPlayerAction.Show();
-			panelPlayerAction.SetBtnCoinOrCardClickEnable(!picked);
-			panelPlayerAction.SetBtnBuildCardClickEnable(true);
-			panelPlayerAction.SetBtnActionStopClickEnable(picked);
+			ShowPlayerAction(recoverData.nowMsgCode != Cita_MsgCode.CODE_PLAYER_ACTION_START && recoverData.nowMsgCode != Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_ASKFOR);
 			if (recoverData.nowMsgCode == Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_ASKFOR && recoverData.forPickCardList != null)
 			{
 				panelSelectCard.Show(recoverData.forPickCardList);
