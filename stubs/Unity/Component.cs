@@ -105,14 +105,15 @@ namespace UnityEngine
             if (go.placeholder) while (children.Count <= index) Engine.NewPlaceholder(children.Count.ToString(), this);
             return children[index];
         }
-        public Transform Find(string path) => FindChild(path, go.placeholder);
-        internal Transform FindChild(string path, bool create)
+        public Transform Find(string path) => FindChild(path, go.placeholder ? true : (bool?)null);
+        // create: true makes each missing part, false none (the host's lookups), null only under a placeholder.
+        internal Transform FindChild(string path, bool? create)
         {
             var t = this;
             foreach (var part in path.Split('/'))
             {
                 var next = t.children.FirstOrDefault(c => c.name == part);
-                if (next == null && (create || t.go.placeholder)) next = Engine.NewPlaceholder(part, t).transform;
+                if (next == null && (create ?? t.go.placeholder)) next = Engine.NewPlaceholder(part, t).transform;
                 if (next == null) return null;
                 t = next;
             }

@@ -275,7 +275,8 @@ namespace UnityEngine
                 if (coroutines.Contains(c) && c.Ready(endOfFrame)) Guard(() => c.Advance());
         }
 
-        // GameObject.Find and the host's lookups: "a/b/c" from the roots (or a name anywhere); a missing scene object becomes a placeholder.
+        // GameObject.Find and the host's lookups: "a/b/c" from the roots (or a name anywhere); for GameObject.Find (create) a
+        // missing scene object becomes a placeholder, the host's lookups make nothing.
         internal static GameObject FindPath(string path, bool create)
         {
             var parts = path.Trim('/').Split('/');
