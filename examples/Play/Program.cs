@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// The start: `dotnet run --project examples/Play -- Game mode [commands-file]`. Loads the game as the host would and
+/// The start: `dotnet run --project examples/Play -- Game mode [players] [commands-file]`. Loads the game as the host would and
 /// reads commands from the file or standard input: recv, click, press, drag, act, wait, show, quit.
 /// </summary>
 public static class Program
@@ -13,17 +13,24 @@ public static class Program
     {
         if (args.Length < 2)
         {
-            Console.WriteLine("usage: Play <Game> <mode> [commands-file]   modes: " + string.Join(", ", SceneLoader.Modes));
+            Console.WriteLine("usage: Play <Game> <mode> [players] [commands-file]   modes: " + string.Join(", ", SceneLoader.Modes));
             return 2;
         }
-        GameObject root = SceneLoader.Load(args[0], args[1], out string error);
+        // The room's size, as the hall's room choice gives it: a number after the mode (three seats if none).
+        int players = 3, file = 2;
+        if (args.Length > 2 && int.TryParse(args[2], out int seats))
+        {
+            players = seats;
+            file = 3;
+        }
+        GameObject root = SceneLoader.Load(args[0], args[1], out string error, players);
         if (root == null)
         {
             Console.WriteLine(error);
             return 1;
         }
         Console.WriteLine("loaded " + args[0] + " " + args[1]);
-        TextReader input = args.Length > 2 ? new StreamReader(args[2]) : Console.In;
+        TextReader input = args.Length > file ? new StreamReader(args[file]) : Console.In;
         string line;
         while ((line = input.ReadLine()) != null)
         {

@@ -218,6 +218,11 @@ public static class SceneLoader
             }
             On(uno.doubtDlg.transform.Find("Btn_Doubt"), uno.doubtDlg.OnClick_Doubt);
             On(uno.doubtDlg.transform.Find("Btn_CloseDoubt"), uno.doubtDlg.OnClick_CloseDoubt);
+            // The colour dialog's message box lies beside the dialog, its text under it, hidden until a choice is told.
+            Transform msgBox = uno.chooseColorDlg.transform.Find("msgBox");
+            msgBox.SetParent(uno.chooseColorDlg.transform.parent, false);
+            uno.chooseColorDlg.transform.Find("msg").SetParent(msgBox.GetChild(0), false);
+            msgBox.GetChild(0).gameObject.SetActive(false);
         }
         if (control is Santorini.GameControl santorini)
         {
@@ -257,11 +262,16 @@ public static class SceneLoader
             On(catan.view_SureSurrender.transform.Find("Btn_Cancel"), catan.Btn_CancelSurrender_Click);
         }
         if (control is Gizmos_GameControl gizmos)
+        {
             for (int i = 0; i < 4; i++)
             {
                 int ball = i + 1;
                 On(gizmos.pullStoneFlag[i].transform, () => gizmos.Btn_PullBall_Click(ball));
             }
+            // The scene's resting state: the turn's finish button and the ball return's submit and cancel wait for the user's turn.
+            foreach (GameObject button in new[] { gizmos.Btn_FinishAction, gizmos.Btn_SubmitPullBalls, gizmos.Btn_CancelPullBalls })
+                button.SetActive(false);
+        }
     }
 
     /// <summary>

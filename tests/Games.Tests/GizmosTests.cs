@@ -86,6 +86,8 @@ public class GizmosTests
         string log = Logged(output =>
         {
             Gizmos_GameControl gc = Load("online");
+            // Before his turn the turn's buttons are not there to click.
+            Assert.False(EngineHost.Click("Root/Btn_FinishAction/Btn_FinishAction") || EngineHost.Click("Root/Btn_SubmitPullBalls/Btn_SubmitPullBalls"));
             Deal();
             Assert.True(EngineHost.Click(OnTable("Ball_")));
             Gizmos_PlayerActionBean pick = JsonMapper.ToObject<Gizmos_PlayerActionBean>(JsonMapper.ToObject<MessageBaseBean>(GameServerRelay.Sent.Last()).body);

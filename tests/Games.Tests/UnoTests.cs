@@ -84,7 +84,8 @@ public class UnoTests
         Assert.False(gc.chooseColorDlg.gameObject.activeSelf);
         Assert.Equal(2, gc.onlyColor);
         Assert.Equal("红色 →", Text("Root/textDirectColor/textDirectColor"));
-        Assert.Equal("Me选择了红色", gc.chooseColorDlg.transform.Find("msg/msg").GetComponent<Text>().text);
+        // The message stays in view beside the hidden dialog.
+        Assert.Contains("\"Me选择了红色\"", EngineHost.Show("Root/chooseColorDlg"));
     }
 
     // The local player only draws until the robot before him casts a King.
