@@ -18,10 +18,16 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl {
                 if (flagType == 1) {
                     aimFlag.transform.position = transform_flags_1.GetChild(flag1_hold.Count).position;
                     flag1_hold.Add(aimFlag);
+                    for (int i = 0; i < flag1_hold.Count; i++) {
+                        flag1_hold[i].transform.position = transform_flags_1.GetChild(i).position;
+                    }
                 }
                 else {
                     aimFlag.transform.position = transform_flags_2.GetChild(flag2_hold.Count).position;
                     flag2_hold.Add(aimFlag);
+                    for (int i = 0; i < flag2_hold.Count; i++) {
+                        flag2_hold[i].transform.position = transform_flags_2.GetChild(i).position;
+                    }
                 }
 
                 if (lightChain.gameObject.activeInHierarchy) {
@@ -81,6 +87,9 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl {
                 // This always uses the type-1 flag row and hold list.
                 aimFlag.transform.position = transform_flags_1.GetChild(flag1_hold.Count).position;
                 flag1_hold.Add(aimFlag);
+                for (int i = 0; i < flag1_hold.Count; i++) {
+                    flag1_hold[i].transform.position = transform_flags_1.GetChild(i).position;
+                }
 
                 if (lightChain.gameObject.activeInHierarchy) {
                     lightChain.target = aimFlag.transform;
