@@ -540,6 +540,11 @@ public class Gizmos_Master : AlvaraBaseMaster
                 playerActionState = 0;
                 break;
             case 8:
+                if (nowSearchCardFrom == 0)
+                {
+                    ActionError(playerBean.playerId);
+                    return;
+                }
                 if (ChangeEnableActionNum(playerBean, 8, null))
                     return;
                 PutBackSearchingCards(playerBean, true); //放回搜牌中的找到的牌，或者全部放回

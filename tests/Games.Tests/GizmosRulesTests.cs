@@ -34,6 +34,8 @@ public class GizmosRulesTests
         Act(gc, new Gizmos_PlayerActionBean { playerSeat = 1, actionType = 1 });
         Assert.Equal(others, other.BallNum);
 
+        // Skipping a search that was never opened is refused, and the turn's allowance stays.
+        Act(gc, new Gizmos_PlayerActionBean { playerSeat = gc.meSeat, actionType = 8 });
         int mine = me.BallNum;
         Act(gc, new Gizmos_PlayerActionBean { playerSeat = gc.meSeat, actionType = 1 });
         Act(gc, new Gizmos_PlayerActionBean { playerSeat = gc.meSeat, actionType = 1 });
