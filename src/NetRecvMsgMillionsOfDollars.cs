@@ -49,8 +49,8 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
 
     /// <summary>
     /// Reconnect sync. RecoverData rebuilds state from the snapshot without replaying queued
-    /// messages, and it calls MessageEndCallback itself, so anything still queued runs right after
-    /// it.
+    /// messages. It calls MessageEndCallback itself only when no handler is running; otherwise
+    /// anything still queued runs once the running handler ends.
     /// </summary>
     public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
     {
@@ -248,7 +248,7 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
         if (MillionsOfDollars_Data.Instance().runMode != RunMode.Online)
         {
             MODVoiceCtrl.OpenSpeaker();
-            MessageEndCallback();
+            if (!bmessageIsExecutting) MessageEndCallback();
             return;
         }
         switch (gameState)
@@ -304,7 +304,7 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
             MODVoiceCtrl.CloseMic();
         }
         MODVoiceCtrl.OpenSpeaker();
-        MessageEndCallback();
+        if (!bmessageIsExecutting) MessageEndCallback();
     }
 
     /// <summary>

@@ -78,12 +78,19 @@ public class MillionsOfDollarsTests
         Recv(1722, body.ToJson());
         Assert.Equal(900, MillionsOfDollars_Data.Instance().playerDataList[1].dollars);
         Assert.Equal("seats 2 (role 2) are kicked out", Text("Panel"));
+        // A data sync during the robbery redraws the table but ends no message: the game over waits.
+        JsonData sync = JsonMapper.ToObject("{'round':1,'roundtarget':'{}','state':4}".Replace('\'', '"'));
+        sync["playerdatalist"] = Players.Replace('\'', '"');
+        Recv(NetManager.CODE_DATA_SYNC, sync.ToJson());
+        Recv(125, "[{'userid':1001,'iswin':1,'sortnum':1,'nickname':'Me','score':1600}]");
+        Assert.NotEqual("游戏结束", Text("Title"));
         EngineHost.Step(MillionsOfDollars_GameRootControl.ShowSeconds);
         Assert.Equal("seats 3 (role 4) are kicked out", Text("Panel"));
         EngineHost.Step(MillionsOfDollars_GameRootControl.ShowSeconds);
         Assert.Equal("1 3 号玩家进行抢劫", Text("Title"));
         Assert.Contains("3 Player3 1000 role 4", Text("playerRoot/playerRoot/Seat_2"));
         EngineHost.Step(MillionsOfDollars_GameRootControl.ShowSeconds);
+        Assert.Equal("游戏结束", Text("Title"));
     }
 
     [Fact]
