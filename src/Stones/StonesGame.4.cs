@@ -240,12 +240,16 @@ namespace Stones
                 else
                 {
                     // Fallback target: the market card with the fewest stones needed. It starts
-                    // from slot 0, so that slot must be filled.
+                    // from slot 0, or from the first filled slot when slot 0 is empty.
                     GameObject wantCard = showCards[0];
                     foreach (GameObject g in showCards)
                     {
                         if (g != null)
                         {
+                            if (wantCard == null)
+                            {
+                                wantCard = g;
+                            }
                             // Compared with strict greater-than, so on a tie the earlier card
                             // stays chosen.
                             Card wantCardS = wantCard.GetComponent<Card>();

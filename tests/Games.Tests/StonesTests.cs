@@ -211,6 +211,13 @@ public class StonesTests
                 bean.redCards.Add(Card(130 + i, 1, 4, 0)); bean.brownCards.Add(Card(140 + i, 1, 5, 0));
             }
             Assert.Contains(Get<GameObject[]>(game, "showNobles")[0], (List<GameObject>)Call(game, "PlayerMatchedNobles", me));
+            // A computer that can buy nothing aims at the cheapest card, also when the first market slot is empty.
+            GameObject[] seats = Get<GameObject[]>(game, "players");
+            int computer = Array.FindIndex(seats, p => p != me);
+            seats[computer].GetComponent<Player>().bean.stones = new StonesBean();
+            Get<GameObject[]>(game, "showCards")[0] = null;
+            Set(game, "index_turn", computer);
+            Call(game, "startTurn");
         });
     }
 }
