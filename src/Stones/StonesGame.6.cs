@@ -313,12 +313,10 @@ namespace Stones
                     PayStone(thePlayer, (int) StoneType.White);
                 }
 
-                // With DiscountPlus the amount to cover with gold is recomputed here and halved,
-                // rounding down.
+                // With DiscountPlus the amount to cover with gold is halved, rounding down.
                 if (playerOfBean.bean.playerSkillList.Contains((int) PlayerSkill.DiscountPlus))
                 {
-                    remainCost = (int) Math.Floor((card.bean.white - playerOfBean.bean.stones.white - whiteCardNum) /
-                                                  2.0);
+                    remainCost = (int) Math.Floor(remainCost / 2.0);
                 }
 
                 // In the east layout the shortfall is only added up here. It is settled against
@@ -356,7 +354,7 @@ namespace Stones
 
                 if (playerOfBean.bean.playerSkillList.Contains((int) PlayerSkill.DiscountPlus))
                 {
-                    remainCost = (int) Math.Floor((card.bean.blue - playerOfBean.bean.stones.blue - blueCardNum) / 2.0);
+                    remainCost = (int) Math.Floor(remainCost / 2.0);
                 }
 
                 if (needShowEastCard)
@@ -390,8 +388,7 @@ namespace Stones
 
                 if (playerOfBean.bean.playerSkillList.Contains((int) PlayerSkill.DiscountPlus))
                 {
-                    remainCost = (int) Math.Floor((card.bean.green - playerOfBean.bean.stones.green - greenCardNum) /
-                                                  2.0);
+                    remainCost = (int) Math.Floor(remainCost / 2.0);
                 }
 
                 if (needShowEastCard)
@@ -425,7 +422,7 @@ namespace Stones
 
                 if (playerOfBean.bean.playerSkillList.Contains((int) PlayerSkill.DiscountPlus))
                 {
-                    remainCost = (int) Math.Floor((card.bean.red - playerOfBean.bean.stones.red - redCardNum) / 2.0);
+                    remainCost = (int) Math.Floor(remainCost / 2.0);
                 }
 
                 if (needShowEastCard)
@@ -459,8 +456,7 @@ namespace Stones
 
                 if (playerOfBean.bean.playerSkillList.Contains((int) PlayerSkill.DiscountPlus))
                 {
-                    remainCost = (int) Math.Floor((card.bean.brown - playerOfBean.bean.stones.brown - brownCardNum) /
-                                                  2.0);
+                    remainCost = (int) Math.Floor(remainCost / 2.0);
                 }
 
                 if (needShowEastCard)
@@ -477,8 +473,8 @@ namespace Stones
             }
 
             // In the east layout the gold owed is settled here against gold cards, each card
-            // covering two. With 3 owed and 2 gold cards the amount is odd, so 1 card is removed
-            // if the player held gold stones at the start and 2 are removed if not.
+            // covering two. With 3 owed and 2 gold cards the amount is odd, so 1 card and 1 gold
+            // stone are paid if the player held gold stones at the start and 2 cards if not.
             if (needShowEastCard)
             {
                 var removeIndex = 0;
@@ -489,6 +485,7 @@ namespace Stones
                         if (goldStonesNum > 0)
                         {
                             removeIndex = (int) Math.Floor((float) goldStonesFromStones / 2);
+                            PayStone(thePlayer, (int) StoneType.Gold);
                         }
                         else
                         {

@@ -189,6 +189,22 @@ public class StonesTests
             Assert.True((bool)Call(game, "judgeCard", me, card));
             bean.stones.gold = 1;
             Assert.False((bool)Call(game, "judgeCard", me, card));
+            // Paying: with DiscountPlus half of what the gems leave short, in gold; on the east table an odd
+            // shortfall takes a gold card for two and a gold gem for the last.
+            GameObject shown = Get<GameObject[]>(game, "showCards")[0];
+            shown.GetComponent<Card>().bean = Card(97, 1, 1, 0, 6);
+            bean.stones = new StonesBean { white = 2, gold = 2 };
+            bean.playerSkillList.Add((int)PlayerSkill.DiscountPlus);
+            Call(game, "PlayerPayBackStones", me, shown);
+            Assert.Equal((0, 1), (bean.stones.white, bean.stones.gold));
+            bean.playerSkillList.Clear();
+            shown.GetComponent<Card>().bean = Card(97, 1, 1, 0, 4);
+            bean.goldCards = new List<Stones.CardBean> { Card(96, 1, 6, 0), Card(95, 1, 6, 0) };
+            bean.stones = new StonesBean { gold = 1 };
+            Set(game, "needShowEastCard", true);
+            Call(game, "PlayerPayBackStones", me, shown);
+            Set(game, "needShowEastCard", false);
+            Assert.Equal((1, 0), (bean.goldCards.Count, bean.stones.gold));
             // Above ten gems a click on a pile gives one back; at ten the turn moves on.
             bean.stones = new StonesBean { white = 5, blue = 7 };
             Set(game, "state", GameState.PullStones);
