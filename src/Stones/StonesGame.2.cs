@@ -745,10 +745,9 @@ namespace Stones
                     newCard.transform.SetParent(showCardsLayer.transform, false);
                     newCard.transform.localPosition = layer.localPosition;
                     newCard.transform.SetAsLastSibling();
-                    // Fortress markers: the first seat whose userid is in card.fortresses decides
-                    // the icon colour for every marker on the card, so markers from several owners
-                    // all show that one seat's colour. If no seat matches, PlayerObj stays null
-                    // and the seat lookup throws.
+                    // Fortress markers: each marker takes the colour of the seat whose userid
+                    // matches its entry in card.fortresses. If no seat matches any entry,
+                    // PlayerObj stays null and the seat lookup throws.
                     if (card.fortresses.Count > 0)
                     {
                         GameObject PlayerObj = null;
@@ -762,13 +761,11 @@ namespace Stones
                             }
                         }
                         GameObject showCardObj = null;
-                        // This scans showCards while it is still being filled. A later slot is
-                        // still null, and a null earlier slot makes GetComponent throw, so the
-                        // search works only because the current card is found at or before index
-                        // i.
+                        // This scans showCards while it is still being filled, so empty slots are
+                        // skipped; the current card is found at or before index i.
                         for (int b = 0; b < showCards.Length; b++)
                         {
-                            if (showCards[b].GetComponent<Card>().bean.id == card.id)
+                            if (showCards[b] != null && showCards[b].GetComponent<Card>().bean.id == card.id)
                             {
                                 showCardObj = showCards[b];
                                 break;
@@ -782,6 +779,14 @@ namespace Stones
                             // than child 6 has children would go out of range.
                             showCards[showCardObj.GetComponent<Card>().index].transform.GetChild(6).GetChild(h).gameObject.SetActive(true);
                             fortIcon = showCards[showCardObj.GetComponent<Card>().index].transform.GetChild(6).GetChild(h).GetComponent<Image>();
+                            for (int g = 0; g < players.Length; g++)
+                            {
+                                if (players[g].GetComponent<Player>().bean.userid == card.fortresses[h])
+                                {
+                                    PlayerObj = players[g];
+                                    break;
+                                }
+                            }
                             // Fortress icon colour depends on seat number 0 to 3; any other seat
                             // keeps the prefab sprite.
                             switch (PlayerObj.GetComponent<Player>().bean.seatnum)

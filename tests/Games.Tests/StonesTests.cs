@@ -6,6 +6,7 @@ using System.Reflection;
 using LitJson;
 using Stones;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Output;
 
@@ -234,6 +235,14 @@ public class StonesTests
             Get<GameObject[]>(game, "showCards")[0] = null;
             Set(game, "index_turn", computer);
             Call(game, "startTurn");
+            // A rebuilt table leaves an empty slot empty, and each fortress shows its owner's colour.
+            Stones.CardBean fortified = Card(94, 1, 1, 0, 1);
+            fortified.fortresses = new List<int> { bean.userid, seats[computer].GetComponent<Player>().bean.userid };
+            Call(game, "SynShowCards", new List<Stones.CardBean> { null, fortified });
+            Transform markers = Get<GameObject[]>(game, "showCards")[1].transform.GetChild(6);
+            Sprite[] forts = { game.fort_yellow, game.fort_green, game.fort_blue, game.fort_red };
+            Assert.Equal((forts[bean.seatnum], forts[seats[computer].GetComponent<Player>().bean.seatnum]),
+                (markers.GetChild(0).GetComponent<Image>().sprite, markers.GetChild(1).GetComponent<Image>().sprite));
         });
     }
 }
