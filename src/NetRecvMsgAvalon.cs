@@ -50,8 +50,8 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
             AvalonVoiceCtrl = GameObject.Find("Canvas/GameRoot").GetComponent<Avalon_GVoiceControl>();
         }
         // A data sync redraws the whole state silently; passing false skips the confirm voice
-        // prompt.
-        START(msg, false);
+        // prompt. It comes outside the queue, so it ends no running handler.
+        START(msg, false, true);
     }
 
     public override void GameSceneLoadComplete()
@@ -210,7 +210,7 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
     /// State 0 draws no phase title, 1 is speaking, 2 team choice, 3 team vote, 4 mission vote, 5
     /// the assassination.
     /// </summary>
-    private void START(MessageBaseBean msg, bool isPlayAudio = true)
+    private void START(MessageBaseBean msg, bool isPlayAudio = true, bool isSync = false)
     {
        var playerRoot = Avalon_GameRootControl.Instance().playerRoot.GetComponent<Avalon_PlayerRootControl>();
        playerRoot.Init();
@@ -358,7 +358,7 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
             // The next queued message waits until the confirm prompt finishes.
             AvalonVoiceCtrl.PlayAudio(audioType.Confirm, MessageEndCallback);
         }
-        else
+        else if (!isSync)
         {
             MessageEndCallback();
         }

@@ -78,6 +78,8 @@ public class AvalonTests
         Assert.Equal("请开始发言", Text("Title"));
 
         Recv(NetCmd.TEAMVOTERESULT, TeamVoteResult);
+        // A data sync redraws the board too, but it comes outside the queue and ends no message.
+        Recv((NetCmd)NetManager.CODE_DATA_SYNC, "{'playerroles':[6,1,2],'teammaker':1001,'state':0,'actionresult':" + NotPlayed + "}");
         Recv(NetCmd.GAMEINFO, "{'playerroles':[6,1,2],'teammaker':1001,'state':0,'actionresult':" + NotPlayed + "}");
         Recv(NetCmd.TEAMVOTERESULT, TeamVoteResult);
         Recv(NetCmd.STARTNEXTACTION, "{}");
