@@ -117,7 +117,7 @@ public class Cita_AnimPlaceHero
 			}
 			// This wait comes on top of the 0.5s already spent per card. With 2 hidden roles, the
 			// face-up phase starts 2s after the first move.
-			yield return new WaitForSeconds(0.5f * (float)tableData.hideHeroRoles.Count);
+			yield return new WaitForSeconds(0.5f * tableData.hideHeroRoles.Count);
 			foreach (int upheroid in tableData.showHeroRoles)
 			{
 				Vector3 upStartPosition = default(Vector3);

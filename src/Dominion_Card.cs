@@ -1288,7 +1288,7 @@ public class Dominion_Card : MonoBehaviour
                 Vector2 vector = eventData.position - Dominion_FingerController.pressPosition;
                 float n = Vector3.SqrMagnitude(vector);
                 //卡牌放置的位置大于设置位置
-                if (n > (float)Dominion_FingerController.getCardDragSqrLength)
+                if (n > Dominion_FingerController.getCardDragSqrLength)
                 {
                     // |x| < 1.73 * y accepts only upward moves within about 60 degrees of vertical
                     // (1.73 ≈ tan 60°). For example, a move of (50, 40) is rejected because 50 >
@@ -1299,7 +1299,7 @@ public class Dominion_Card : MonoBehaviour
                         float n2 = Vector3.SqrMagnitude(eventData.position - eventData.delta - Dominion_FingerController.pressPosition);
                         // The previous frame was still inside the threshold, so this branch runs
                         // once, on the frame where the drag first leaves the radius.
-                        if (n2 <= (float)Dominion_FingerController.getCardDragSqrLength)
+                        if (n2 <= Dominion_FingerController.getCardDragSqrLength)
                         {
                             Dominion_FingerController.bDragOut = true;
                             // The front face is looked up under the hand controller first and then
@@ -1371,7 +1371,7 @@ public class Dominion_Card : MonoBehaviour
                 {
                     // The pointer has just crossed upward past one cell height below the discard
                     // window. The card goes back to its start and the drag state is reset.
-                    if (eventData.position.y > temp.transform.position.y - (float)Dominion_HandCardController.CELL_SIZE.y && eventData.position.y - eventData.delta.y <= temp.transform.position.y - (float)Dominion_HandCardController.CELL_SIZE.y)
+                    if (eventData.position.y > temp.transform.position.y - Dominion_HandCardController.CELL_SIZE.y && eventData.position.y - eventData.delta.y <= temp.transform.position.y - Dominion_HandCardController.CELL_SIZE.y)
                     {
                         Dominion_FingerController.DragCard.transform.DOMove(Dominion_FingerController.DragStartPosition, 0.2f, false).OnComplete(Dominion_FingerController.ResetDrag);
                         Dominion_FingerController.pressPosition = eventData.position;
@@ -1387,14 +1387,14 @@ public class Dominion_Card : MonoBehaviour
                     Vector2 vector2 = eventData.position - Dominion_FingerController.pressPosition;
                     float sqrMagnitude = Vector3.SqrMagnitude(vector2);
                     //不符合的打牌规则返回
-                    if (sqrMagnitude > (float)Dominion_FingerController.getCardDragSqrLength)
+                    if (sqrMagnitude > Dominion_FingerController.getCardDragSqrLength)
                     {
                         // This is the downward counterpart of the hand rule: |x| < -1.73 * y
                         // accepts only moves within about 60 degrees of straight down.
                         if (Mathf.Abs(vector2.x) < -vector2.y * 1.73f)
                         {
                             float sqrMagnitude2 = Vector3.SqrMagnitude(eventData.position - eventData.delta - Dominion_FingerController.pressPosition);
-                            if (sqrMagnitude2 <= (float)Dominion_FingerController.getCardDragSqrLength)
+                            if (sqrMagnitude2 <= Dominion_FingerController.getCardDragSqrLength)
                             {
                                 Dominion_FingerController.bDragOut = true;
                                 // The front face is searched for on the dragged card first, then
@@ -1560,7 +1560,7 @@ public class Dominion_Card : MonoBehaviour
                 if (Dominion_FingerController.bDragOut)
                 {
                     //牌位置大于弃牌区 && 牌的大概区域不在弃牌区
-                    if (eventData.position.y > temp.transform.position.y - (float)Dominion_HandCardController.CELL_SIZE.y)
+                    if (eventData.position.y > temp.transform.position.y - Dominion_HandCardController.CELL_SIZE.y)
                     {
                         Dominion_FingerController.DragCard.transform.DOMove(Dominion_FingerController.DragStartPosition, 0.2f, false);
                         Dominion_FingerController.bDragOut = false;

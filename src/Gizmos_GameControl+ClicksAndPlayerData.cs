@@ -820,7 +820,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             if (playerBean.black > 9)
             {
                 image_blackBall_num2.gameObject.SetActive(true);
-                int val1 = (int)(playerBean.black / 10);
+                int val1 = playerBean.black / 10;
                 int val2 = playerBean.black % 10;
                 image_blackBall_num1.sprite = numSprites[val1];
                 image_blackBall_num2.sprite = numSprites[val2];
@@ -833,7 +833,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             if (playerBean.blue > 9)
             {
                 image_blueBall_num2.gameObject.SetActive(true);
-                int val1 = (int)(playerBean.blue / 10);
+                int val1 = playerBean.blue / 10;
                 int val2 = playerBean.blue % 10;
                 image_blueBall_num1.sprite = numSprites[val1];
                 image_blueBall_num2.sprite = numSprites[val2];
@@ -846,7 +846,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             if (playerBean.yellow > 9)
             {
                 image_yellowBall_num2.gameObject.SetActive(true);
-                int val1 = (int)(playerBean.yellow / 10);
+                int val1 = playerBean.yellow / 10;
                 int val2 = playerBean.yellow % 10;
                 image_yellowBall_num1.sprite = numSprites[val1];
                 image_yellowBall_num2.sprite = numSprites[val2];
@@ -859,7 +859,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             if (playerBean.red > 9)
             {
                 image_redBall_num2.gameObject.SetActive(true);
-                int val1 = (int)(playerBean.red / 10);
+                int val1 = playerBean.red / 10;
                 int val2 = playerBean.red % 10;
                 image_redBall_num1.sprite = numSprites[val1];
                 image_redBall_num2.sprite = numSprites[val2];
@@ -872,7 +872,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             if (playerBean.BallNum > 9)
             {
                 image_allBall_num1.gameObject.SetActive(true);
-                int val1 = (int)(playerBean.BallNum / 10);
+                int val1 = playerBean.BallNum / 10;
                 int val2 = playerBean.BallNum % 10;
                 image_allBall_num1.sprite = numSprites[val1];
                 image_allBall_num2.sprite = numSprites[val2];
@@ -885,7 +885,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             if (playerBean.ballMaxNum > 9)
             {
                 image_allBall_num4.gameObject.SetActive(true);
-                int val1 = (int)(playerBean.ballMaxNum / 10);
+                int val1 = playerBean.ballMaxNum / 10;
                 int val2 = playerBean.ballMaxNum % 10;
                 image_allBall_num3.sprite = numSprites[val1];
                 image_allBall_num4.sprite = numSprites[val2];

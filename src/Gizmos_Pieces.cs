@@ -67,7 +67,7 @@ public class Gizmos_CardControl : MonoBehaviour, IPointerClickHandler
             skill = "random ball on " + string.Join("/", card.chooseBallSkillToRandomColors.Select(c => colorNames[c]));
         else
         {
-            object bean = card.type == 1 ? card.appendCardSkillBean : card.type == 3 ? card.orderCardSkillBean : (object)card.buildCardSkillBean;
+            object bean = card.type == 1 ? card.appendCardSkillBean : card.type == 3 ? card.orderCardSkillBean : card.buildCardSkillBean;
             skill = string.Join(", ", bean.GetType().GetFields()
                 .Where(f => !f.GetValue(bean).Equals(Activator.CreateInstance(f.FieldType)))
                 .Select(f => f.FieldType == typeof(bool) ? f.Name : f.Name + " " + f.GetValue(bean)));

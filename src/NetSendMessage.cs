@@ -267,7 +267,7 @@ public class NetSendMessage {
     private void Stones_Send_RequestRecover()
     {
         Dictionary<string, object> dicSendMsg = new Dictionary<string, object>();
-        dicSendMsg.Add("code", (int)99);
+        dicSendMsg.Add("code", 99);
         dicSendMsg.Add("body", NetManager.Instance().userData.userid.ToString());//玩家ID;
         NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(dicSendMsg));
     }
@@ -279,7 +279,7 @@ public class NetSendMessage {
     private void Bricks_Send_RequestRecover()
     {
         Dictionary<string, object> dicSendMsg = new Dictionary<string, object>();
-        dicSendMsg.Add("code", (int)207);
+        dicSendMsg.Add("code", 207);
         Dictionary<string, int> PlayerId = new Dictionary<string, int>();
         PlayerId.Add("playerId", NetManager.Instance().userData.userid);
         dicSendMsg.Add("body", JsonMapper.ToJson(PlayerId));
@@ -291,7 +291,7 @@ public class NetSendMessage {
     private void Catan_Send_RequestRecover()
     {
         Dictionary<string, object> dicSendMsg = new Dictionary<string, object>();
-        dicSendMsg.Add("code", (int)309);
+        dicSendMsg.Add("code", 309);
         Dictionary<string, int> PlayerId = new Dictionary<string, int>();
         PlayerId.Add("playerId", NetManager.Instance().userData.userid);
         dicSendMsg.Add("body", JsonMapper.ToJson(PlayerId));
@@ -300,7 +300,7 @@ public class NetSendMessage {
     private void BearsPark_Send_RequestRecover()
     {
         Dictionary<string, object> dicSendMsg = new Dictionary<string, object>();
-        dicSendMsg.Add("code", (int)302);
+        dicSendMsg.Add("code", 302);
         // 發信息時 不用帶 房名
         dicSendMsg.Add("body", NetManager.Instance().userData.userid.ToString());//玩家ID;
         NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(dicSendMsg));
@@ -312,7 +312,7 @@ public class NetSendMessage {
     private void Gizmos_Send_RequestRecover()
     {
         Dictionary<string, object> dicSendMsg = new Dictionary<string, object>();
-        dicSendMsg.Add("code", (int)302);
+        dicSendMsg.Add("code", 302);
                                          // 發信息時 不用帶 房名
         dicSendMsg.Add("body", NetManager.Instance().userData.userid.ToString());//玩家ID;
         NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(dicSendMsg));
@@ -324,7 +324,7 @@ public class NetSendMessage {
     private void Santorini_Send_RequestRecover()
     {
         Dictionary<string, object> dicSendMsg = new Dictionary<string, object>();
-        dicSendMsg.Add("code", (int)99);
+        dicSendMsg.Add("code", 99);
         dicSendMsg.Add("body", NetManager.Instance().userData.userid.ToString());//玩家ID;
         NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(dicSendMsg));
     }

@@ -40,10 +40,10 @@ class Spice_Tools
 	//以750*1334分辨率为基准
 	public static float TransformToDeviceX (int x){
 		// Scales from a 750-wide design, e.g. x=375 on a 1125-wide screen gives 562.5.
-		return ((float)x / 750f) * Screen.width;
+		return (x / 750f) * Screen.width;
 	}
 	
 	public static float TransformToDeviceY (int y){
-		return ((float)y / 1334f) * Screen.height;
+		return (y / 1334f) * Screen.height;
 	}
 }

@@ -1847,7 +1847,7 @@ namespace Santorini
         /// </summary>
         private void cancelLastBuildAction()
         {
-            DeskControl deskControl = (DeskControl)desk[currentBuildDeskIndex].GetComponent<DeskControl>();
+            DeskControl deskControl = desk[currentBuildDeskIndex].GetComponent<DeskControl>();
 
             // The undo removes the model for the desk's current floor and lowers the floor by one.
             // A cap is removed only after that, which leaves floor 3.
@@ -2221,7 +2221,7 @@ namespace Santorini
                 Transform deskTransform = (desk[theControl.deskIndex]).transform;
                 // bean is swapped for the server's copy, so trays must hold one entry per desk in
                 // the same order as the desk list.
-                theControl.bean = trays[desk.IndexOf((GameObject)theGo)];
+                theControl.bean = trays[desk.IndexOf(theGo)];
 
                 // Floors are rebuilt from the bottom up, so a desk at floor 3 gets all three
                 // models.
@@ -2684,12 +2684,12 @@ namespace Santorini
             else
             {
                 AIMoveToDesk = new List<int>();
-                DeskControl deskControl = (DeskControl)desk[thePlayer.playerChooseIndex].GetComponent<DeskControl>();
+                DeskControl deskControl = desk[thePlayer.playerChooseIndex].GetComponent<DeskControl>();
 
                 for (int i = 0; i < deskControl.neighborResult.Count; i++)
                 {
-                    DeskControl theDeskControl = (DeskControl)desk[deskControl.neighborResult[i]].GetComponent<DeskControl>();
-                    PlayerControl playerControl = (PlayerControl)thePlayer.GetComponent<PlayerControl>();
+                    DeskControl theDeskControl = desk[deskControl.neighborResult[i]].GetComponent<DeskControl>();
+                    PlayerControl playerControl = thePlayer.GetComponent<PlayerControl>();
                     if (playerControl.state == PlayerState.Idle || playerControl.state == PlayerState.onDesk)
                     {
                         if (theDeskControl.bean.floor == 0 && !theDeskControl.hasRole)
@@ -2776,8 +2776,8 @@ namespace Santorini
                             {
                                 if (turnSeat == meSeat)
                                 {
-                                    PlayerControl playerControl_first = (PlayerControl)players[0].GetComponent<PlayerControl>();
-                                    PlayerControl playerControl_second = (PlayerControl)players[1].GetComponent<PlayerControl>();
+                                    PlayerControl playerControl_first = players[0].GetComponent<PlayerControl>();
+                                    PlayerControl playerControl_second = players[1].GetComponent<PlayerControl>();
                                     if (playerControl_first.state != PlayerState.Idle)
                                     {
                                         playerControl_first.canMove = false;
@@ -3444,7 +3444,7 @@ namespace Santorini
         {
             foreach (int index in buildCapIndexs)
             {
-                DeskControl theDesk = (DeskControl)desk[index].GetComponent<DeskControl>();
+                DeskControl theDesk = desk[index].GetComponent<DeskControl>();
                 Transform deskTransform = (desk[index]).transform;
                 GameObject floor = Instantiate(Prefab_housetops);
                 floor.transform.SetParent(deskTransform.GetChild(3).transform, false);
@@ -3485,7 +3485,7 @@ namespace Santorini
         {
             foreach (int index in removeBuildIndexs)
             {
-                DeskControl theDesk = (DeskControl)desk[index].GetComponent<DeskControl>();
+                DeskControl theDesk = desk[index].GetComponent<DeskControl>();
                 int deskIndex = theDesk.deskIndex;
 
                 // Removing floor 1 or 2 also moves the builder on that desk down to the new
@@ -3863,7 +3863,7 @@ namespace Santorini
                 else
                 {
                     //选定该玩家之后进行高亮处理，高亮处理包含了周围状态的查询和统计。
-                    DeskControl deskControl = ((DeskControl)desk[players[random_player].GetComponent<PlayerControl>().playerChooseIndex].GetComponent<DeskControl>());
+                    DeskControl deskControl = desk[players[random_player].GetComponent<PlayerControl>().playerChooseIndex].GetComponent<DeskControl>();
                     handleDeskHighLight(deskControl.deskIndex);
                     AIBuildFloorPosition = new List<int>();
                     //取第0层可移动的索引中的第0个元素，因为索引是随机进到集合中的，也就随机了。
@@ -3877,10 +3877,10 @@ namespace Santorini
                                 putRoleToDesk(players[random_player], desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>(), () =>
                                 {
                                     //AI随机选择移动之后，进行一层的建造。根据移动后周围的格子状态，选择可移动的的格子建造一层楼房
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>();
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         // The building limits are 22, 18, 14 and 14, checked with
                                         // <=. JudgePutBuild checks with >, so both agree on the
@@ -3890,7 +3890,7 @@ namespace Santorini
                                     }
                                     // AIBuildFloorPosition[0] throws when no neighbour can be
                                     // built on.
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
                                     {
@@ -3918,15 +3918,15 @@ namespace Santorini
                                 putRoleToDesk(players[random_player], desk[AIMoveToDesk[0]].GetComponent<DeskControl>(), () =>
                                 {
                                     //AI随机选择移动之后，进行一层的建造。根据移动后的状态，选择本层可移动的的地块建造一层楼房
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveToDesk[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveToDesk[0]].GetComponent<DeskControl>();
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         if (!theDeskControl.hasRole && !theDeskControl.bean.iscap && firstFloors.Count <= 22 && secondFloors.Count <= 18 && thirdFloors.Count <= 14 && housetops.Count <= 14)
                                             AIBuildFloorPosition.Add(theDeskControl.deskIndex);
                                     }
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
@@ -3959,17 +3959,17 @@ namespace Santorini
                                 putRoleToDesk(players[random_player], desk[AIMoveSecondFloor[0]].GetComponent<DeskControl>(), () =>
                                 {
                                     //进行建造过程和上同。
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveSecondFloor[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveSecondFloor[0]].GetComponent<DeskControl>();
 
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         if (!theDeskControl.hasRole && !theDeskControl.bean.iscap && firstFloors.Count <= 22 && secondFloors.Count <= 18 && thirdFloors.Count <= 14 && housetops.Count <= 14)
                                             AIBuildFloorPosition.Add(theDeskControl.deskIndex);
                                     }
 
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
                                     {
@@ -3996,15 +3996,15 @@ namespace Santorini
                             {
                                 putRoleToDesk(players[random_player], desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>(), () =>
                                 {
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>();
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         if (!theDeskControl.hasRole && !theDeskControl.bean.iscap && firstFloors.Count <= 22 && secondFloors.Count <= 18 && thirdFloors.Count <= 14 && housetops.Count <= 14)
                                             AIBuildFloorPosition.Add(theDeskControl.deskIndex);
                                     }
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
                                     {
@@ -4031,18 +4031,18 @@ namespace Santorini
                             {
                                 putRoleToDesk(players[random_player], desk[AIMoveToDesk[0]].GetComponent<DeskControl>(), () =>
                                 {
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveToDesk[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveToDesk[0]].GetComponent<DeskControl>();
 
 
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         if (!theDeskControl.hasRole && !theDeskControl.bean.iscap && firstFloors.Count <= 22 && secondFloors.Count <= 18 && thirdFloors.Count <= 14 && housetops.Count <= 14)
                                             AIBuildFloorPosition.Add(theDeskControl.deskIndex);
                                     }
 
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
@@ -4086,17 +4086,17 @@ namespace Santorini
                             {
                                 putRoleToDesk(players[random_player], desk[AIMoveSecondFloor[0]].GetComponent<DeskControl>(), () =>
                                 {
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveSecondFloor[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveSecondFloor[0]].GetComponent<DeskControl>();
 
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         if (!theDeskControl.hasRole && !theDeskControl.bean.iscap && firstFloors.Count <= 22 && secondFloors.Count <= 18 && thirdFloors.Count <= 14 && housetops.Count <= 14)
                                             AIBuildFloorPosition.Add(theDeskControl.deskIndex);
                                     }
 
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
                                     {
@@ -4122,17 +4122,17 @@ namespace Santorini
                             {
                                 putRoleToDesk(players[random_player], desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>(), () =>
                                 {
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveFirstFloor[0]].GetComponent<DeskControl>();
 
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         if (!theDeskControl.hasRole && !theDeskControl.bean.iscap && firstFloors.Count <= 22 && secondFloors.Count <= 18 && thirdFloors.Count <= 14 && housetops.Count <= 14)
                                             AIBuildFloorPosition.Add(theDeskControl.deskIndex);
                                     }
 
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
                                     {
@@ -4158,17 +4158,17 @@ namespace Santorini
                             {
                                 putRoleToDesk(players[random_player], desk[AIMoveToDesk[0]].GetComponent<DeskControl>(), () =>
                                 {
-                                    DeskControl aiDeskControl = ((DeskControl)desk[AIMoveToDesk[0]].GetComponent<DeskControl>());
+                                    DeskControl aiDeskControl = desk[AIMoveToDesk[0]].GetComponent<DeskControl>();
 
                                     for (int i = 0; i < aiDeskControl.neighborResult.Count; i++)
                                     {
-                                        DeskControl theDeskControl = (DeskControl)desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
+                                        DeskControl theDeskControl = desk[aiDeskControl.neighborResult[i]].GetComponent<DeskControl>();
 
                                         if (!theDeskControl.hasRole && !theDeskControl.bean.iscap && firstFloors.Count <= 22 && secondFloors.Count <= 18 && thirdFloors.Count <= 14 && housetops.Count <= 14)
                                             AIBuildFloorPosition.Add(theDeskControl.deskIndex);
                                     }
 
-                                    DeskControl buildDeskControl = ((DeskControl)desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>());
+                                    DeskControl buildDeskControl = desk[AIBuildFloorPosition[0]].GetComponent<DeskControl>();
 
                                     if (JudgePutBuild(players[random_player], buildDeskControl))
                                     {
@@ -4420,7 +4420,7 @@ namespace Santorini
         private bool JudgePutRole(GameObject thePlayer, DeskControl theDeskControl)
         {
             PlayerControl playerControl = thePlayer.GetComponent<PlayerControl>();
-            DeskControl deskControl = ((DeskControl)theDeskControl).GetComponent<DeskControl>();
+            DeskControl deskControl = theDeskControl.GetComponent<DeskControl>();
             if (deskControl.canPut)
             {
                 if (playerControl != null)
@@ -4581,7 +4581,7 @@ namespace Santorini
         private bool JudgePutBuild(GameObject thePlayer, DeskControl theDeskControl)
         {
             PlayerControl playerControl = thePlayer.GetComponent<PlayerControl>();
-            DeskControl deskControl = ((DeskControl)theDeskControl).GetComponent<DeskControl>();
+            DeskControl deskControl = theDeskControl.GetComponent<DeskControl>();
             if (deskControl.canPut)
             {
                 if (playerControl != null)

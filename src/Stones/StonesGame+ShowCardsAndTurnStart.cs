@@ -26,7 +26,7 @@ namespace Stones
                 {
                     continue;
                 }
-                GameObject thisSkill = GameObject.Instantiate(Prefab_skillcard) as GameObject;
+                GameObject thisSkill = GameObject.Instantiate(Prefab_skillcard);
                 Image skillImage = thisSkill.GetComponent<Image>();
                 switch (skillCardBean.id)
                 {
@@ -395,7 +395,7 @@ namespace Stones
         //给其他玩家选择的牌创建一个
         private Tweener otherPlayerChooseOrder(GameObject thePlayer, CardBean bean)
         {
-            GameObject thisCard = GameObject.Instantiate(Prefab_card) as GameObject;
+            GameObject thisCard = GameObject.Instantiate(Prefab_card);
             Image cardImage = thisCard.GetComponent<Image>();
             switch (bean.fcolor)
             {
@@ -752,7 +752,7 @@ namespace Stones
                 pos.y -= 4;
                 nextCard.transform.localPosition = pos;
             }
-            GameObject thisCard = GameObject.Instantiate(Prefab_card) as GameObject;
+            GameObject thisCard = GameObject.Instantiate(Prefab_card);
             if (needShowEastCard)
             {
                 // The 18-slot layout shrinks cards to 93% on x and y so the extra row fits.

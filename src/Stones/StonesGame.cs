@@ -1148,13 +1148,13 @@ namespace Stones
                     int totalSeconds=surrenderBean.leftTime;
                     // leftTime is split into hours, minutes and seconds, and zero parts are
                     // skipped. For example, 3725 becomes 1小时2分5秒, and 120 becomes 2分.
-                    int hour = (int)(totalSeconds / 3600);
+                    int hour = totalSeconds / 3600;
                     if(hour>0)
                     {
                         toastMsg += hour + "小时";
                         totalSeconds = totalSeconds % 3600;
                     }
-                  int  min = (int)(totalSeconds / 60);
+                  int  min = totalSeconds / 60;
                     if (min > 0)
                     {
                         toastMsg += min + "分";

@@ -105,7 +105,7 @@ namespace UnityEngine
             if (go.placeholder) while (children.Count <= index) Engine.NewPlaceholder(children.Count.ToString(), this);
             return children[index];
         }
-        public Transform Find(string path) => FindChild(path, go.placeholder ? true : (bool?)null);
+        public Transform Find(string path) => FindChild(path, go.placeholder ? true : null);
         // create: true makes each missing part, false none (the host's lookups), null only under a placeholder.
         internal Transform FindChild(string path, bool? create)
         {
