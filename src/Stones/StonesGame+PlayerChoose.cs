@@ -946,27 +946,27 @@ namespace Stones
 				switch (index) {
 				case 15:
 					if((anyColour || thePlayerScript.bean.stones.white>theBean.white) && thePlayerScript.bean.stones.white>0){
-						PayStone (thePlayer, 15);
+						PayStone (thePlayer, (int) StoneType.White);
 					}
 					break;
 				case 16:
 					if((anyColour || thePlayerScript.bean.stones.blue > theBean.blue) && thePlayerScript.bean.stones.blue>0){
-						PayStone (thePlayer, 16);
+						PayStone (thePlayer, (int) StoneType.Blue);
 					}
 					break;
 				case 17:
 					if((anyColour || thePlayerScript.bean.stones.green>theBean.green) && thePlayerScript.bean.stones.green>0){
-						PayStone (thePlayer, 17);
+						PayStone (thePlayer, (int) StoneType.Green);
 					}
 					break;
 				case 18:
 					if((anyColour || thePlayerScript.bean.stones.red>theBean.red) && thePlayerScript.bean.stones.red>0){
-						PayStone (thePlayer, 18);
+						PayStone (thePlayer, (int) StoneType.Red);
 					}
 					break;
 				case 19:
 					if((anyColour || thePlayerScript.bean.stones.brown>theBean.brown) && thePlayerScript.bean.stones.brown>0){
-						PayStone (thePlayer, 19);
+						PayStone (thePlayer, (int) StoneType.Brown);
 					}
 					break;
 				}

@@ -529,7 +529,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(15);
+                    showStonesNum((int) StoneType.White);
                 }
             }
             //蓝色玉石
@@ -574,7 +574,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(16);
+                    showStonesNum((int) StoneType.Blue);
                 }
             }
             //绿色石
@@ -621,7 +621,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(17);
+                    showStonesNum((int) StoneType.Green);
                 }
 
             }
@@ -667,7 +667,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(18);
+                    showStonesNum((int) StoneType.Red);
                 }
 
             }
@@ -714,7 +714,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(19);
+                    showStonesNum((int) StoneType.Brown);
                 }
 
 
@@ -762,7 +762,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(20);
+                    showStonesNum((int) StoneType.Gold);
                 }
             }
         }

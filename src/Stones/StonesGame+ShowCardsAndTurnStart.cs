@@ -283,7 +283,7 @@ namespace Stones
                                         // Not added to a sequence; this stone animation runs
                                         // alongside the card tween, and only the card tween's
                                         // completion ends the turn.
-                                        playerChooseStone(player_turn, 20);
+                                        playerChooseStone(player_turn, (int) StoneType.Gold);
                                     }
                                     tweener.onComplete = () =>
                                     {
@@ -308,62 +308,62 @@ namespace Stones
                             // what the player holds, in the order white, blue, green, red, brown,
                             // with ids 15 to 19.
                             if (hasChoose < 3 && whiteStones.Count > 0 &&
-                                playerScript.bean.stones.white < cardScript.bean.white && JudgeStone(player_turn, 15))
+                                playerScript.bean.stones.white < cardScript.bean.white && JudgeStone(player_turn, (int) StoneType.White))
                             {
-                                q.Append(playerChooseStone(player_turn, 15));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.White));
                                 hasChoose++;
                             }
                             if (hasChoose < 3 && blueStones.Count > 0 &&
-                                playerScript.bean.stones.blue < cardScript.bean.blue && JudgeStone(player_turn, 16))
+                                playerScript.bean.stones.blue < cardScript.bean.blue && JudgeStone(player_turn, (int) StoneType.Blue))
                             {
-                                q.Append(playerChooseStone(player_turn, 16));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Blue));
                                 hasChoose++;
                             }
                             if (hasChoose < 3 &&
-                                greenStones.Count > 0 && playerScript.bean.stones.green < cardScript.bean.green && JudgeStone(player_turn, 17))
+                                greenStones.Count > 0 && playerScript.bean.stones.green < cardScript.bean.green && JudgeStone(player_turn, (int) StoneType.Green))
                             {
-                                q.Append(playerChooseStone(player_turn, 17));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Green));
                                 hasChoose++;
                             }
                             if (hasChoose < 3 &&
-                                redStones.Count > 0 && playerScript.bean.stones.red < cardScript.bean.red && JudgeStone(player_turn, 18))
+                                redStones.Count > 0 && playerScript.bean.stones.red < cardScript.bean.red && JudgeStone(player_turn, (int) StoneType.Red))
                             {
-                                q.Append(playerChooseStone(player_turn, 18));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Red));
                                 hasChoose++;
                             }
                             if (hasChoose < 3 &&
-                                brownStones.Count > 0 && playerScript.bean.stones.brown < cardScript.bean.brown && JudgeStone(player_turn, 19))
+                                brownStones.Count > 0 && playerScript.bean.stones.brown < cardScript.bean.brown && JudgeStone(player_turn, (int) StoneType.Brown))
                             {
-                                q.Append(playerChooseStone(player_turn, 19));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Brown));
                                 hasChoose++;
                             }
 
                             // Second pass fills the remaining picks from any colour in the order
                             // red, blue, brown, white, green. A colour may be taken again here if
                             // it was already picked in the first pass.
-                            if (hasChoose < 3 && redStones.Count > 0 && JudgeStone(player_turn, 18))
+                            if (hasChoose < 3 && redStones.Count > 0 && JudgeStone(player_turn, (int) StoneType.Red))
                             {
-                                q.Append(playerChooseStone(player_turn, 18));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Red));
                                 hasChoose++;
                             }
-                            if (hasChoose < 3 && blueStones.Count > 0 && JudgeStone(player_turn, 16))
+                            if (hasChoose < 3 && blueStones.Count > 0 && JudgeStone(player_turn, (int) StoneType.Blue))
                             {
-                                q.Append(playerChooseStone(player_turn, 16));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Blue));
                                 hasChoose++;
                             }
-                            if (hasChoose < 3 && brownStones.Count > 0 && JudgeStone(player_turn, 19))
+                            if (hasChoose < 3 && brownStones.Count > 0 && JudgeStone(player_turn, (int) StoneType.Brown))
                             {
-                                q.Append(playerChooseStone(player_turn, 19));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Brown));
                                 hasChoose++;
                             }
-                            if (hasChoose < 3 && whiteStones.Count > 0 && JudgeStone(player_turn, 15))
+                            if (hasChoose < 3 && whiteStones.Count > 0 && JudgeStone(player_turn, (int) StoneType.White))
                             {
-                                q.Append(playerChooseStone(player_turn, 15));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.White));
                                 hasChoose++;
                             }
-                            if (hasChoose < 3 && greenStones.Count > 0 && JudgeStone(player_turn, 17))
+                            if (hasChoose < 3 && greenStones.Count > 0 && JudgeStone(player_turn, (int) StoneType.Green))
                             {
-                                q.Append(playerChooseStone(player_turn, 17));
+                                q.Append(playerChooseStone(player_turn, (int) StoneType.Green));
                                 hasChoose++;
                             }
 

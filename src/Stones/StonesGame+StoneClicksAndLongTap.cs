@@ -260,7 +260,7 @@ namespace Stones
                     if (needShowEastCard)
                         showStonesNum(21);
                     else
-                        showStonesNum(15);
+                        showStonesNum((int) StoneType.White);
                     break;
                 case 16:
                     position = ChangeStonePosition(position, blueStones.Count);
@@ -268,7 +268,7 @@ namespace Stones
                     if (needShowEastCard)
                         showStonesNum(22);
                     else
-                        showStonesNum(16);
+                        showStonesNum((int) StoneType.Blue);
                     break;
                 case 17:
                     position = ChangeStonePosition(position, greenStones.Count);
@@ -276,7 +276,7 @@ namespace Stones
                     if (needShowEastCard)
                         showStonesNum(23);
                     else
-                        showStonesNum(17);
+                        showStonesNum((int) StoneType.Green);
                     break;
                 case 18:
                     position = ChangeStonePosition(position, redStones.Count);
@@ -284,7 +284,7 @@ namespace Stones
                     if (needShowEastCard)
                         showStonesNum(24);
                     else
-                        showStonesNum(18);
+                        showStonesNum((int) StoneType.Red);
                     break;
                 case 19:
                     position = ChangeStonePosition(position, brownStones.Count);
@@ -292,7 +292,7 @@ namespace Stones
                     if (needShowEastCard)
                         showStonesNum(25);
                     else
-                        showStonesNum(19);
+                        showStonesNum((int) StoneType.Brown);
                     break;
                 case 20:
                     position = ChangeStonePosition(position, goldStones.Count);
@@ -301,7 +301,7 @@ namespace Stones
                     if (needShowEastCard)
                         showStonesNum(26);
                     else
-                        showStonesNum(20);
+                        showStonesNum((int) StoneType.Gold);
                     break;
             }
             ShowSelfStonesNum(true);
@@ -450,7 +450,7 @@ namespace Stones
                                 // stones left; otherwise the card is reserved without it.
                                 if (goldStones.Count > 0)
                                 {
-                                    playerChooseStone(me, 20);
+                                    playerChooseStone(me, (int) StoneType.Gold);
                                 }
                             };
                         }
@@ -464,7 +464,7 @@ namespace Stones
                             actionBean.isWanted = true;
                             if (goldStones.Count > 0)
                             {
-                                playerChooseStone(me, 20);
+                                playerChooseStone(me, (int) StoneType.Gold);
                             }
                         }
 
@@ -571,7 +571,7 @@ namespace Stones
                                
                                 if (goldStones.Count > 0)
                                 {
-                                    playerChooseStone(me, 20);
+                                    playerChooseStone(me, (int) StoneType.Gold);
                                 }
                             };
                         }
@@ -596,7 +596,7 @@ namespace Stones
 
                             if (goldStones.Count > 0)
                             {
-                                playerChooseStone(me, 20);
+                                playerChooseStone(me, (int) StoneType.Gold);
                             }
                         }
 

@@ -263,23 +263,23 @@ namespace Stones
                                             // no step.
                                             for (int i = 0; i < chooseResult.white; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 15));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.White));
                                             }
                                             for (int i = 0; i < chooseResult.blue; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 16));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Blue));
                                             }
                                             for (int i = 0; i < chooseResult.green; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 17));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Green));
                                             }
                                             for (int i = 0; i < chooseResult.red; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 18));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Red));
                                             }
                                             for (int i = 0; i < chooseResult.brown; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 19));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Brown));
                                             }
                                             playerChooseStoneSequence.onComplete = delegate
                                             {
@@ -292,23 +292,23 @@ namespace Stones
                                         Sequence playerChooseStoneSequence = DOTween.Sequence();
                                         for (int i = 0; i < chooseResult.white; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 15));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.White));
                                         }
                                         for (int i = 0; i < chooseResult.blue; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 16));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Blue));
                                         }
                                         for (int i = 0; i < chooseResult.green; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 17));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Green));
                                         }
                                         for (int i = 0; i < chooseResult.red; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 18));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Red));
                                         }
                                         for (int i = 0; i < chooseResult.brown; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 19));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Brown));
                                         }
                                         playerChooseStoneSequence.onComplete = delegate
                                         {
@@ -328,7 +328,7 @@ namespace Stones
                                         Tweener tw = playerChooseCard(thePlayer, chooseResult.cardid);
                                         if (chooseResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int) StoneType.Gold);
                                         }
                                         tw.onComplete = delegate
                                         {
@@ -343,7 +343,7 @@ namespace Stones
                                     // large gold is.
                                     if (chooseResult.gold > 0)
                                     {
-                                        playerChooseStone(thePlayer, 20);
+                                        playerChooseStone(thePlayer, (int) StoneType.Gold);
                                     }
                                     //购买手上牌
                                     tw.onComplete = delegate
@@ -480,27 +480,27 @@ namespace Stones
                             //减少返回宝石数
                             for (int i = 0; i < chooseResult.white; i++)
                                 {
-                                    PayStone(thePlayer, 15);
+                                    PayStone(thePlayer, (int) StoneType.White);
                                 }
                                 for (int i = 0; i < chooseResult.blue; i++)
                                 {
-                                    PayStone(thePlayer, 16);
+                                    PayStone(thePlayer, (int) StoneType.Blue);
                                 }
                                 for (int i = 0; i < chooseResult.green; i++)
                                 {
-                                    PayStone(thePlayer, 17);
+                                    PayStone(thePlayer, (int) StoneType.Green);
                                 }
                                 for (int i = 0; i < chooseResult.red; i++)
                                 {
-                                    PayStone(thePlayer, 18);
+                                    PayStone(thePlayer, (int) StoneType.Red);
                                 }
                                 for (int i = 0; i < chooseResult.brown; i++)
                                 {
-                                    PayStone(thePlayer, 19);
+                                    PayStone(thePlayer, (int) StoneType.Brown);
                                 }
                                 for (int i = 0; i < chooseResult.gold; i++)
                                 {
-                                    PayStone(thePlayer, 20);
+                                    PayStone(thePlayer, (int) StoneType.Gold);
                                 }
                                 InvokeCompleteMessage(1);
                                 // The return-stone arrow is shown only to the local player, after
@@ -528,7 +528,7 @@ namespace Stones
                                         Sequence playerOrderCardSequence = PlayerOrderInCards(thePlayer, chooseResult.cardid);
                                         if (chooseResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int) StoneType.Gold);
                                         }
                                         playerOrderCardSequence.onComplete = delegate
                                         {
@@ -556,7 +556,7 @@ namespace Stones
                                     Sequence playerOrderCardSequence = PlayerOrderInCards(thePlayer, chooseResult.cardid);
                                     if (chooseResult.gold > 0)
                                     {
-                                        playerChooseStone(thePlayer, 20);
+                                        playerChooseStone(thePlayer, (int) StoneType.Gold);
                                     }
                                     //购买手上牌
                                     playerOrderCardSequence.onComplete = delegate
@@ -664,23 +664,23 @@ namespace Stones
                                             Sequence playerChooseStoneSequence = DOTween.Sequence();
                                             for (int i = 0; i < chooseResult.white; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 15));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.White));
                                             }
                                             for (int i = 0; i < chooseResult.blue; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 16));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Blue));
                                             }
                                             for (int i = 0; i < chooseResult.green; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 17));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Green));
                                             }
                                             for (int i = 0; i < chooseResult.red; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 18));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Red));
                                             }
                                             for (int i = 0; i < chooseResult.brown; i++)
                                             {
-                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 19));
+                                                playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Brown));
                                             }
                                             playerChooseStoneSequence.onComplete = delegate
                                             {
@@ -693,23 +693,23 @@ namespace Stones
                                         Sequence playerChooseStoneSequence = DOTween.Sequence();
                                         for (int i = 0; i < chooseResult.white; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 15));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.White));
                                         }
                                         for (int i = 0; i < chooseResult.blue; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 16));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Blue));
                                         }
                                         for (int i = 0; i < chooseResult.green; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 17));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Green));
                                         }
                                         for (int i = 0; i < chooseResult.red; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 18));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Red));
                                         }
                                         for (int i = 0; i < chooseResult.brown; i++)
                                         {
-                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, 19));
+                                            playerChooseStoneSequence.Append(playerChooseStone(thePlayer, (int) StoneType.Brown));
                                         }
                                         playerChooseStoneSequence.onComplete = delegate
                                         {
@@ -771,7 +771,7 @@ namespace Stones
                                         Sequence playerOrderCardSequence = PlayerOrderInEastCards(thePlayer, chooseResult.cardid);
                                         if (chooseResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int) StoneType.Gold);
                                         }
                                         playerOrderCardSequence.onComplete = delegate
                                         {
@@ -798,7 +798,7 @@ namespace Stones
                                     Sequence playerOrderEastCardSequence = PlayerOrderInEastCards(thePlayer, chooseResult.cardid);
                                     if (chooseResult.gold > 0)
                                     {
-                                        playerChooseStone(thePlayer, 20);
+                                        playerChooseStone(thePlayer, (int) StoneType.Gold);
                                     }
                                     //购买手上牌
                                     playerOrderEastCardSequence.onComplete = delegate
@@ -1020,12 +1020,12 @@ namespace Stones
                     }
                     else
                     {
-                        showStonesNum(15);
-                        showStonesNum(16);
-                        showStonesNum(17);
-                        showStonesNum(18);
-                        showStonesNum(19);
-                        showStonesNum(20);
+                        showStonesNum((int) StoneType.White);
+                        showStonesNum((int) StoneType.Blue);
+                        showStonesNum((int) StoneType.Green);
+                        showStonesNum((int) StoneType.Red);
+                        showStonesNum((int) StoneType.Brown);
+                        showStonesNum((int) StoneType.Gold);
                     }
 
                     // index_turn and img_turn must be set before the timer is restarted, because
