@@ -13,21 +13,17 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl {
         if (aimNum != nowNum) {
             // From zero to a nonzero count the flag appears; it is placed in the next free slot,
             // so slot order follows the order flags were shown, and the holder needs at least
-            // flag1_hold.Count + 1 children.
+            // flag1_hold.Count + 1 children. PlaceFlags then closes any gap a removed flag left.
             if (nowNum == 0) {
                 if (flagType == 1) {
                     aimFlag.transform.position = transform_flags_1.GetChild(flag1_hold.Count).position;
                     flag1_hold.Add(aimFlag);
-                    for (int i = 0; i < flag1_hold.Count; i++) {
-                        flag1_hold[i].transform.position = transform_flags_1.GetChild(i).position;
-                    }
+                    PlaceFlags(flag1_hold, transform_flags_1);
                 }
                 else {
                     aimFlag.transform.position = transform_flags_2.GetChild(flag2_hold.Count).position;
                     flag2_hold.Add(aimFlag);
-                    for (int i = 0; i < flag2_hold.Count; i++) {
-                        flag2_hold[i].transform.position = transform_flags_2.GetChild(i).position;
-                    }
+                    PlaceFlags(flag2_hold, transform_flags_2);
                 }
 
                 if (lightChain.gameObject.activeInHierarchy) {
@@ -81,15 +77,20 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl {
         }
     }
 
+    // Lays the shown flags out in order on the row's slots.
+    private void PlaceFlags(List<GameObject> hold, Transform row) {
+        for (int i = 0; i < hold.Count; i++) {
+            hold[i].transform.position = row.GetChild(i).position;
+        }
+    }
+
     private void RefreshFlagShow(GameObject aimFlag, bool isShow) {
         if (aimFlag.activeSelf != isShow) {
             if (isShow) {
                 // This always uses the type-1 flag row and hold list.
                 aimFlag.transform.position = transform_flags_1.GetChild(flag1_hold.Count).position;
                 flag1_hold.Add(aimFlag);
-                for (int i = 0; i < flag1_hold.Count; i++) {
-                    flag1_hold[i].transform.position = transform_flags_1.GetChild(i).position;
-                }
+                PlaceFlags(flag1_hold, transform_flags_1);
 
                 if (lightChain.gameObject.activeInHierarchy) {
                     lightChain.target = aimFlag.transform;
