@@ -1849,9 +1849,9 @@ namespace Santorini
         {
             DeskControl deskControl = desk[currentBuildDeskIndex].GetComponent<DeskControl>();
 
-            // The undo removes the model for the desk's current floor and lowers the floor by one.
-            // A cap is removed only after that, which leaves floor 3.
-            switch (deskControl.bean.floor)
+            // The undo removes the cap if there is one, which leaves floor 3. Otherwise it removes
+            // the model for the desk's current floor and lowers the floor by one.
+            switch (deskControl.bean.iscap ? 0 : deskControl.bean.floor)
             {
                 case 1:
                     Destroy(desk[currentBuildDeskIndex].transform.GetChild(0).GetChild(0).gameObject);
@@ -2585,10 +2585,8 @@ namespace Santorini
                         {
                             sendMessage(ReceiveMessageType.MessageType_REMOVE_BUILDER, dictionary);
                             thePlayer.transform.gameObject.SetActive(false);
-                            // The freed desk is playerPossibleIndex[0], not the clicked builder's
-                            // desk, so both must be the same when only one target is offered.
-                            desk[playerPossibleIndex[0]].GetComponent<DeskControl>().bean.userid = -1;
-                            desk[playerPossibleIndex[0]].GetComponent<DeskControl>().hasRole = false;
+                            desk[thePlayer.playerChooseIndex].GetComponent<DeskControl>().bean.userid = -1;
+                            desk[thePlayer.playerChooseIndex].GetComponent<DeskControl>().hasRole = false;
                         }
                         else
                         {
@@ -3002,9 +3000,6 @@ namespace Santorini
                 else if (state == GameState.BuildCap)
                 {
                     currentBuildDeskIndex = theDesk.deskIndex;
-                    // capcount goes down on every click, before any check, so a rejected click
-                    // also lowers the shown count.
-                    capcount--;
 
                     // Card 54 needs exactly two cap desks. The first pick is greyed out and the
                     // message goes only after the second.
@@ -3030,6 +3025,7 @@ namespace Santorini
                             btn_useSkill.SetActive(false);
                             btn_endRound.SetActive(false);
                             buildCap(deskIndexsForBuildCap);
+                            capcount -= deskIndexsForBuildCap.Count;
                             Dictionary<string, object> dictionary = new Dictionary<string, object>();
                             ExtraDataBean extraDataBean = new ExtraDataBean();
                             extraDataBean.usedgodcard = currentGodCardId;
@@ -3401,6 +3397,7 @@ namespace Santorini
                 if (deskIndexsForBuildCap != null && deskIndexsForBuildCap.Count > 0 && deskIndexsForBuildCap.Count <= capcount)
                 {
                     buildCap(deskIndexsForBuildCap);
+                    capcount -= deskIndexsForBuildCap.Count;
                     dictionary.Add("positionindexs", deskIndexsForBuildCap);
                     dictionary.Add("userid", NetManager.Instance().userData.userid);
                     dictionary.Add("extra", extraDataBean);

@@ -236,7 +236,7 @@ public class SantoriniTests
         GameControl gc = Load("online");
         Deliver(ReceiveMessageType.MessageType_DATA_SYN, new SynData
         {
-            players = Players(), gameData = Board((0, 0, Me, false), (6, 1, Me, false), (7, 3, -1, true), (20, 0, Other, false), (24, 0, Other, false)),
+            players = Players(), gameData = Board((0, 0, Me, false), (6, 1, Me, false), (7, 3, -1, true), (12, 3, -1, false), (20, 0, Other, false), (24, 0, Other, false)),
             floor1count = 21, floor2count = 18, floor3count = 14, capcount = 14, currentCode = code, currentCodeData = step ?? new PlayerBean { userid = Other }, delay = 20,
         });
         return gc;
@@ -248,13 +248,19 @@ public class SantoriniTests
         Logged(() =>
         {
             GameControl gc = OnlineInPlay(18, new PlayerBean { userid = Me, possibleindexmap = new Dictionary<string, List<int>> { { "6", new List<int> { 11 } } } });
-            Assert.Equal(new[] { 6, 7 }, Enumerable.Range(0, 25).Where(i => gc.desk[i].transform.childCount > 0 && gc.desk[i].transform.GetChild(0).childCount == 1));
+            Assert.Equal(new[] { 6, 7, 12 }, Enumerable.Range(0, 25).Where(i => gc.desk[i].transform.childCount > 0 && gc.desk[i].transform.GetChild(0).childCount == 1));
             Assert.Equal(4, Enumerable.Range(0, 4).Count(k => gc.desk[7].transform.GetChild(k).childCount == 1));
             Assert.Equal((6, PlayerState.onFirstFloor), (Builder(gc, 3).playerChooseIndex, Builder(gc, 3).state));
             Assert.Equal((20, 24), (Builder(gc, 0).playerChooseIndex, Builder(gc, 1).playerChooseIndex));
             Click("Root/players/3", 0.1f);
             Click("Root/desk/11");
             Assert.Equal(11, (int)Sent(ReceiveMessageType.MessageType_MOVE)["positionindex"]);
+            // A cap on the rebuilt third floor, refused for want of caps, takes the cap alone away.
+            Deliver(ReceiveMessageType.MessageType_PRE_BUILD, new PlayerBean { userid = Me, selectedindex = 11, possibleindexmap = new Dictionary<string, List<int>> { { "11", new List<int> { 12 } } }, capcount = 14 });
+            Click("Root/desk/12");
+            Assert.True(Desk(gc, 12).bean.iscap);
+            Deliver(ReceiveMessageType.MessageType_ACTION_REFUSE, new SynData { userid = Me, message = "已经没有屋顶了" });
+            Assert.Equal((3, false, 1), (Desk(gc, 12).bean.floor, Desk(gc, 12).bean.iscap, gc.desk[12].transform.GetChild(2).childCount));
         });
     }
 
@@ -277,11 +283,11 @@ public class SantoriniTests
             JsonData move = Sent(ReceiveMessageType.MessageType_MOVE);
             Assert.Equal((18, 48), ((int)move["positionindex"], (int)move["extra"]["usedgodcard"]));
 
-            // Card 54: caps on two desks.
+            // Card 54: caps on two desks, with two caps left.
             Deliver(ReceiveMessageType.MessageType_PRE_USE_GOD_CARD, new PlayerBean { userid = Me, usedgodcard = 54 });
             Click("Root/btn_useSkill/btn_useSkill");
             Assert.True((bool)Sent(ReceiveMessageType.MessageType_USE_GOD_CARD)["isusegodcard"]);
-            Deliver(ReceiveMessageType.MessageType_PRE_BUILD_CAP, new PlayerBean { userid = Me, capcount = 14, possibleindexmap = new Dictionary<string, List<int>> { { "-1", new List<int> { 3, 4, 9 } } } });
+            Deliver(ReceiveMessageType.MessageType_PRE_BUILD_CAP, new PlayerBean { userid = Me, capcount = 2, possibleindexmap = new Dictionary<string, List<int>> { { "-1", new List<int> { 3, 4, 9 } } } });
             Click("Root/desk/3");
             Click("Root/desk/4");
             Assert.Equal("[3,4]", Sent(ReceiveMessageType.MessageType_BUILD_CAP)["positionindexs"].ToJson());
@@ -293,14 +299,14 @@ public class SantoriniTests
             Click("Root/desk/4");
             Assert.Equal("[{\"fromindex\":20,\"positionindex\":4}]", Sent(ReceiveMessageType.MessageType_MOVE_OTHER)["moveinfos"].ToJson());
 
-            // Card 55: the other's builder leaves the game.
+            // Card 55: the other's builder that the user clicks leaves the game.
             Deliver(ReceiveMessageType.MessageType_PRE_USE_GOD_CARD, new PlayerBean { userid = Me, usedgodcard = 55 });
             Click("Root/btn_useSkill/btn_useSkill");
-            Deliver(ReceiveMessageType.MessageType_PRE_REMOVE_BUILDER, new PlayerBean { userid = Me, possibleremoveindexs = new List<int> { 24 } });
+            Deliver(ReceiveMessageType.MessageType_PRE_REMOVE_BUILDER, new PlayerBean { userid = Me, possibleremoveindexs = new List<int> { Builder(gc, 0).playerChooseIndex, 24 } });
             Click("Root/players/1");
             Assert.Equal(24, (int)Sent(ReceiveMessageType.MessageType_REMOVE_BUILDER)["positionindex"]);
             Assert.False(gc.players[1].activeSelf);
-            Assert.False(Desk(gc, 24).hasRole);
+            Assert.Equal((false, true), (Desk(gc, 24).hasRole, Desk(gc, Builder(gc, 0).playerChooseIndex).hasRole));
         });
     }
 
