@@ -616,14 +616,13 @@ namespace Stones
             int num = 0;
             Player p = thePlayer.GetComponent<Player>();
             if(num<2){
-                // Removing while indexing forward skips the element that shifts into slot i. Two
-                // adjacent matches can therefore leave one behind for the later passes.
                 for(int i=0;i<Cards.Count;++i){
                     if(num<2){
                         CardBean card = Cards[i];
                         if(card.fnum == 2){
                             Cards.Remove(card);
                             num++;
+                            i--;
                         }
                     }
                 }
@@ -636,6 +635,7 @@ namespace Stones
                         if(card.special == 1 || card.special == 3){
                             Cards.Remove(card);
                             num++;
+                            i--;
                         }
                     }
                 }

@@ -206,6 +206,13 @@ public class StonesTests
             Call(game, "PlayerPayBackStones", me, shown);
             Set(game, "needShowEastCard", false);
             Assert.Equal((1, 0), (bean.goldCards.Count, bean.stones.gold));
+            // A card that takes two red cards takes both entries of a double red card, and no score.
+            Stones.CardBean double_red = Card(93, 1, 4, 3);
+            double_red.fnum = 2;
+            bean.redCards = new List<Stones.CardBean> { double_red, double_red, Card(92, 1, 4, 1) };
+            bean.score = 10;
+            Call(game, "removeEastCards", bean.redCards, me);
+            Assert.Equal((92, 10), (bean.redCards.Single().id, bean.score));
             // Above ten gems a click on a pile gives one back; at ten the turn moves on.
             bean.stones = new StonesBean { white = 5, blue = 7 };
             Set(game, "state", GameState.PullStones);
