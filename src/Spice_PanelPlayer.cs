@@ -530,7 +530,9 @@ public class Spice_PanelPlayer : MonoBehaviour {
 	public void StopCountDown() {
 		actionTimeTotal = 0;
 		CancelInvoke("UpdateDownTimeImage");
-		objectCountDown.SetActive(false);
+		if (objectCountDown != null) {
+			objectCountDown.SetActive(false);
+		}
 	}
 
 	void UpdateDownTimeImage() {
