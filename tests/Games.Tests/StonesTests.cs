@@ -207,9 +207,9 @@ public class StonesTests
             Set(game, "needShowEastCard", false);
             Assert.Equal((1, 0), (bean.goldCards.Count, bean.stones.gold));
             // A card that takes two red cards takes both entries of a double red card, and no score.
-            Stones.CardBean double_red = Card(93, 1, 4, 3);
-            double_red.fnum = 2;
-            bean.redCards = new List<Stones.CardBean> { double_red, double_red, Card(92, 1, 4, 1) };
+            Stones.CardBean doubleRed = Card(93, 1, 4, 3);
+            doubleRed.fnum = 2;
+            bean.redCards = new List<Stones.CardBean> { doubleRed, doubleRed, Card(92, 1, 4, 1) };
             bean.score = 10;
             Call(game, "removeEastCards", bean.redCards, me);
             Assert.Equal((92, 10), (bean.redCards.Single().id, bean.score));
